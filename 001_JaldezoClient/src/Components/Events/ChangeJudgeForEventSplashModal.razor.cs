@@ -1,0 +1,5 @@
+namespace Jaldezo.Client.Components.Events;
+
+public partial class ChangeJudgeForEventSplashModal
+{
+}

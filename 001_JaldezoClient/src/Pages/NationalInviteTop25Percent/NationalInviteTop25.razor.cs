@@ -1,0 +1,6 @@
+namespace Jaldezo.Client.Pages.NationalInviteTop25Percent
+{
+    public partial class NationalInviteTop25
+    {
+    }
+}

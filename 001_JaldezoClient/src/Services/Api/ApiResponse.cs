@@ -1,0 +1,16 @@
+namespace Jaldezo.Client.Services.Api
+{
+    /// <summary>
+    /// Wraps an HTTP result; the error collections start empty, never null.
+    /// </summary>
+    public class ApiResponse<T>
+    {
+        public HttpResponseMessage HttpResponseMessage { get; set; }
+
+        public T Data { get; set; }
+
+        public List<string> AdditionalErrors { get; set; } = new List<string>();
+
+        public Dictionary<string, List<string>> ModelStateErrors { get; set; } = new Dictionary<string, List<string>>();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Jaldezo.Shared.Constants.Enums;
+
+public enum FacilityType
+{
+   Regular,
+   Mobile,
+}

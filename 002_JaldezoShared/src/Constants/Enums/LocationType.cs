@@ -1,0 +1,7 @@
+namespace Jaldezo.Shared.Constants.Enums;
+
+public enum LocationType
+{
+   Outdoors,
+   Indoors,
+}

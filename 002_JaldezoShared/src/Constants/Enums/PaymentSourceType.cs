@@ -1,0 +1,23 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace Jaldezo.Shared.Constants.Enums;
+
+/// <summary>
+/// Upper-case names are kept as written; code may compare them against external text, so renaming
+/// can break that matching.
+/// </summary>
+public enum PaymentSourceType
+{
+   [Display(Name = "Credit / Debit Card")]
+   CARD,
+   [Display(Name = "Bank Account (ACH)")]
+   BANK_ACCOUNT,
+   [Display(Name = "Check")]
+   CHECK,
+   [Display(Name = "Square Account")]
+   SQUARE_ACCOUNT,
+   [Display(Name = "Manual Bank Transfer")]
+   MANUAL_BANK_TRANSFER,
+   [Display(Name = "Paypal")]
+   PAYPAL,
+}

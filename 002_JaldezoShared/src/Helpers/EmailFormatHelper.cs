@@ -1,0 +1,19 @@
+using System.Net.Mail;
+
+namespace Jaldezo.Shared.Helpers;
+
+public static class EmailFormatHelper
+{
+    public static bool IsValid(string emailAddress)
+    {
+        try
+        {			
+            new MailAddress(emailAddress);
+            return true;
+        }
+        catch (FormatException f)
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using Jaldezo.Shared.Constants.Enums;
+
+namespace Jaldezo.Shared.Models.Events
+{
+    /// <summary>
+    /// One row of the event list grid.
+    /// </summary>
+    public class EventGridModel
+    {
+        public string? Id { get; set; }
+        public bool IsActive { get; set; }
+        public string? Name { get; set; }
+        public DateOnly? StartDate { get; set; }
+        public DateOnly? EndDate { get; set; }
+        public string? SecretaryName { get; set; }
+        public string? SecretaryId { get; set; }
+        public string? FacilityName { get; set; }
+        public string? FacilityId { get; set; }
+        public EventStatus? Status { get; set; }
+        public int Splashes { get; set; }
+        public string Location { get; set; } = null!;
+        public string LocationWithAddress { get; set; }
+        public double? Latitude { get; set; }
+        public double? Longitude { get; set; }
+        /// <summary>
+        /// Non-nullable, so rows with no search address still carry zero here.
+        /// </summary>
+        public double Distance { get; set; }
+        /// <summary>
+        /// Null when overlap checking was not asked for.
+        /// </summary>
+        public EventOverlapResult? OverlapResult { get; set; }
+        public string? PrimaryPhotoUrl { get; set; }
+    }
+}

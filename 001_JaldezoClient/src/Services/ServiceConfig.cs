@@ -12,10 +12,10 @@ namespace Jaldezo.Client.Services
             // instance.
             services.AddSingleton<IUnhandledExceptionSender, UnhandledExceptionSender>();
 
-            // Every class in exactly this namespace is registered as itself with scoped lifetime;
-            // sub-namespaces such as the API services are not matched by this filter.
+            // Every class in this namespace and its sub-namespaces, the API services among them, is
+            // registered as itself with scoped lifetime.
             services.Scan(scan => scan
-                .FromCallingAssembly()
+                .FromAssemblyOf<UnhandledExceptionSender>()
                 .AddClasses(classes => classes.InNamespaces("Jaldezo.Client.Services"))
                 .AsSelf()
                 .WithScopedLifetime());

@@ -134,7 +134,7 @@ public static class Resources
             items = items.Where(item => isActive.GetValue(item) as bool? != false);
         }
 
-        var result = items.ToList().AsQueryable().ToDataSourceResult(request);
+        var result = items.ToList().ToDataSourceResult(request);
         return ApiResults.Json(result.ToTelerikDataServerResult<TGrid>(request));
     }
 

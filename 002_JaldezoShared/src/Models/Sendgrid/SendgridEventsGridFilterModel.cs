@@ -1,5 +1,4 @@
 using System;
-using Jaldezo.Shared.Models.Common;
 using Telerik.DataSource;
 
 namespace Jaldezo.Shared.Models.Sendgrid

@@ -6,5 +6,7 @@ namespace Jaldezo.Shared.Constants.Enums;
 public enum Country
 {
    US,
-   CA
+   CA,
+   Canada,
+   UnitedStates
 }

@@ -18,5 +18,29 @@ public enum DogStatus
    [Display(Name = "Banned")]
    Banned,
    [Display(Name = "Payment Pending")]
-   PaymentPending
+   PaymentPending,
+   [Display(Name = "Canceled")]
+   Canceled,
+   [Display(Name = "Checked In")]
+   CheckedIn,
+   [Display(Name = "Confirmed")]
+   Confirmed,
+   [Display(Name = "Created")]
+   Created,
+   [Display(Name = "Info Needed")]
+   InfoNeeded,
+   [Display(Name = "Non Compliant")]
+   NonCompliant,
+   [Display(Name = "Payment Due")]
+   PaymentDue,
+   [Display(Name = "Payment Failed")]
+   PaymentFailed,
+   [Display(Name = "Pending")]
+   Pending,
+   [Display(Name = "Pending Payment")]
+   PendingPayment,
+   [Display(Name = "Suspended")]
+   Suspended,
+   [Display(Name = "Waitlist")]
+   Waitlist
 }

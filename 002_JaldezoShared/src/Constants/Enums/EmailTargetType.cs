@@ -19,5 +19,15 @@ public enum EmailTargetType
    [Display(Name = "Facilities")]
    Facilities,
    [Display(Name = "Manual Entry")]
-   ManualEntry
+   ManualEntry,
+   [Display(Name = "All Users")]
+   AllUsers,
+   [Display(Name = "Event")]
+   Event,
+   [Display(Name = "Facility")]
+   Facility,
+   [Display(Name = "Manual")]
+   Manual,
+   [Display(Name = "Secretary")]
+   Secretary
 }

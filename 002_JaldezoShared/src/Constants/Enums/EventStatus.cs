@@ -19,5 +19,31 @@ public enum EventStatus
    [Display(Name = "Finished")]
    Finished,
    [Display(Name = "Cancelled")]
-   Cancelled
+   Cancelled,
+   [Display(Name = "Active")]
+   Active,
+   [Display(Name = "Approved")]
+   Approved,
+   [Display(Name = "Closed")]
+   Closed,
+   [Display(Name = "Completed")]
+   Completed,
+   [Display(Name = "Disputed")]
+   Disputed,
+   [Display(Name = "Draft")]
+   Draft,
+   [Display(Name = "Finalized")]
+   Finalized,
+   [Display(Name = "Open")]
+   Open,
+   [Display(Name = "Pending Judges")]
+   PendingJudges,
+   [Display(Name = "Publish Requested")]
+   PublishRequested,
+   [Display(Name = "Published")]
+   Published,
+   [Display(Name = "Registration Open")]
+   RegistrationOpen,
+   [Display(Name = "Rejected")]
+   Rejected
 }

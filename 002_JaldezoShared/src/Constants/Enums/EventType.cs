@@ -1,7 +1,7 @@
 namespace Jaldezo.Shared.Constants.Enums;
 
 /// <summary>
-/// Hidden sits last; anything added before it renumbers it in stored rows.
+/// Stored by position: new values go after Hidden, since anything added before it renumbers it in stored rows.
 /// </summary>
 public enum EventType
 {
@@ -14,4 +14,19 @@ public enum EventType
    JuniorNationalChampionship,
    SpecialtyEvent,
    Hidden,
+   Agility,
+   Classic,
+   Herding,
+   JN,
+   ND,
+   National,
+   NationalFinals,
+   NationalQualifier,
+   Qualifier,
+   RG,
+   RaceMeet,
+   RegionalChampionship,
+   RegionalFinals,
+   RegionalsQualifier,
+   Specialty,
 }

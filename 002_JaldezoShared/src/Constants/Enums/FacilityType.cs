@@ -4,4 +4,5 @@ public enum FacilityType
 {
    Regular,
    Mobile,
+   MobileDock,
 }

@@ -7,5 +7,6 @@ public enum InviteOption
 {
    NoInvite = 0,
    InviteEarly = 1,
-   InviteOnly = 2
+   InviteOnly = 2,
+   EarlyInvite = 3
 }

@@ -4,4 +4,5 @@ public enum LocationType
 {
    Outdoors,
    Indoors,
+   Indoor,
 }

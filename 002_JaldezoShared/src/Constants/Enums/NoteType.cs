@@ -12,5 +12,13 @@ public enum NoteType
    [Display(Name = "Doctor Note")]
    DoctorNote = 1,
    [Display(Name = "Other")]
-   Other = 2
+   Other = 2,
+   [Display(Name = "Doctor")]
+   Doctor = 3,
+   [Display(Name = "Dog")]
+   Dog = 4,
+   [Display(Name = "Handler")]
+   Handler = 5,
+   [Display(Name = "Vet")]
+   Vet = 6
 }

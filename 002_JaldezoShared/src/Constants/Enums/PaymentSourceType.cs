@@ -20,4 +20,24 @@ public enum PaymentSourceType
    MANUAL_BANK_TRANSFER,
    [Display(Name = "Paypal")]
    PAYPAL,
+   [Display(Name = "ACH")]
+   Ach,
+   [Display(Name = "Bank Transfer")]
+   BankTransfer,
+   [Display(Name = "Check")]
+   Check,
+   [Display(Name = "Credit Card")]
+   CreditCard,
+   [Display(Name = "Manual Bank Transfer")]
+   ManualBankTransfer,
+   [Display(Name = "Manual Transfer")]
+   ManualTransfer,
+   [Display(Name = "PayPal")]
+   PayPal,
+   [Display(Name = "PayPal")]
+   Paypal,
+   [Display(Name = "Square Bank Account")]
+   SquareBankAccount,
+   [Display(Name = "Square Credit Card")]
+   SquareCC,
 }

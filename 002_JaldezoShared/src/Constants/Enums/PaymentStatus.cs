@@ -28,5 +28,21 @@ public enum PaymentStatus
    [Display(Name = "In Progress")]
    InProgress,
    [Display(Name = "Partial Refund")]
-   PartialRefund
+   PartialRefund,
+   [Display(Name = "Declined")]
+   Declined,
+   [Display(Name = "Disputed")]
+   Disputed,
+   [Display(Name = "Error")]
+   Error,
+   [Display(Name = "Paid")]
+   Paid,
+   [Display(Name = "Partially Refunded")]
+   PartiallyRefunded,
+   [Display(Name = "Pending Refund")]
+   PendingRefund,
+   [Display(Name = "Refunded")]
+   Refunded,
+   [Display(Name = "Unpaid")]
+   Unpaid
 }

@@ -14,5 +14,13 @@ public enum PaymentType
    [Display(Name = "Event Closeout")]
    EventCloseout = 2,
    [Display(Name = "Other")]
-   Other = 3
+   Other = 3,
+   [Display(Name = "Event")]
+   Event = 4,
+   [Display(Name = "Event Entry")]
+   EventEntry = 5,
+   [Display(Name = "Event Fee")]
+   EventFee = 6,
+   [Display(Name = "Registration")]
+   Registration = 7
 }

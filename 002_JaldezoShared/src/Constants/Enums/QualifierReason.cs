@@ -29,5 +29,7 @@ public enum QualifierReason
    [Display(Name = "2019 Nationals")]
    Twenty19Nationals,
    [Display(Name = "None")]
-   None
+   None,
+   [Display(Name = "Total")]
+   Total
 }

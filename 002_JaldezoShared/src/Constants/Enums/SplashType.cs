@@ -14,5 +14,75 @@ public enum SplashType
    [Display(Name = "Hydro Dash")]
    HydroDash,
    [Display(Name = "Vertical")]
-   Vertical
+   Vertical,
+   [Display(Name = "Accuracy")]
+   Accuracy,
+   [Display(Name = "Accuracy Relay")]
+   AccuracyRelay,
+   [Display(Name = "Agility Relay")]
+   AgilityRelay,
+   [Display(Name = "Air Time")]
+   AirTime,
+   [Display(Name = "Camping")]
+   Camping,
+   [Display(Name = "Classic")]
+   Classic,
+   [Display(Name = "Conformation")]
+   Conformation,
+   [Display(Name = "Countdown")]
+   Countdown,
+   [Display(Name = "Distance")]
+   Distance,
+   [Display(Name = "Dock Diving")]
+   DockDiving,
+   [Display(Name = "Dock Jumping")]
+   DockJumping,
+   [Display(Name = "Extreme Vertical")]
+   ExtremeVertical,
+   [Display(Name = "Frisbee Style Grabs")]
+   FrisbeeStyleGrabs,
+   [Display(Name = "HD")]
+   HD,
+   [Display(Name = "HD")]
+   Hd,
+   [Display(Name = "Height")]
+   Height,
+   [Display(Name = "Height Distance")]
+   HeightDistance,
+   [Display(Name = "High")]
+   High,
+   [Display(Name = "High Dive")]
+   HighDive,
+   [Display(Name = "High Draw")]
+   HighDraw,
+   [Display(Name = "Hydrodash")]
+   Hydrodash,
+   [Display(Name = "IIG")]
+   Iig,
+   [Display(Name = "Long Jump")]
+   LongJump,
+   [Display(Name = "Low")]
+   Low,
+   [Display(Name = "Lure")]
+   Lure,
+   [Display(Name = "Morning Briefing")]
+   MorningBriefing,
+   [Display(Name = "Regular")]
+   Regular,
+   [Display(Name = "Speed")]
+   Speed,
+   [Display(Name = "Splash")]
+   Splash,
+   [Display(Name = "Stick")]
+   Stick,
+   [Display(Name = "Team Dinner")]
+   TeamDinner,
+   [Display(Name = "Three Plus")]
+   ThreePlus,
+   [Display(Name = "Timed Gauntlet")]
+   TimedGauntlet,
+   [Display(Name = "Top 9")]
+   Top9,
+   [Display(Name = "Wait List")]
+   WaitList
 }

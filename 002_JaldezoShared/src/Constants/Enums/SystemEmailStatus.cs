@@ -16,5 +16,9 @@ public enum SystemEmailStatus
    [Display(Name = "Scheduled")]
    Scheduled,
    [Display(Name = "Deleted / Canceled")]
-   DeletedOrCanceled
+   DeletedOrCanceled,
+   [Display(Name = "Canceled")]
+   Canceled,
+   [Display(Name = "Sending")]
+   Sending
 }

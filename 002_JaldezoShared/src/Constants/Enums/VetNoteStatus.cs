@@ -12,5 +12,9 @@ public enum VetNoteStatus
    [Display(Name = "Approved")]
    Approved,
    [Display(Name = "Denied")]
-   Denied
+   Denied,
+   [Display(Name = "Pending Review")]
+   PendingReview,
+   [Display(Name = "Rejected")]
+   Rejected
 }

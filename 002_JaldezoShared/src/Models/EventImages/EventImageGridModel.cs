@@ -11,4 +11,5 @@ public class EventImageGridModel
     public string? OriginalFileName { get; set; }
     public bool PrimaryImage { get; set; }
     public string? ImageId { get; set; }
+    public string? Description { get; set; }
 }

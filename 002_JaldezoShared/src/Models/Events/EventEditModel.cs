@@ -107,6 +107,7 @@ namespace Jaldezo.Shared.Models.Events
         public string FacilityName { get; set; } = null!;
         public string? PrimaryPhotoUrl { get; set; }
         public bool HasVerticalEventSplashes { get; set; }
+        public int EntryCount { get; set; }
 
         /// <summary>
         /// Builds a new Event from the scalar fields; Country is not assigned, so the entity keeps

@@ -23,5 +23,15 @@ namespace Jaldezo.Shared.Models.Payments
         public PaymentType? PaymentType { get; set; }
 
         public DataSourceRequest DataSourceRequest { get; set; }
+
+        /// <summary>
+        /// Marks FromDate and ToDate with the given kind and returns this filter.
+        /// </summary>
+        public PaymentsFilterModel SpecifyDateTimeKind(DateTimeKind kind)
+        {
+            FromDate = FromDate.HasValue ? DateTime.SpecifyKind(FromDate.Value, kind) : null;
+            ToDate = ToDate.HasValue ? DateTime.SpecifyKind(ToDate.Value, kind) : null;
+            return this;
+        }
     }
 }

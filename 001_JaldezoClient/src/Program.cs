@@ -36,8 +36,6 @@ builder.Services.AddScoped<AuthenticationStateProvider, ServerAuthenticationStat
 
 builder.Services.AddBlazoredLocalStorage();
 builder.Services.AddHxServices();
-builder.Services.AddHxMessenger();
-builder.Services.AddHxMessageBoxHost();
 builder.Services.AddGeolocationServices();
 
 await builder.Build().RunAsync();

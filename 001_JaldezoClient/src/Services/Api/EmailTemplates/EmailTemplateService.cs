@@ -1,6 +1,5 @@
 using Jaldezo.Client.Extensions;
 using Jaldezo.Client.Services.Api;
-using Jaldezo.Shared.Constants.Enums.Email;
 using Jaldezo.Shared.Models.Emails;
 using Jaldezo.Shared.Models.Generic;
 using System.Net;

@@ -3,7 +3,6 @@ using System.Net.Http.Json;
 using Microsoft.Extensions.Logging;
 using Jaldezo.Client.Extensions;
 using Jaldezo.Client.Helpers;
-using Jaldezo.Shared.Models.Admin;
 using Jaldezo.Shared.Models.Generic;
 using Jaldezo.Shared.Models.Tenants;
 using Jaldezo.Shared.Models.Users;

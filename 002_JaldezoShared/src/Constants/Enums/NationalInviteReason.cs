@@ -21,4 +21,6 @@ public enum NationalInviteReason
    Breed,
    [Display(Name = "Other")]
    Other,
+   [Display(Name = "Open Show")]
+   OpenShow,
 }

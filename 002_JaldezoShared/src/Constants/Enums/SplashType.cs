@@ -84,5 +84,7 @@ public enum SplashType
    [Display(Name = "Top 9")]
    Top9,
    [Display(Name = "Wait List")]
-   WaitList
+   WaitList,
+   [Display(Name = "Specialty")]
+   Specialty
 }

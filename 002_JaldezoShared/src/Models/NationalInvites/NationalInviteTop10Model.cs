@@ -1,7 +1,8 @@
 namespace Jaldezo.Shared.Models.NationalInvites;
 
 /// <summary>
-/// Row of the top-10 ranking of a division: a dog, its jump count and its high-score average.
+/// Row of the top-10 ranking of a division: a dog, its jump count, its high-score average and
+/// whether it holds, or would get, a nationals invite.
 /// </summary>
 public class NationalInviteTop10Model
 {
@@ -14,4 +15,6 @@ public class NationalInviteTop10Model
     public string? Owner { get; set; }
     public int Count { get; set; }
     public decimal? HighScoreAverage { get; set; }
+    public bool HasNationalInvite { get; set; }
+    public bool WillGetNationalInvite { get; set; }
 }

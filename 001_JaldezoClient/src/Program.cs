@@ -17,25 +17,38 @@ builder.RootComponents.Add<App>("#app");
 builder.RootComponents.Add<HeadOutlet>("head::after");
 
 var settings = builder.Configuration.Get<ClientAppSettings>() ?? new ClientAppSettings();
-builder.Services.AddSingleton(settings);
-
-builder.Services.AddScoped(_ => new HttpClient(new IncludeRequestCredentialsMessageHandler { InnerHandler = new HttpClientHandler() })
-{
-    BaseAddress = new Uri(builder.HostEnvironment.BaseAddress)
-});
-builder.Services.SetupComponentServices();
+Program.AddClientServices(builder.Services, settings,
+    _ => new HttpClient(new IncludeRequestCredentialsMessageHandler { InnerHandler = new HttpClientHandler() })
+    {
+        BaseAddress = new Uri(builder.HostEnvironment.BaseAddress)
+    });
 builder.Logging.SetupComponentLogging(settings);
 
-builder.Services.AddSingleton<FeaturesStateContainer>();
-builder.Services.AddSingleton<ProfileStateContainer>();
-builder.Services.AddSingleton<SidebarStateContainer>();
-
-builder.Services.AddAuthorizationCore(o => o.AddPolicies());
-builder.Services.AddCascadingAuthenticationState();
-builder.Services.AddScoped<AuthenticationStateProvider, ServerAuthenticationStateProvider>();
-
-builder.Services.AddBlazoredLocalStorage();
-builder.Services.AddHxServices();
-builder.Services.AddGeolocationServices();
-
 await builder.Build().RunAsync();
+
+public partial class Program
+{
+    /// <summary>
+    /// The services the pages inject; the HttpClient talks to the server the app came from.
+    /// </summary>
+    public static IServiceCollection AddClientServices(IServiceCollection services, ClientAppSettings settings,
+        Func<IServiceProvider, HttpClient> httpClient)
+    {
+        services.AddSingleton(settings);
+        services.AddScoped(httpClient);
+        services.SetupComponentServices();
+
+        services.AddSingleton<FeaturesStateContainer>();
+        services.AddSingleton<ProfileStateContainer>();
+        services.AddSingleton<SidebarStateContainer>();
+
+        services.AddAuthorizationCore(o => o.AddPolicies());
+        services.AddCascadingAuthenticationState();
+        services.AddScoped<AuthenticationStateProvider, ServerAuthenticationStateProvider>();
+
+        services.AddBlazoredLocalStorage();
+        services.AddHxServices();
+        services.AddGeolocationServices();
+        return services;
+    }
+}

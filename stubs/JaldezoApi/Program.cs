@@ -29,18 +29,15 @@ app.UseAuthorization();
 AccountEndpoints.Map(app);
 
 // api/...: signed-in users only (401, never a redirect), except endpoints marked AllowAnonymous.
-// One line per controller; each file in Endpoints/ maps api/{Controller}/...
+// Each class in Endpoints/ maps api/{Controller}/... with its static Map(api).
 var api = app.MapGroup("api").RequireAuthorization();
-BreedsEndpoints.Map(api);
-ClassChangesEndpoints.Map(api);
-DivisionsEndpoints.Map(api);
-FacilitiesEndpoints.Map(api);
-FeaturesEndpoints.Map(api);
-FileEndpoints.Map(api);
-JudgesEndpoints.Map(api);
-ProfileEndpoints.Map(api);
-SeasonsEndpoints.Map(api);
-TitlesEndpoints.Map(api);
+foreach (var map in typeof(Program).Assembly.GetTypes()
+             .Where(t => t.Namespace == typeof(AccountEndpoints).Namespace && t != typeof(AccountEndpoints))
+             .Select(t => t.GetMethod("Map", [typeof(IEndpointRouteBuilder)]))
+             .Where(m => m is { IsStatic: true }))
+{
+    map.Invoke(null, [api]);
+}
 
 // An unknown api/... path is a 404, not the client's index.html.
 app.MapFallback("api/{**path}", () => Results.NotFound()).AllowAnonymous();

@@ -19,7 +19,7 @@ namespace Jaldezo.Client.Pages.Member.Dogs;
 [Route("/member/dogs")]
 [Authorize]
 [NoPrerenderWebAssemblyRenderMode]
-public partial class Index
+public partial class Index : ComponentBase
 {
     /// <summary>
     /// The page navigates within the client app. With forceLoad false, the WebAssembly app is not

@@ -5,7 +5,6 @@ using Havit.Blazor.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Jaldezo.Client.Layouts;
 using Jaldezo.Client.Services.Api.Dogs;
-using Jaldezo.Client.Enums;
 using Jaldezo.Shared.Models.Dogs;
 
 namespace Jaldezo.Client.Pages.Member.Dogs;

@@ -6,8 +6,6 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Routing;
 using Jaldezo.Client.Layouts;
-using Jaldezo.Client.Base;
-using Jaldezo.Client.Base.Models;
 using Jaldezo.Shared.Models.Dogs;
 using Jaldezo.Shared.Models.Generic;
 using Telerik.Blazor.Components;
@@ -31,12 +29,15 @@ using Microsoft.AspNetCore.Components.Web;
 
 namespace Jaldezo.Client.Pages.Dogs;
 
+#if REPEATS_DOGDETAIL // repeats DogDetail.razor.cs / DogDetail.3.razor.cs against another API (api-endpoints.md §1.9 #1): not built
 [Authorize]
 [Layout(typeof(MainLayout))]
 [Route("/dog/edit/{Id}")]
 [Route("/dog/edit")]
+#endif
 public partial class DogDetail : ComponentBase
 {
+#if REPEATS_DOGDETAIL // repeats DogDetail.razor.cs / DogDetail.3.razor.cs against another API (api-endpoints.md §1.9 #1): not built
     private EditContext EditContext { get; set; }
     private DogEditModel DogEditModel { get; set; } = new();
     private IEnumerable<DropdownItem> Breeds { get; set; } = new List<DropdownItem>();
@@ -69,6 +70,7 @@ public partial class DogDetail : ComponentBase
     private string _persistentTabId = "details";
     private bool _saving = false;
     private List<TitleProgressViewModel>? TitleData { get; set; }
+#endif
 
     /// <summary>
     /// NoHeight uses !important so it wins over the inline height the Telerik grid sets.
@@ -121,6 +123,7 @@ public partial class DogDetail : ComponentBase
     }
 </style>";
 
+#if REPEATS_DOGDETAIL // repeats DogDetail.razor.cs / DogDetail.3.razor.cs against another API (api-endpoints.md §1.9 #1): not built
     /// <summary>
     /// A null Id means the new-dog route. Otherwise the dog is loaded, and a missing dog sends the
     /// user back to the list before anything else loads.
@@ -183,6 +186,7 @@ public partial class DogDetail : ComponentBase
             new_UnsavedChanges = false;
         }
     }
+#endif
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {
@@ -1012,6 +1016,7 @@ public partial class DogDetail : ComponentBase
         builder.CloseComponent();
     }
 
+#if REPEATS_DOGDETAIL // repeats DogDetail.razor.cs / DogDetail.3.razor.cs against another API (api-endpoints.md §1.9 #1): not built
     /// <summary>
     /// Any field edit in the Details form marks the dog as changed. This only happens for contexts
     /// that had this handler attached.
@@ -1357,4 +1362,5 @@ public partial class DogDetail : ComponentBase
         FileExportService.ExportCSV($"{DogEditModel.Id}_JumpHistory", jumpHistory);
         await Task.CompletedTask;
     }
+#endif
 }

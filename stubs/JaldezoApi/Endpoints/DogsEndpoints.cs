@@ -58,7 +58,8 @@ public static class DogsEndpoints
                 return error;
             }
 
-            row["JaldezoId"] = row["JaldezoNumber"] = NextJaldezoNumber(store);
+            row["JaldezoId"] = NextJaldezoNumber(store);
+            row["JaldezoNumber"] = row["JaldezoId"].DeepClone();
             return ApiResults.Id(store.Add("Dogs", Denormalize(store, row)));
         });
 
@@ -156,7 +157,8 @@ public static class DogsEndpoints
                 ["Sex"] = model.Sex, ["BreedId"] = model.BreedId, ["DogStatus"] = (int)DogStatus.PendingPayment,
                 ["Class"] = ((decimal?)model.Height) < 16 ? "Lap" : "Open",
             };
-            dog["JaldezoId"] = dog["JaldezoNumber"] = NextJaldezoNumber(store);
+            dog["JaldezoId"] = NextJaldezoNumber(store);
+            dog["JaldezoNumber"] = dog["JaldezoId"].DeepClone();
             var dogId = store.Add("Dogs", Denormalize(store, dog));
             store.Add("DogOwners", new JsonObject
             {

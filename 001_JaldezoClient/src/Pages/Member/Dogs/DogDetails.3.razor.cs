@@ -7,7 +7,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using Jaldezo.Client.Layouts;
 using Jaldezo.Client.Pages.Dogs;
-using Jaldezo.Client.Pages.Dogs.DogDetail;
+using static Jaldezo.Client.Pages.Dogs.DogDetail;
 using Jaldezo.Client.Services.Api.Breeds;
 using Jaldezo.Client.Services.Api.DogHeights;
 using Jaldezo.Client.Services.Api.DogImages;
@@ -18,10 +18,7 @@ using Jaldezo.Client.Services.Api.DogTitles;
 using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.Payments;
 using Jaldezo.Client.Services.Api.SplashJumps;
-using Jaldezo.Client.Services.Jquery;
-using Jaldezo.Client.Shared;
 using Jaldezo.Shared.Constants.Enums;
-using Jaldezo.Shared.Domain.EventResults;
 using Jaldezo.Shared.Models.DogHeights;
 using Jaldezo.Shared.Models.DogInvites;
 using Jaldezo.Shared.Models.DogRegistrations;
@@ -35,9 +32,11 @@ using Telerik.Blazor.Components;
 
 namespace Jaldezo.Client.Pages.Member.Dogs;
 
+#if REPEATS_DOGDETAILS // the attribute set of DogDetails.razor.cs (a route declared twice makes the router throw): not built
 [Authorize]
 [Route("/member/dogs/{DogId}")]
 [Layout(typeof(MainLayout))]
+#endif
 public partial class DogDetails : ComponentBase {
 	[Inject]
 	private IJSRuntime JS { get; set; }
@@ -176,7 +175,7 @@ public partial class DogDetails : ComponentBase {
 			}));
 			// The lambda materialises eventJumps with ToList on every grid data request, so the
 			// grid receives a list even when the group is only an enumerable.
-			builder.AddAttribute(40, "BodyTemplate", RenderEventJumpsBody(eventJumps, tableClass, request => GetGridData(eventJumps.ToList())));
+			builder.AddAttribute(40, "BodyTemplate", (RenderFragment)(body => RenderSplashJumpGrid(body, tableClass, request => GetGridData(eventJumps.ToList()), grouping.SplashType)));
 			builder.CloseComponent();
 		}
 	}

@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.JSInterop;
 using Jaldezo.Client.Layouts;
 using Jaldezo.Client.Pages.Dogs;
-using Jaldezo.Client.Pages.Dogs.DogDetail;
+using static Jaldezo.Client.Pages.Dogs.DogDetail;
 using Jaldezo.Client.Services;
 using Jaldezo.Client.Services.Api;
 using Jaldezo.Client.Services.Api.Breeds;
@@ -194,7 +194,7 @@ namespace Jaldezo.Client.Pages.Member.Dogs
             }
 
             _isLoading = true;
-            ApiResponse<DogEditModel> response = await DogService.Update(_dogEditModel);
+            ApiResponse<string> response = await DogService.Update(_dogEditModel);
 
             // Only 200 OK counts as success here; any other status, other 2xx codes included,
             // shows the error message.
@@ -238,7 +238,7 @@ namespace Jaldezo.Client.Pages.Member.Dogs
             // Re-render now so the toggle shows before the final save call returns.
             StateHasChanged();
 
-            ApiResponse<DogImageEditModel> response = await DogImagesService.UpdateAsync(model);
+            ApiResponse<string> response = await DogImagesService.UpdateAsync(model);
 
             if (response.HttpResponseMessage.IsSuccessStatusCode)
             {
@@ -264,7 +264,7 @@ namespace Jaldezo.Client.Pages.Member.Dogs
                 return;
             }
 
-            ApiResponse? response = await DogImagesService.DeleteAsync(imageId);
+            ApiResponse<string>? response = await DogImagesService.DeleteAsync(imageId);
             if (response.HttpResponseMessage.IsSuccessStatusCode)
             {
                 MessengerService.AddInformation("Image Deleted Successfully");
@@ -311,7 +311,7 @@ namespace Jaldezo.Client.Pages.Member.Dogs
         /// </summary>
         public async void UploadOnSuccess(UploadSuccessEventArgs e)
         {
-            if (e.Operation == UploadOperationType.Upload)
+            if (e.Operation == Telerik.Blazor.UploadOperationType.Upload)
             {
                 var jsonDeserialized = JsonSerializer.Deserialize<UploadedFile>(e.Request.ResponseText, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
                 if (jsonDeserialized is not null)
@@ -328,7 +328,7 @@ namespace Jaldezo.Client.Pages.Member.Dogs
                         Url = jsonDeserialized.Url
                     };
 
-                    ApiResponse<DogImageEditModel>? addResponse = await DogImagesService.AddAsync(dogImage);
+                    ApiResponse<string>? addResponse = await DogImagesService.AddAsync(dogImage);
 
                     if (addResponse.HttpResponseMessage.IsSuccessStatusCode)
                     {
@@ -453,7 +453,7 @@ namespace Jaldezo.Client.Pages.Member.Dogs
                 DogId = _dogEditModel.Id
             };
 
-            ApiResponse<GridDataModel<DogRegistrationGridModel>> data = await DogRegistrationService.GetGrid(gridFilter);
+            TelerikDataEnvelope<DogRegistrationGridModel> data = await DogRegistrationService.GetGrid(gridFilter);
             data.ToTelerikDataClientResult(args);
             _isLoading = false;
         }
@@ -486,7 +486,7 @@ namespace Jaldezo.Client.Pages.Member.Dogs
             _eventRegistrationGridFilterModel.DataSourceRequest = args.Request;
             _eventRegistrationGridFilterModel.DogId = _dogEditModel.Id;
 
-            ApiResponse<GridDataModel<DogEventRegistrationViewModel>> result = await EventRegistrationService.GetDogEventRegistrations(_eventRegistrationGridFilterModel);
+            TelerikDataEnvelope<DogEventRegistrationViewModel> result = await EventRegistrationService.GetDogEventRegistrations(_eventRegistrationGridFilterModel);
             result.ToTelerikDataClientResult(args);
             _isLoading = false;
         }

@@ -20,24 +20,19 @@ using Microsoft.AspNetCore.WebUtilities;
 
 using Jaldezo.Client.Components.Dogs;
 using Jaldezo.Client.Components.Generic.Environment;
-using Jaldezo.Client.Components.Selenium;
 using Jaldezo.Client.Icons;
 using Jaldezo.Client.Layouts;
-using Jaldezo.Client.Models.Generic;
 using Jaldezo.Client.Pages.Dogs;
 using Jaldezo.Client.Services;
-using Jaldezo.Client.States;
 using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Extensions;
 using Jaldezo.Shared.Models.Breeds;
-using Jaldezo.Shared.Models.ClassLimits;
 using Jaldezo.Shared.Models.DogImages;
 using Jaldezo.Shared.Models.DogInvites;
 using Jaldezo.Shared.Models.DogRegistrations;
 using Jaldezo.Shared.Models.DogTitles;
 using Jaldezo.Shared.Models.EventRegistration;
 using Jaldezo.Shared.Models.Generic;
-using Jaldezo.Shared.Models.MemberDogs;
 using Jaldezo.Shared.Models.Qualifiers;
 
 using Plk.Blazor.DragDrop;
@@ -318,7 +313,7 @@ public partial class DogDetails : ComponentBase
         builder.AddComponentParameter(544, "Id", "jumphistory");
         builder.AddComponentParameter(545, "Enabled", tabsEnabled);
         builder.AddAttribute(546, "TitleTemplate", TabTitle(BootstrapIcon.ClockHistory, "Jump History"));
-        builder.AddAttribute(552, "Content", new RenderFragment(RenderJumpHistoryTab));
+        builder.AddAttribute(552, "Content", new RenderFragment(RenderJumpHistory));
         builder.CloseComponent();
         builder.AddMarkupContent(688, "\n");
 

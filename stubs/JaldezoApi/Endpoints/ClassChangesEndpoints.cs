@@ -64,7 +64,7 @@ public static class ClassChangesEndpoints
         }
         if (approve)
         {
-            var newClass = (row["NewHeight"]?.GetValue<decimal>() ?? 0).ToClassString();
+            var newClass = decimal.Parse(Text(row["NewHeight"]) ?? "0", System.Globalization.CultureInfo.InvariantCulture).ToClassString();
             store.Update("Dogs", new JsonObject { ["Id"] = Text(row["DogId"]), ["Class"] = newClass });
             row["CurrentClass"] = newClass;
         }

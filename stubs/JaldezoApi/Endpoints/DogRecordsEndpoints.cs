@@ -75,7 +75,9 @@ public static class DogRecordsEndpoints
                     && string.Equals(Text(u["Email"]), Text(row["Email"]), StringComparison.OrdinalIgnoreCase));
                 row["UserId"] = DataStore.IdOf(user);
                 var name = $"{Text(row["FirstName"])} {Text(row["LastName"])}".Trim();
-                row["Name"] = row["OwnerName"] = name.Length > 0 ? name : Text(row["OwnerName"]);
+                var ownerName = name.Length > 0 ? name : Text(row["OwnerName"]);
+                row["Name"] = ownerName;
+                row["OwnerName"] = ownerName;
                 if (row["SendInvite"]?.GetValue<bool>() == true)
                 {
                     RecordEmail(store, Text(row["Email"]), $"You have been added to {Text(store.Get("Dogs", Text(row["DogId"]))?["CallName"])}");
@@ -140,7 +142,8 @@ public static class DogRecordsEndpoints
     {
         var ev = store.Get("Events", Text(row["EventId"]));
         row["EventName"] = Text(ev?["Name"]);
-        var season = store.Get("Seasons", Text(row["SeasonId"]) ?? Text(ev?["SeasonId"]));
+        row["SeasonId"] ??= ev?["SeasonId"]?.DeepClone();
+        var season = store.Get("Seasons", Text(row["SeasonId"]));
         row["Season"] = season?["SeasonYear"]?.DeepClone();
         var division = store.Get("Divisions", Text(row["DivisionId"]));
         row["DivisionName"] = Text(division?["Name"]);

@@ -154,7 +154,7 @@ public static class DogTitlesEndpoints
     /// <summary>The best of a jump's scores.</summary>
     private static decimal Best(JsonObject jump) =>
         new[] { "Splash1Score", "Splash2Score", "Splash3Score", "Splash4Score" }
-            .Select(f => jump[f]?.GetValue<decimal>() ?? 0).Max();
+            .Select(f => decimal.TryParse(Text(jump[f]), System.Globalization.CultureInfo.InvariantCulture, out var score) ? score : 0).Max();
 
     /// <summary>
     /// Every active title with a leg requirement, for the dog's class: a leg is a jump of the title's splash type

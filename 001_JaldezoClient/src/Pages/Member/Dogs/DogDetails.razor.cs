@@ -136,9 +136,9 @@ namespace Jaldezo.Client.Pages.Member.Dogs
 
         private async Task LoadPendingPayment()
         {
-            // Only a dog still in Created status can have a registration payment pending, so the
-            // API is not called for any other status.
-            if (_dogEditModel is null || _dogEditModel.DogStatus != DogStatus.Created)
+            // Only a dog still in PendingPayment status can have a registration payment pending
+            // (the status the Pay Now prompt checks), so the API is not called for any other status.
+            if (_dogEditModel is null || _dogEditModel.DogStatus != DogStatus.PendingPayment)
             {
                 return;
             }

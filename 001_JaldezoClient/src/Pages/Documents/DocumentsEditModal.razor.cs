@@ -154,9 +154,9 @@ public class DocumentsEditModal : ComponentBase
     /// </summary>
     public async void UploadOnSuccess(UploadSuccessEventArgs e)
     {
-        // Only a Save operation carries a new file; a Remove success must leave the stored file id
+        // Only an Upload operation carries a new file; a Remove success must leave the stored file id
         // and url untouched.
-        if (e.Operation == UploadOperationType.Save)
+        if (e.Operation == UploadOperationType.Upload)
         {
             // The upload endpoint's response body is read as an UploadedFile; case-insensitive
             // matching lets camelCase JSON such as "id" and "url" bind to the Id and Url

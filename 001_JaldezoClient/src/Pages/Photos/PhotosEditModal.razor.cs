@@ -144,7 +144,7 @@ namespace Jaldezo.Client.Pages.Photos
 
         public async void UploadOnSuccess(UploadSuccessEventArgs e)
         {
-            if (e.Operation == UploadOperationType.Save)
+            if (e.Operation == UploadOperationType.Upload)
             {
                 // Names are matched case-insensitively so that camelCase server JSON fills the
                 // entity.

@@ -1,4 +1,5 @@
 // Stand-in for the Jaldezo backend, which is not in this code base: api/Profile.
+using Jaldezo.Shared.Extensions;
 using Jaldezo.Shared.Models.Users;
 using JaldezoApi.Api;
 using JaldezoApi.Auth;
@@ -17,5 +18,22 @@ public static class ProfileEndpoints
         profile.MapGet("GetProfile", (HttpContext http, DataStore store) =>
                 ApiResults.Json(DataStore.As<UserEditModel>(store.CurrentUser(http.User))))
             .AllowAnonymous();
+
+        // The signed-in user's own record: account type, permissions, tenant and status flags stay as they are.
+        profile.MapPost("Update", async (HttpContext http, DataStore store) =>
+        {
+            var (row, error) = await Resources.ReadEditModel<UserEditModel>(http.Request);
+            if (error != null)
+            {
+                return error;
+            }
+            var id = http.User.GetId();
+            foreach (var kept in new[] { "AccountType", "Permissions", "TenantId", "IsActive", "Suspended", "Banned", "BanReason", "NoPreReg", "UserNotes" })
+            {
+                row.Remove(kept);
+            }
+            row["Id"] = id;
+            return store.Update("Users", row) ? ApiResults.Id(id) : ApiResults.NotFound();
+        });
     }
 }

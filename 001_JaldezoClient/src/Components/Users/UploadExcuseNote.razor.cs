@@ -16,7 +16,6 @@ using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Entities;
 using Jaldezo.Shared.Models.EventRegistration;
 using Jaldezo.Shared.Models.Generic;
-using Jaldezo.Shared.Models.User;
 using Jaldezo.Shared.Models.Users;
 using Jaldezo.Shared.Models.VetNotes;
 using Havit.Blazor.Components.Web;

@@ -14,11 +14,11 @@ public enum NoteType
    [Display(Name = "Other")]
    Other = 2,
    [Display(Name = "Doctor")]
-   Doctor = 3,
+   Doctor = DoctorNote,
    [Display(Name = "Dog")]
    Dog = 4,
    [Display(Name = "Handler")]
    Handler = 5,
    [Display(Name = "Vet")]
-   Vet = 6
+   Vet = VetNote
 }

@@ -16,7 +16,6 @@ using Jaldezo.Shared.Models.Users;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Havit.Blazor.Components.Web;
 using Jaldezo.Shared.Models.Tenants;
-using Jaldezo.Client.Components.Administration.Users;
 using Jaldezo.Client.Components.Generic.Environment;
 using Jaldezo.Client.Layouts;
 using Jaldezo.Client.Helpers;

@@ -28,12 +28,18 @@ public static class ProfileEndpoints
                 return error;
             }
             var id = http.User.GetId();
-            foreach (var kept in new[] { "AccountType", "Permissions", "TenantId", "IsActive", "Suspended", "Banned", "BanReason", "NoPreReg", "UserNotes" })
-            {
-                row.Remove(kept);
-            }
+            KeepAccountFields(row);
             row["Id"] = id;
             return store.Update("Users", row) ? ApiResults.Id(id) : ApiResults.NotFound();
         });
+    }
+
+    /// <summary>Drops from a posted user row the fields only an administrator changes, so the stored ones stay.</summary>
+    public static void KeepAccountFields(System.Text.Json.Nodes.JsonObject row)
+    {
+        foreach (var kept in new[] { "AccountType", "Permissions", "TenantId", "IsActive", "Suspended", "Banned", "BanReason", "NoPreReg", "UserNotes" })
+        {
+            row.Remove(kept);
+        }
     }
 }

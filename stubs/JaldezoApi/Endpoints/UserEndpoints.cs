@@ -1,20 +1,23 @@
 // Stand-in for the Jaldezo backend, which is not in this code base: api/User.
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using Jaldezo.Shared.Constants.Authentication;
 using Jaldezo.Shared.Constants.Enums;
+using Jaldezo.Shared.Extensions;
 using Jaldezo.Shared.Models.Generic;
 using Jaldezo.Shared.Models.Permissions;
 using Jaldezo.Shared.Models.Users;
 using JaldezoApi.Api;
 using JaldezoApi.Auth;
 using JaldezoApi.Store;
+using Microsoft.AspNetCore.Authorization;
 
 namespace JaldezoApi.Endpoints;
 
 /// <summary>
 /// api/User: user accounts over the "Users" collection (a row holds the UserEditModel fields; AccountType
 /// may list several types separated by commas; Permissions is the list of permission claim values).
-/// Reading a user is open to signed-in users; listing and changing users needs Tenant Admin.
+/// Reading a user is open to signed-in users; listing and changing other users needs Tenant Admin.
 /// </summary>
 public static class UserEndpoints
 {
@@ -38,7 +41,7 @@ public static class UserEndpoints
                 .Where(row => string.IsNullOrEmpty(tenantId) || Resources.Text(row["TenantId"]) == tenantId)
                 .Select(row => GridRow(store, row));
             return Resources.Grid(rows, filter);
-        }).RequireAuthorization("Tenant Admin");
+        }).RequireAuthorization(Policies.TenantAdmin);
 
         user.MapGet("GetById", (DataStore store, string id = null) =>
             ApiResults.Json(DataStore.As<UserEditModel>(store.Get("Users", id))));
@@ -52,17 +55,27 @@ public static class UserEndpoints
             }
             row["DateCreatedUtc"] = DateTime.UtcNow;
             return ApiResults.Id(store.Add("Users", row));
-        }).RequireAuthorization("Tenant Admin");
+        }).RequireAuthorization(Policies.TenantAdmin);
 
-        user.MapPost("Update", async (HttpRequest request, DataStore store) =>
+        // A Tenant Admin updates anyone; a user their own record (the profile page saves a cropped
+        // picture this way), without its account fields.
+        user.MapPost("Update", async (HttpContext http, DataStore store, IAuthorizationService authorization) =>
         {
-            var (row, error) = await ReadUser(request, store);
+            var (row, error) = await ReadUser(http.Request, store);
             if (error != null)
             {
                 return error;
             }
+            if (!(await authorization.AuthorizeAsync(http.User, Policies.TenantAdmin)).Succeeded)
+            {
+                if (DataStore.IdOf(row) != http.User.GetId())
+                {
+                    return Results.Forbid();
+                }
+                ProfileEndpoints.KeepAccountFields(row);
+            }
             return store.Update("Users", row) ? ApiResults.Id(DataStore.IdOf(row)) : ApiResults.NotFound();
-        }).RequireAuthorization("Tenant Admin");
+        });
 
         // The client posts the whole model.
         user.MapPost("Delete", async (HttpRequest request, DataStore store) =>
@@ -73,7 +86,7 @@ public static class UserEndpoints
                 return error;
             }
             return store.Delete("Users", model.Id) ? ApiResults.Id(model.Id) : ApiResults.NotFound();
-        }).RequireAuthorization("Tenant Admin");
+        }).RequireAuthorization(Policies.TenantAdmin);
 
         user.MapGet("GetUserPermissions", (DataStore store, string id = null) =>
         {
@@ -94,7 +107,7 @@ public static class UserEndpoints
             }
             var row = new JsonObject { ["Id"] = userId, ["Permissions"] = new JsonArray(permissions.Distinct().Select(p => (JsonNode)p).ToArray()) };
             return store.Update("Users", row) ? ApiResults.Id(userId) : ApiResults.NotFound();
-        }).RequireAuthorization("Tenant Admin");
+        }).RequireAuthorization(Policies.TenantAdmin);
 
         // Active secretaries by name; the current secretary is kept even when no longer one.
         user.MapGet("GetSecretariesDropdown", (DataStore store, string currentSecretaryId = null) =>

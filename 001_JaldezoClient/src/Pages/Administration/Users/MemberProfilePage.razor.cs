@@ -480,7 +480,7 @@ public class MemberProfilePage : ComponentBase
             var response = await UserService.Delete(UserEditModel);
             if (response.HttpResponseMessage.IsSuccessStatusCode)
             {
-                await _addEditUserOffCanvas.HideAsync();
+                await HandleCloseClick();
             }
             else
             {

@@ -8,7 +8,8 @@ namespace JaldezoApi.Endpoints;
 
 /// <summary>
 /// api/Seasons: GetGrid, GetById, Add, Update, Delete, GetDropdown (Name = the season year, which the
-/// client parses as a number; Value = id), GetCurrentSeason (anonymous: the sidebar asks on every page).
+/// client parses as a number; Value = id), GetCurrentSeason (anonymous: the sidebar asks on every page),
+/// SetNewCurrentSeason.
 /// </summary>
 public static class SeasonsEndpoints
 {
@@ -20,5 +21,22 @@ public static class SeasonsEndpoints
         seasons.MapGet("GetCurrentSeason", (DataStore store) =>
                 ApiResults.Json(store.All<SeasonEditModel>("Seasons").FirstOrDefault(s => s.CurrentSeason)))
             .AllowAnonymous();
+
+        // A GET that changes state: marks that season current and every other not; answers the new current season.
+        seasons.MapGet("SetNewCurrentSeason", (DataStore store, string seasonId = null) =>
+        {
+            var current = store.Get<SeasonEditModel>("Seasons", seasonId);
+            if (current == null)
+            {
+                return ApiResults.NotFound("Season not found.");
+            }
+
+            foreach (var season in store.All<SeasonEditModel>("Seasons"))
+            {
+                season.CurrentSeason = season.Id == seasonId;
+                store.Update("Seasons", season);
+            }
+            return ApiResults.Json(store.Get<SeasonEditModel>("Seasons", seasonId));
+        });
     }
 }

@@ -82,7 +82,7 @@ namespace Jaldezo.Client.Components.Judges
             // Search text is the debounce key, 300 ms. When the helper says to ignore this call,
             // the method returns without setting any data. The grid then keeps its previous rows,
             // and _initialLoad is not cleared.
-            var ignoreCall = await DebounceHelper.DebounceAsync(SearchText, debounceMs: 300);
+            var ignoreCall = await DebounceHelper.DebounceAsync(SearchText, debounceDelay: 300);
             if (ignoreCall)
                 return;
 

@@ -11,8 +11,6 @@ using Jaldezo.Client.Services.Api.Seasons;
 using Jaldezo.Shared.Models.DogHeights;
 using Jaldezo.Shared.Models.Events;
 using Jaldezo.Shared.Models.Generic;
-using Jaldezo.Shared.Models.Jobs;
-using Jaldezo.Client.Services.ApiCaches;
 using Jaldezo.Shared.Models.Seasons;
 using Telerik.Blazor.Components;
 

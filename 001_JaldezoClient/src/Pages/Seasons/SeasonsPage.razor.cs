@@ -12,7 +12,6 @@ using Jaldezo.Client.Components.Generic.Environment;
 using Jaldezo.Client.Helpers;
 using Jaldezo.Client.Layouts;
 using Jaldezo.Client.Services.Api.Seasons;
-using Jaldezo.Shared.Enums;
 using Jaldezo.Shared.Extensions;
 using Jaldezo.Shared.Models.Seasons;
 
@@ -53,7 +52,7 @@ public class SeasonsPage : ComponentBase
     private async Task ReadItems(GridReadEventArgs args)
     {
         // Wait for debounce
-        if (await DebounceHelper.DebounceAsync(SearchText, waitInterval: 300))
+        if (await DebounceHelper.DebounceAsync(SearchText, debounceDelay: 300))
             return;
         
         // A fresh model is built from the bound properties plus the grid's own request, so paging,

@@ -7,6 +7,6 @@ public enum Country
 {
    US,
    CA,
-   Canada,
-   UnitedStates
+   Canada = CA,
+   UnitedStates = US
 }

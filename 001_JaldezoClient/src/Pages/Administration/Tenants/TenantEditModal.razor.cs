@@ -7,7 +7,6 @@ using Havit.Blazor.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Jaldezo.Client.Services.Api.Tenants;
 using Jaldezo.Client.Services.Api.Users;
-using Jaldezo.Client.Services.Http;
 using Jaldezo.Shared.Models.Tenants;
 
 namespace Jaldezo.Client.Pages.Administration.Tenants;

@@ -1,5 +1,7 @@
 // Stand-in for the Jaldezo backend, which is not in this code base: api/Judges.
 using Jaldezo.Shared.Models.Judges;
+using JaldezoApi.Api;
+using JaldezoApi.Store;
 using static JaldezoApi.Api.Resources;
 
 namespace JaldezoApi.Endpoints;
@@ -14,7 +16,11 @@ public static class JudgesEndpoints
     public static void Map(IEndpointRouteBuilder api)
     {
         // The edit model's JudgeTypeIds are the grid model's Types.
-        Resource<JudgeGridModel, JudgeEditModel>(api, "Judges",
+        var judges = Resource<JudgeGridModel, JudgeEditModel>(api, "Judges",
             beforeSave: (_, row) => row["Types"] = row["JudgeTypeIds"]?.DeepClone());
+
+        // The active judges, by name (e-mail recipients).
+        judges.MapGet("GetJudges", (DataStore store) =>
+            ApiResults.Json(store.All<JudgeGridModel>("Judges").Where(j => j.IsActive).OrderBy(j => j.Name).ToList()));
     }
 }

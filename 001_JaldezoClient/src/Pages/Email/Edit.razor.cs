@@ -8,7 +8,6 @@ using Jaldezo.Client.Services.Api.EmailTemplates;
 using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.Facilities;
 using Jaldezo.Client.Services.Api.Judges;
-using Jaldezo.Client.Services.State;
 using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Entities;
 using Jaldezo.Shared.Helpers;

@@ -152,9 +152,8 @@ namespace Jaldezo.Client.Components.Payments
                     }
                     else
                     {
-                        // For PayPal, a non-OK response reports Data.Status as the error text. For
-                        // the other processor, Data itself is a string and is shown directly.
-                        _refundError = refundResponse.Data.Status;
+                        // A non-OK response carries no Data: the server's reason is in AdditionalErrors.
+                        _refundError = string.Join(" ", refundResponse.AdditionalErrors);
                     }
                 }
                 else if (_payment.PaymentSourceType == PaymentSourceType.SquareCC || _payment.PaymentSourceType == PaymentSourceType.SquareBankAccount)
@@ -177,14 +176,13 @@ namespace Jaldezo.Client.Components.Payments
                     }
                     else
                     {
-                        _refundError = response.Data;
+                        _refundError = string.Join(" ", response.AdditionalErrors);
                     }
                 }
             }
             catch (Exception)
             {
-                // Any exception, including a failed request or a null Data on an error response,
-                // is turned into one generic message. The admin can then retry from the same form.
+                // Any exception, such as a failed request, is turned into one generic message. The admin can then retry from the same form.
                 _refundError = "An error occurred while processing the refund. Please try again later.";
             }
             finally

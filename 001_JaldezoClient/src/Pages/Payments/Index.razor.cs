@@ -599,9 +599,8 @@ public class Index : ComponentBase
         {
             if (context is PaymentViewModel payment)
             {
-                // Every PaymentStatus value needs an entry here. The indexer below throws
-                // KeyNotFoundException for a status that is missing, and that breaks rendering of
-                // the grid. The dictionary is rebuilt for each cell.
+                // A status without an entry here is shown in the secondary color. The dictionary
+                // is rebuilt for each cell.
                 var statusColors = new Dictionary<PaymentStatus, ThemeColor>
                 {
                     { PaymentStatus.Completed, ThemeColor.Success },
@@ -620,7 +619,7 @@ public class Index : ComponentBase
                 cell.OpenComponent<HxBadge>(201);
                 cell.AddComponentParameter(202, "CssClass", "w-100");
                 cell.AddComponentParameter(203, "Type", BadgeType.RoundedPill);
-                cell.AddComponentParameter(204, "Color", statusColors[payment.PaymentStatus]);
+                cell.AddComponentParameter(204, "Color", statusColors.GetValueOrDefault(payment.PaymentStatus, ThemeColor.Secondary));
                 cell.AddComponentParameter(205, "ChildContent", (RenderFragment)(badge =>
                 {
                     badge.AddContent(206, payment.PaymentStatus.GetDisplayAttribute());

@@ -21,23 +21,23 @@ public enum PaymentSourceType
    [Display(Name = "Paypal")]
    PAYPAL,
    [Display(Name = "ACH")]
-   Ach,
+   Ach = BANK_ACCOUNT,
    [Display(Name = "Bank Transfer")]
-   BankTransfer,
+   BankTransfer = MANUAL_BANK_TRANSFER,
    [Display(Name = "Check")]
-   Check,
+   Check = CHECK,
    [Display(Name = "Credit Card")]
-   CreditCard,
+   CreditCard = CARD,
    [Display(Name = "Manual Bank Transfer")]
-   ManualBankTransfer,
+   ManualBankTransfer = MANUAL_BANK_TRANSFER,
    [Display(Name = "Manual Transfer")]
-   ManualTransfer,
+   ManualTransfer = MANUAL_BANK_TRANSFER,
    [Display(Name = "PayPal")]
-   PayPal,
+   PayPal = PAYPAL,
    [Display(Name = "PayPal")]
-   Paypal,
+   Paypal = PAYPAL,
    [Display(Name = "Square Bank Account")]
-   SquareBankAccount,
+   SquareBankAccount = BANK_ACCOUNT,
    [Display(Name = "Square Credit Card")]
-   SquareCC,
+   SquareCC = CARD,
 }

@@ -15,7 +15,7 @@ namespace Jaldezo.Shared.Constants.Enums
         /// Items follow the enum's declared order; a new enum member shows up here with no change
         /// to this code.
         /// </summary>
-        public static List<DropdownItem<PaymentSourceType>> PaymentSourceTypesList => Enum.GetValues(typeof(PaymentSourceType)).Cast<PaymentSourceType>().Select(m => new DropdownItem<PaymentSourceType>
+        public static List<DropdownItem<PaymentSourceType>> PaymentSourceTypesList => Enum.GetValues(typeof(PaymentSourceType)).Cast<PaymentSourceType>().Distinct().Select(m => new DropdownItem<PaymentSourceType>
         {
             Name = m.GetDisplayAttribute(),
             Value = m

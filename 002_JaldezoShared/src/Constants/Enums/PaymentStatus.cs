@@ -36,13 +36,13 @@ public enum PaymentStatus
    [Display(Name = "Error")]
    Error,
    [Display(Name = "Paid")]
-   Paid,
+   Paid = Completed,
    [Display(Name = "Partially Refunded")]
-   PartiallyRefunded,
+   PartiallyRefunded = 15,
    [Display(Name = "Pending Refund")]
    PendingRefund,
    [Display(Name = "Refunded")]
    Refunded,
    [Display(Name = "Unpaid")]
-   Unpaid
+   Unpaid = 18
 }

@@ -15,7 +15,7 @@ namespace Jaldezo.Shared.Constants.Enums
         /// Built fresh on each access, in enum declaration order, with each label taken from the
         /// display attribute.
         /// </summary>
-        public static List<DropdownItem<PaymentStatus>> EventStatusesList => Enum.GetValues(typeof(PaymentStatus)).Cast<PaymentStatus>().Select(m => new DropdownItem<PaymentStatus>
+        public static List<DropdownItem<PaymentStatus>> EventStatusesList => Enum.GetValues(typeof(PaymentStatus)).Cast<PaymentStatus>().Distinct().Select(m => new DropdownItem<PaymentStatus>
         {
             Name = m.GetDisplayAttribute(),
             Value = m

@@ -16,11 +16,11 @@ public enum PaymentType
    [Display(Name = "Other")]
    Other = 3,
    [Display(Name = "Event")]
-   Event = 4,
+   Event = EventCloseout,
    [Display(Name = "Event Entry")]
-   EventEntry = 5,
+   EventEntry = EventRegistration,
    [Display(Name = "Event Fee")]
-   EventFee = 6,
+   EventFee = EventCloseout,
    [Display(Name = "Registration")]
-   Registration = 7
+   Registration = EventRegistration
 }

@@ -14,7 +14,7 @@ namespace Jaldezo.Shared.Constants.Enums
         /// <summary>
         /// Lists every member in declaration order and builds a new list on each call.
         /// </summary>
-        public static List<DropdownItem<PaymentType>> EventStatusesList => Enum.GetValues(typeof(PaymentType)).Cast<PaymentType>().Select(m => new DropdownItem<PaymentType>
+        public static List<DropdownItem<PaymentType>> EventStatusesList => Enum.GetValues(typeof(PaymentType)).Cast<PaymentType>().Distinct().Select(m => new DropdownItem<PaymentType>
         {
             Name = m.GetDisplayAttribute(),
             Value = m

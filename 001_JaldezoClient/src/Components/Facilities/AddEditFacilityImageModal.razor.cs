@@ -7,7 +7,6 @@ using Jaldezo.Client.Services.Api.FacilityImages;
 using Jaldezo.Client.Helpers;
 using Jaldezo.Client.Services.Api;
 using Jaldezo.Shared.Models.FacilityImages;
-using Jaldezo.Shared.Models.FacilityImages.Api;
 using Microsoft.AspNetCore.Authorization;
 using Cropper.Blazor.Models;
 using Cropper.Blazor.Extensions;

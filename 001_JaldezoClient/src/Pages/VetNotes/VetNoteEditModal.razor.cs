@@ -9,7 +9,6 @@ using Jaldezo.Client.Services.Api;
 using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.VetNotes;
 using Jaldezo.Client.Services.Api.Upload;
-using Jaldezo.Shared.Constants.RegularExpressions;
 using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Models.Generic;
 using Jaldezo.Shared.Models.VetNotes;

@@ -10,13 +10,65 @@ namespace JaldezoApi.Endpoints;
 
 /// <summary>
 /// api/Facilities (store collection "Facilities": the fields of FacilityEditModel/GridModel, with
-/// SecretaryId = the id of the secretary's user).
+/// SecretaryId = the id of the secretary's user): GetGrid, GetById, Add, Update, Delete, GetDropdown,
+/// GetMyFacilities. Written out rather than with Resource() because the grid's EventCount depends on
+/// the filter's Year.
 /// </summary>
 public static class FacilitiesEndpoints
 {
     public static void Map(IEndpointRouteBuilder api)
     {
         var facilities = api.MapGroup("Facilities");
+
+        // Every facility; EventCount = its events of the season year asked for (all years when none).
+        facilities.MapPost("GetGrid", async (HttpRequest request, DataStore store) =>
+        {
+            var (body, filter, error) = await ReadFilter(request);
+            if (error != null)
+            {
+                return error;
+            }
+
+            var year = Text(body["Year"]);
+            var events = store.All("Events").Where(e => string.IsNullOrEmpty(year) || EventYear(store, e) == year).ToList();
+            var users = store.All("Users");
+            return Grid(store.All("Facilities").Select(row =>
+            {
+                var facility = DataStore.As<FacilityGridModel>(row);
+                facility.EventCount = events.Count(e => Text(e["FacilityId"]) == facility.Id);
+                facility.SecretaryName = UserName(users.FirstOrDefault(u => DataStore.IdOf(u) == facility.SecretaryId))
+                    ?? facility.SecretaryName;
+                return facility;
+            }), filter);
+        });
+
+        // The facility with its images (collection "FacilityImages", by Order), or JSON null.
+        facilities.MapGet("GetById", (DataStore store, string id = null) =>
+        {
+            var facility = store.Get<FacilityEditModel>("Facilities", id);
+            if (facility != null)
+            {
+                facility.FacilityImages = FacilityImagesEndpoints.ImagesOf(store, facility.Id);
+            }
+            return ApiResults.Json(facility);
+        });
+
+        facilities.MapPost("Add", async (HttpRequest request, DataStore store) =>
+        {
+            var (row, error) = await ReadFacility(request, store);
+            return error ?? ApiResults.Id(store.Add("Facilities", row));
+        });
+
+        facilities.MapPost("Update", async (HttpRequest request, DataStore store) =>
+        {
+            var (row, error) = await ReadFacility(request, store);
+            return error ?? (store.Update("Facilities", row) ? ApiResults.Id(DataStore.IdOf(row)) : ApiResults.NotFound());
+        });
+
+        facilities.MapDelete("Delete", (DataStore store, string id = null) =>
+            store.Delete("Facilities", id) ? ApiResults.Id(id) : ApiResults.NotFound());
+
+        facilities.MapGet("GetDropdown", (DataStore store) => ApiResults.Json(Dropdown(store.All("Facilities"), "Name")));
 
         // The signed-in user's facilities (SecretaryId = user id) as FacilityPublicGridModel rows
         // (sidebar "My Items" for admins and secretaries).
@@ -31,6 +83,35 @@ public static class FacilitiesEndpoints
                 .ToList());
         });
     }
+
+    /// <summary>
+    /// A posted FacilityEditModel as a row: Name is required; the images live in their own collection
+    /// and SecretaryName follows SecretaryId.
+    /// </summary>
+    private static async Task<(JsonObject Row, IResult Error)> ReadFacility(HttpRequest request, DataStore store)
+    {
+        var (row, error) = await ReadEditModel<FacilityEditModel>(request);
+        if (error != null)
+        {
+            return (null, error);
+        }
+        if (string.IsNullOrWhiteSpace(Text(row["Name"])))
+        {
+            return (null, ApiResults.FieldErrors(new Dictionary<string, string[]> { ["Name"] = ["Name is required."] }));
+        }
+
+        row.Remove("FacilityImages");
+        row["SecretaryName"] = UserName(store.Get("Users", Text(row["SecretaryId"])));
+        return (row, null);
+    }
+
+    /// <summary>"FirstName LastName" of a user row, or null.</summary>
+    public static string UserName(JsonObject user) =>
+        user == null ? null : $"{Text(user["FirstName"])} {Text(user["LastName"])}".Trim();
+
+    /// <summary>An event's season year: its season's SeasonYear, else the year of its StartDate.</summary>
+    public static string EventYear(DataStore store, JsonObject row) =>
+        Text(store.Get("Seasons", Text(row["SeasonId"]))?["SeasonYear"]) ?? Text(row["StartDate"])?[..4];
 
     /// <summary>A facility row as a row of the public facility grid (Location = "City, State").</summary>
     public static FacilityPublicGridModel PublicGridModel(JsonObject row, List<JsonObject> events)

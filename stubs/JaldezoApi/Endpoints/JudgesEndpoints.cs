@@ -1,5 +1,8 @@
 // Stand-in for the Jaldezo backend, which is not in this code base: api/Judges.
+using System.Text.Json.Nodes;
 using Jaldezo.Shared.Models.Judges;
+using JaldezoApi.Api;
+using JaldezoApi.Store;
 using static JaldezoApi.Api.Resources;
 
 namespace JaldezoApi.Endpoints;
@@ -14,7 +17,40 @@ public static class JudgesEndpoints
     public static void Map(IEndpointRouteBuilder api)
     {
         // The edit model's JudgeTypeIds are the grid model's Types.
-        Resource<JudgeGridModel, JudgeEditModel>(api, "Judges",
+        var judges = Resource<JudgeGridModel, JudgeEditModel>(api, "Judges",
             beforeSave: (_, row) => row["Types"] = row["JudgeTypeIds"]?.DeepClone());
+
+        // The judges whose FacilityIds hold the facility (the ticked rows of the facility's Judges tab).
+        judges.MapGet("GetJudgesForFacility", (DataStore store, string facilityId = null) =>
+            ApiResults.Json(store.All("Judges").Where(row => FacilityIds(row).Contains(facilityId))
+                .Select(DataStore.As<JudgeGridModel>).ToList()));
+
+        // Full replacement: exactly the posted judges hold the facility afterwards.
+        judges.MapPost("UpdateJudgesForFacility", async (HttpRequest request, DataStore store) =>
+        {
+            var (model, error) = await ApiResults.ReadBody<AddJudgeToFacilityModel>(request);
+            if (error != null)
+            {
+                return error;
+            }
+            var chosen = model.JudgeIds ?? [];
+            foreach (var row in store.All("Judges"))
+            {
+                var ids = FacilityIds(row).Where(id => id != model.FacilityId).ToList();
+                if (chosen.Contains(DataStore.IdOf(row)))
+                {
+                    ids.Add(model.FacilityId);
+                }
+                store.Update("Judges", new JsonObject
+                {
+                    ["Id"] = DataStore.IdOf(row),
+                    ["FacilityIds"] = new JsonArray(ids.Select(id => (JsonNode)id).ToArray()),
+                });
+            }
+            return ApiResults.Id(model.FacilityId);
+        });
     }
+
+    private static List<string> FacilityIds(JsonObject row) =>
+        (row["FacilityIds"]?.AsArray() ?? new JsonArray()).Select(Text).ToList();
 }

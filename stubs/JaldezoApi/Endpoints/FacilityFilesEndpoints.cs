@@ -50,9 +50,8 @@ public static class FacilityFilesEndpoints
             {
                 return ApiResults.Error("Please upload a file.");
             }
-            return string.IsNullOrWhiteSpace(model.Name)
-                ? ApiResults.FieldErrors(new Dictionary<string, string[]> { ["Name"] = ["Name is required."] })
-                : await next(context);
+            // Plain messages: the panel closes on field errors and stays open, listing these, otherwise.
+            return string.IsNullOrWhiteSpace(model.Name) ? ApiResults.Error("Name is required.") : await next(context);
         });
 
         files.MapPost("EmailZip", async (HttpRequest request, DataStore store, FileStore fileStore) =>

@@ -4,13 +4,14 @@ using Jaldezo.Shared.Extensions;
 using Jaldezo.Shared.Models.VetNotes;
 using JaldezoApi.Api;
 using JaldezoApi.Store;
+using static JaldezoApi.Api.Resources;
 
 namespace JaldezoApi.Endpoints;
 
 /// <summary>
-/// api/VetNotes: excuse notes ("VetNotes" collection, the VetNoteEditModel fields) for an event
-/// registration ("EventRegistrations"). Grid rows name the event, member and dog of the registration;
-/// UserId keeps one member's notes, IsSecretary the notes addressed to the signed-in secretary.
+/// api/VetNotes (collection "VetNotes": VetNoteEditModel rows plus the UserId and DogId of the note's
+/// event registration and DateCreated): GetGrid, GetById, Add, Update, Delete. The grid's IsSecretary
+/// keeps the notes whose SecretaryId is the signed-in user; UserId keeps one member's notes.
 /// </summary>
 public static class VetNotesEndpoints
 {
@@ -18,77 +19,80 @@ public static class VetNotesEndpoints
     {
         var notes = api.MapGroup("VetNotes");
 
-        notes.MapPost("GetGrid", async (HttpContext http, DataStore store) =>
+        notes.MapPost("GetGrid", async (HttpRequest request, DataStore store) =>
         {
-            var (body, filter, error) = await Resources.ReadFilter(http.Request);
+            var (body, filter, error) = await ReadFilter(request);
             if (error != null)
             {
                 return error;
             }
-            var userId = Resources.Text(body["UserId"]);
-            var forSecretary = body["IsSecretary"]?.GetValue<bool>() == true;
+
+            var userId = request.HttpContext.User.GetId();
+            var onlyMine = body["IsSecretary"]?.GetValue<bool>() == true;
+            var ofUser = Text(body["UserId"]);
             var rows = store.All("VetNotes")
-                .Where(row => !forSecretary || Resources.Text(row["SecretaryId"]) == http.User.GetId())
-                .Select(row => GridRow(store, row))
-                .Where(row => string.IsNullOrEmpty(userId) || row.UserId == userId);
-            return Resources.Grid(rows, filter);
+                .Where(row => !onlyMine || Text(row["SecretaryId"]) == userId)
+                .Where(row => string.IsNullOrEmpty(ofUser) || Text(row["UserId"]) == ofUser);
+            return Grid(rows.Select(row => GridModel(store, row)), filter);
         });
 
         notes.MapGet("GetById", (DataStore store, string id = null) =>
-        {
-            var note = store.Get<VetNoteEditModel>("VetNotes", id);
-            if (note != null)
-            {
-                note.EventId ??= Resources.Text(store.Get("EventRegistrations", note.EventRegistrationId)?["EventId"]);
-            }
-            return ApiResults.Json(note);
-        });
+            ApiResults.Json(DataStore.As<VetNoteEditModel>(store.Get("VetNotes", id))));
 
         notes.MapPost("Add", async (HttpRequest request, DataStore store) =>
         {
-            var (row, error) = await Resources.ReadEditModel<VetNoteEditModel>(request);
+            var (row, error) = await ReadNote(request, store);
             if (error != null)
             {
                 return error;
             }
-            row["DateCreatedUtc"] = DateTime.UtcNow;
+            row["DateCreated"] = DateTime.UtcNow;
+            row["UserId"] ??= request.HttpContext.User.GetId();
             return ApiResults.Id(store.Add("VetNotes", row));
         });
 
         notes.MapPost("Update", async (HttpRequest request, DataStore store) =>
         {
-            var (row, error) = await Resources.ReadEditModel<VetNoteEditModel>(request);
-            if (error != null)
-            {
-                return error;
-            }
-            return store.Update("VetNotes", row) ? ApiResults.Id(DataStore.IdOf(row)) : ApiResults.NotFound();
+            var (row, error) = await ReadNote(request, store);
+            return error ?? (store.Update("VetNotes", row) ? ApiResults.Id(DataStore.IdOf(row)) : ApiResults.NotFound());
         });
 
         notes.MapDelete("Delete", (DataStore store, string id = null) =>
             store.Delete("VetNotes", id) ? ApiResults.Id(id) : ApiResults.NotFound());
     }
 
-    private static VetNoteGridModel GridRow(DataStore store, JsonObject row)
+    /// <summary>
+    /// A posted note as a row (validated): the image's Url comes from its upload; the event, member
+    /// and dog follow the chosen event registration.
+    /// </summary>
+    private static async Task<(JsonObject Row, IResult Error)> ReadNote(HttpRequest request, DataStore store)
     {
-        var note = DataStore.As<VetNoteEditModel>(row);
-        var registration = store.Get("EventRegistrations", note.EventRegistrationId);
-        var user = store.Get("Users", Resources.Text(registration?["UserId"]));
-        var dog = store.Get("Dogs", Resources.Text(registration?["DogId"]));
-        return new VetNoteGridModel
+        var (row, error) = await ReadEditModel<VetNoteEditModel>(request);
+        if (error != null)
         {
-            Id = note.Id,
-            IsActive = note.IsActive,
-            VetName = note.DoctorName,
-            VetClinic = note.ClinicName,
-            EventName = Resources.Text(store.Get("Events", Resources.Text(registration?["EventId"]))?["Name"]),
-            DateCreated = row["DateCreatedUtc"]?.GetValue<DateTime>(),
-            UserName = user == null ? null : UserEndpoints.FullName(user),
-            UserId = DataStore.IdOf(user),
-            DogName = Resources.Text(dog?["CallName"]),
-            DogId = DataStore.IdOf(dog),
-            Status = note.Status,
-            Type = note.Type,
-        };
+            return (null, error);
+        }
+
+        FacilityImagesEndpoints.FillFromUpload(store, row, "ImageId", "ImageUrl", "OriginalFileName");
+        var registration = store.Get("EventRegistrations", Text(row["EventRegistrationId"]));
+        if (registration != null)
+        {
+            row["EventId"] = Text(registration["EventId"]);
+            row["UserId"] = Text(registration["UserId"]);
+            row["DogId"] = Text(registration["DogId"]);
+        }
+        return (row, null);
+    }
+
+    /// <summary>A note row as a grid row: vet, clinic, and the names of its event, member and dog.</summary>
+    private static VetNoteGridModel GridModel(DataStore store, JsonObject row)
+    {
+        var note = DataStore.As<VetNoteGridModel>(row);
+        note.VetName = Text(row["DoctorName"]);
+        note.VetClinic = Text(row["ClinicName"]);
+        note.EventName = Text(store.Get("Events", Text(row["EventId"]))?["Name"]);
+        note.UserName = FacilitiesEndpoints.UserName(store.Get("Users", note.UserId));
+        note.DogName = Text(store.Get("Dogs", note.DogId)?["CallName"]);
+        return note;
     }
 }

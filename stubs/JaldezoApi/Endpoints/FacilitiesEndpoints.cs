@@ -82,9 +82,6 @@ public static class FacilitiesEndpoints
                 .OrderBy(f => f.Name)
                 .ToList());
         });
-
-        // Value = facility id, Name = facility name (judge editor, e-mail, event pickers).
-        facilities.MapGet("GetDropdown", (DataStore store) => ApiResults.Json(Dropdown(store.All("Facilities"), "Name")));
     }
 
     /// <summary>

@@ -10,7 +10,6 @@ using Jaldezo.Shared.Models.Divisions;
 using Jaldezo.Shared.Models.DogInvites;
 using Jaldezo.Shared.Models.Generic;
 using Jaldezo.Shared.Models.NationalInvites;
-using Jaldezo.Shared.Classes;
 using Jaldezo.Shared.Models.Dogs;
 
 namespace Jaldezo.Client.Components.NationalInvitesTop25

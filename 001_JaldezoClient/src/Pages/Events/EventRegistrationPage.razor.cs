@@ -12,7 +12,6 @@ using Jaldezo.Client.Layouts;
 using Jaldezo.Client.Services.Api;
 using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.Payments;
-using Jaldezo.Client.Services.Api.Splashes;
 using Jaldezo.Client.Services.Api.Watchlists;
 using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Models.Breeds;

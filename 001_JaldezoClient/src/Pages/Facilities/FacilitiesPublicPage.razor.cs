@@ -1,5 +1,6 @@
 using System.Linq.Expressions;
 using Havit.Blazor.Components.Web.Bootstrap;
+using Blazor.Geolocation.WebAssembly;
 using GoogleMapsComponents;
 using GoogleMapsComponents.Maps;
 using GoogleMapsComponents.Maps.Coordinates;
@@ -14,7 +15,6 @@ using Jaldezo.Client.Layouts;
 using Jaldezo.Client.Services.Api.Address;
 using Jaldezo.Client.Services.Api.Facilities;
 using Jaldezo.Client.Extensions;
-using Jaldezo.Shared.Enums.Events;
 using Jaldezo.Shared.Extensions;
 using Jaldezo.Shared.Models.Address;
 using Jaldezo.Shared.Models.Events;

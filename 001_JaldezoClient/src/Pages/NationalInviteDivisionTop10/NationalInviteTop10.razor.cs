@@ -15,7 +15,6 @@ using Jaldezo.Shared.Extensions;
 using Jaldezo.Client.Layouts;
 using Jaldezo.Shared.Models.Divisions;
 using System.Collections.Generic;
-using Jaldezo.Client.Constants;
 
 namespace Jaldezo.Client.Pages.NationalInviteDivisionTop10;
 

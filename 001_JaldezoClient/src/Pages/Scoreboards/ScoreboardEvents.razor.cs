@@ -12,7 +12,6 @@ using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.Seasons;
 using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Extensions;
-using Jaldezo.Shared.Models.Files;
 using Jaldezo.Shared.Models.Generic;
 using Jaldezo.Shared.Models.Scoreboard;
 using Telerik.Blazor;

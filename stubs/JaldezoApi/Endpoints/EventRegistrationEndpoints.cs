@@ -3,6 +3,7 @@ using System.Text.Json.Nodes;
 using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Extensions;
 using Jaldezo.Shared.Models.Dogs;
+using Jaldezo.Shared.Models.Emails;
 using Jaldezo.Shared.Models.EventRegistration;
 using Jaldezo.Shared.Models.Events;
 using Jaldezo.Shared.Models.EventSplashes;
@@ -34,6 +35,25 @@ public static class EventRegistrationEndpoints
             ApiResults.Json(http.User.Identity?.IsAuthenticated == true
                 && MyRegistrations(store, http.User.GetId(), eventId).Any()))
             .AllowAnonymous();
+
+        // The owners of the dogs registered for an event (store "DogOwners"), once per address.
+        registrations.MapGet("GetEventRegistrationOwnerEmails/{eventId}", (DataStore store, string eventId) =>
+        {
+            var dogIds = store.All("EventRegistrations")
+                .Where(r => Text(r["EventId"]) == eventId && r["IsActive"]?.GetValue<bool>() != false)
+                .Select(r => Text(r["DogId"]))
+                .ToHashSet();
+            return ApiResults.Json(store.All("DogOwners")
+                .Where(o => dogIds.Contains(Text(o["DogId"])) && !string.IsNullOrEmpty(Text(o["Email"])))
+                .Select(o => new SystemEmailTargetEditModel
+                {
+                    EmailAddress = Text(o["Email"]),
+                    FirstName = Text(o["FirstName"]),
+                    LastName = Text(o["LastName"]),
+                })
+                .DistinctBy(t => t.EmailAddress)
+                .ToList());
+        });
 
         registrations.MapGet("GetUserEventRegistrationInformation", (HttpContext http, DataStore store, string eventId = null) =>
             ApiResults.Json(Information(store, http.User.GetId(), eventId)));

@@ -12,8 +12,9 @@ public static class EventsCheckoutEndpoints
     {
         var events = api.MapGroup("Events");
 
-        // One event, or JSON null (the checkout reads an event registration's event).
+        // One event, or JSON null (the checkout reads an event registration's event; the public event
+        // page and the scoreboards too, so anonymous, with the flags computed from its splashes).
         events.MapGet("GetById", (DataStore store, string id = null) =>
-            ApiResults.Json(store.Get<EventEditModel>("Events", id)));
+            ApiResults.Json(EventsEndpoints.EditModel(store, store.Get("Events", id)))).AllowAnonymous();
     }
 }

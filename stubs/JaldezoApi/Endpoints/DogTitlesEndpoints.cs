@@ -19,8 +19,7 @@ namespace JaldezoApi.Endpoints;
 
 /// <summary>
 /// api/DogTitles (GetTitlesWithProgress, GetTitlePdf), api/SplashJumps/GetGrid, api/DogImages,
-/// api/EventRegistration/GetDogEventRegistrations and the dog-registration fee of api/Payments
-/// (CreatePendingPayment, GetDogRegistrationPendingPaymentId). Collections: "SplashJumps" (a dog's scored
+/// api/EventRegistration/GetDogEventRegistrations. Collections: "SplashJumps" (a dog's scored
 /// splashes: DogId, JumpType, Splash1..4Score, EventName, Division, Date, Splash), "DogTitles" (awarded
 /// titles: DogId, TitleId, DateEarned, DateAwarded), "DogImages", "Payments".
 /// </summary>
@@ -115,37 +114,6 @@ public static class DogTitlesEndpoints
                 .OrderByDescending(r => r.EventDate);
             return Grid(rows, filter);
         });
-
-        // The $35 dog-registration fee (or any pending payment): stored unpaid (Pending), answered with its id.
-        api.MapPost("Payments/CreatePendingPayment", async (HttpRequest request, HttpContext http, DataStore store) =>
-        {
-            var (model, error) = await ApiResults.ReadBody<CreatePendingPaymentModel>(request);
-            if (error != null)
-            {
-                return error;
-            }
-            var user = store.CurrentUser(http.User);
-            var dog = store.Get("Dogs", model.DogId);
-            var ev = store.Get("Events", model.EventId);
-            var row = DataStore.ToRow(new PaymentViewModel
-            {
-                Amount = model.Amount, PaymentType = model.PaymentType, PaymentStatus = PaymentStatus.Pending,
-                DogId = model.DogId, DogName = Text(dog?["CallName"]), JaldezoNumber = dog?["JaldezoNumber"]?.GetValue<int>(),
-                EventId = model.EventId, EventName = Text(ev?["Name"]), EventRegistrationIds = model.EventRegistrationIds,
-                UserEmail = Text(user?["Email"]), UserDisplayName = DogsEndpoints.UserName(user),
-                DateCreatedUtc = DateTime.UtcNow, DateLastModifiedUtc = DateTime.UtcNow,
-            });
-            row["UserId"] = DataStore.IdOf(user);
-            row["CallbackUrl"] = model.CallbackUrl;
-            return ApiResults.Id(store.Add("Payments", row));
-        });
-
-        // "Pay Now": the dog's registration fee still unpaid.
-        api.MapGet("Payments/GetDogRegistrationPendingPaymentId/{dogId}", (DataStore store, string dogId) =>
-            ApiResults.Id(DataStore.IdOf(store.All("Payments").LastOrDefault(p => Text(p["DogId"]) == dogId
-                && p["PaymentType"]?.GetValue<int>() == (int)PaymentType.DogRegistration
-                && p["PaymentStatus"]?.GetValue<int>() != (int)PaymentStatus.Paid
-                && p["PaymentStatus"]?.GetValue<int>() != (int)PaymentStatus.Completed))));
     }
 
     private static List<JsonObject> Jumps(DataStore store, string dogId) =>

@@ -1,4 +1,5 @@
 using System.Text.Json;
+using Havit.Blazor.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -7,8 +8,6 @@ using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.Upload;
 using Jaldezo.Client.Services.Api.Users;
 using Jaldezo.Client.Services.Api.VetNotes;
-using Jaldezo.Client.Services.AuthN;
-using Jaldezo.Client.Services.AuthN.User;
 using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Models.EventRegistration;
 using Jaldezo.Shared.Models.Generic;
@@ -19,9 +18,6 @@ using Cropper.Blazor.Components;
 using Cropper.Blazor.Extensions;
 using Cropper.Blazor.Models;
 using Microsoft.AspNetCore.Components.Authorization;
-using Jaldezo.Client.Services.Api.LoginHistory;
-using Jaldezo.Client.Services.Api.Registration;
-using Jaldezo.Shared.IndividualRegModels;
 
 namespace Jaldezo.Client.Components.Events;
 

@@ -8,17 +8,12 @@ using Microsoft.Extensions.Logging;
 using Jaldezo.Client.Helpers;
 using Jaldezo.Client.Services.Api.DogRegistrations;
 using Jaldezo.Client.Services.Api.Dogs;
-using Jaldezo.Client.Services.Api.EventRegistrations;
-using Jaldezo.Client.Services.Api.Stripe;
-using Jaldezo.Client.Services.Config;
 using Jaldezo.Shared.Constants;
 using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Extensions;
 using Jaldezo.Shared.Models;
 using Jaldezo.Shared.Models.DogRegistrations;
 using Jaldezo.Shared.Models.Dogs;
-using Jaldezo.Shared.Models.EventRegistrations;
-using Jaldezo.Shared.Validators;
 using Telerik.Blazor.Components;
 
 namespace Jaldezo.Client.Components.Events;

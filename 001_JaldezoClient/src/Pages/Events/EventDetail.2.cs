@@ -12,11 +12,6 @@ using Jaldezo.Shared.Models.EventSplashes;
 
 namespace Jaldezo.Client.Pages.Events;
 
-[Route("/event/edit/{Id}")]
-[Route("/event/edit")]
-[Route("/event/edit/{Id}/{TabId}")]
-[Layout(typeof(MainLayout))]
-[Authorize]
 public partial class EventDetail : ComponentBase
 {
     /// <summary>

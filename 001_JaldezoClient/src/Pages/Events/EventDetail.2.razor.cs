@@ -4,30 +4,12 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Jaldezo.Client.Components.Events;
 using Jaldezo.Client.Components.Facilities;
-using Jaldezo.Client.Components.Images;
-using Jaldezo.Client.Components.Inventories;
-using Jaldezo.Client.Components.Maintenances;
-using Jaldezo.Client.Components.Members;
-using Jaldezo.Client.Contexts;
 using Jaldezo.Client.Layouts;
 using Jaldezo.Shared.Models.Events;
-using Jaldezo.Shared.Types;
-using ApiClient = Jaldezo.Client.Services.ApiClient;
-using Event = Jaldezo.Client.Components.Events.Event;
-using Events = Jaldezo.Client.Services.Events;
 
 namespace Jaldezo.Client.Pages.Events;
 
-[Authorize]
-[Layout(typeof(MainLayout))]
-[Route("/event/edit/{Id}")]
-[Route("/event/edit")]
-[Route("/event/edit/{Id}/{TabId}")]
 public partial class EventDetail : ComponentBase {
-    private bool _canEdit;
-
-    private FacilityFilePickerOffCanvas FacilityFilePickerOffCanvas { get; set; } = default!;
-
     /// <summary>
     /// Builds a Bootstrap row with two half-width columns on extra-extra-large screens (full width
     /// below); the right column also holds the facility-file and image cards.
@@ -39,7 +21,7 @@ public partial class EventDetail : ComponentBase {
         builder.OpenElement(51, "div");
         builder.AddAttribute(52, "class", "col-12 col-xxl-6");
         builder.OpenComponent<HxCard>(53);
-        builder.AddAttribute(54, "BodyTemplate", (RenderFragment)RenderLeftCardBody);
+        builder.AddAttribute(54, "BodyTemplate", (RenderFragment)RenderDetailsFields);
         builder.CloseComponent();
         builder.CloseElement();
 
@@ -50,15 +32,15 @@ public partial class EventDetail : ComponentBase {
         builder.OpenElement(244, "div");
         builder.AddAttribute(245, "class", "col-12 col-xxl-6");
         builder.OpenComponent<HxCard>(246);
-        builder.AddAttribute(247, "BodyTemplate", (RenderFragment)RenderRightCardBody);
+        builder.AddAttribute(247, "BodyTemplate", (RenderFragment)BuildEventSettings);
         builder.CloseComponent();
 
         // The card is shown to editors even when the list is empty, so they can add files; others
         // see it only when at least one file is attached.
         if (_canEdit || EventEditModel.EventFacilityFiles != null && EventEditModel.EventFacilityFiles.Any()) {
             builder.OpenComponent<HxCard>(543);
-            builder.AddAttribute(544, "HeaderTemplate", (RenderFragment)RenderFacilityFilesCardHeader);
-            builder.AddAttribute(563, "BodyTemplate", (RenderFragment)RenderFacilityFilesCardBody);
+            builder.AddAttribute(544, "HeaderTemplate", (RenderFragment)RenderFacilityFilesHeader);
+            builder.AddAttribute(563, "BodyTemplate", (RenderFragment)RenderFacilityFilesContent);
             builder.CloseComponent();
 
             builder.AddMarkupContent(607, "\r\n                                                ");
@@ -76,8 +58,8 @@ public partial class EventDetail : ComponentBase {
 
         if (_canEdit || EventEditModel.EventImages != null && EventEditModel.EventImages.Any()) {
             builder.OpenComponent<HxCard>(612);
-            builder.AddAttribute(613, "HeaderTemplate", (RenderFragment)RenderEventImagesCardHeader);
-            builder.AddAttribute(632, "BodyTemplate", (RenderFragment)RenderEventImagesCardBody);
+            builder.AddAttribute(613, "HeaderTemplate", (RenderFragment)RenderImagesHeader);
+            builder.AddAttribute(632, "BodyTemplate", (RenderFragment)RenderImagesContent);
             builder.CloseComponent();
         }
 

@@ -8,15 +8,9 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Configuration;
 using Jaldezo.Client.Components.Generic.Selectors;
 using Jaldezo.Client.Layouts;
-using Jaldezo.Client.Models.Generic;
-using Jaldezo.Client.Models.GoogleMaps;
-using Jaldezo.Client.Models.Route;
-using Jaldezo.Client.Pages.Security;
 using Jaldezo.Shared;
 using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Models.Generic;
-using Jaldezo.Shared.Models.PracticeTimes;
-using Jaldezo.Shared.Models.Security;
 using Square;
 using System.Linq.Expressions;
 using System.Net.Http.Json;
@@ -31,11 +25,6 @@ namespace Jaldezo.Client.Pages.Events;
 /// <summary>
 /// Allows for CRUD for the event table details
 /// </summary>
-[Authorize]
-[Layout(typeof(MainLayout))]
-[Route("/event/edit")]
-[Route("/event/edit/{Id}")] // To make an distinction between Create and Edit. No {Id}, Create, has {Id}, Edit
-[Route("/event/edit/{Id}/{TabId}")]
 public partial class EventDetail
 {
     /// <summary>

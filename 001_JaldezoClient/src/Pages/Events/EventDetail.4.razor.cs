@@ -9,22 +9,14 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Routing;
 using Jaldezo.Client.Layouts;
 using Jaldezo.Client.Services;
-using Jaldezo.Client.Shared.Dialogs;
 using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Models.Events;
-using Jaldezo.Shared.Models.Events.Results;
-using Jaldezo.Shared.Models.Events.Teams.Results;
 using Jaldezo.Shared.Models.Generic;
 using Telerik.Blazor.Components;
-using Color = Jaldezo.Shared.Constants.Enums.Color;
 
 namespace Jaldezo.Client.Pages.Events;
 
-[Authorize]
-[Layout(typeof(MainLayout))]
-[Route("/event/edit/{Id}")]
-[Route("/event/edit")]
-[Route("/event/edit/{Id}/{TabId}")] public partial class EventDetail : ComponentBase
+public partial class EventDetail : ComponentBase
 {
     /// <summary>
     /// Builds the settings form by hand with fixed sequence numbers. Every literal passed to the

@@ -6,36 +6,14 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.WebUtilities;
-using Jaldezo.Client.Constants;
-using Jaldezo.Client.Enums;
 using Jaldezo.Client.Extensions;
 using Jaldezo.Client.Layouts;
-using Jaldezo.Client.Models.Auth0;
 using Jaldezo.Client.Providers;
-using Jaldezo.Client.Providers.Core;
-using Jaldezo.Client.Services.EmailTemplates;
-using Jaldezo.Client.Services.Entries;
-using Jaldezo.Client.Services.Events;
-using Jaldezo.Client.Services.EventSplashes;
-using Jaldezo.Client.Services.Locations;
-using Jaldezo.Client.Services.RegistrationCoupons;
-using Jaldezo.Client.Services.Users;
-using Jaldezo.Client.Shared.Controls.EntryProgressBar;
-using Jaldezo.Client.Shared.Controls.Organisation;
-using Jaldezo.Client.Shared.Controls.SelectControls;
-using Jaldezo.Client.Shared.Controls.TextControls;
 using Jaldezo.Shared.Constants;
 using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Models;
-using Jaldezo.Shared.Models.Entries;
-using Jaldezo.Shared.Models.EventEditors;
 using Jaldezo.Shared.Models.EventImages;
-using Jaldezo.Shared.Models.EventRaceEditors;
-using Jaldezo.Shared.Models.EventRaces;
-using Jaldezo.Shared.Models.EventRequirements;
 using Jaldezo.Shared.Models.EventSplashes;
-using Jaldezo.Shared.Models.EventTermses;
-using Jaldezo.Shared.Models.EventVenues;
 using Telerik.Blazor.Components;
 using Telerik.Blazor.Components.Grid;
 using Telerik.Blazor.Components.Notification;
@@ -46,11 +24,6 @@ using static Jaldezo.Client.Extensions.FileServiceImageSizeExtensions;
 
 namespace Jaldezo.Client.Pages.Events;
 
-[Authorize]
-[Layout(typeof(MainLayout))]
-[Route("/event/edit/{Id}")]
-[Route("/event/edit")]
-[Route("/event/edit/{Id}/{TabId}")]
 public partial class EventDetail
 {
     private async Task AddEventSplash(SplashType splashType)

@@ -11,8 +11,6 @@ using Jaldezo.Client.Components.EventSplashes;
 using Jaldezo.Client.Components.Events;
 using Jaldezo.Client.Components.Facilities;
 using Jaldezo.Client.Components.Generic;
-using Jaldezo.Client.Components.Seasons;
-using Jaldezo.Client.Components.JudgeAssignments;
 using Jaldezo.Client.Helpers;
 using Jaldezo.Client.Layouts;
 using Jaldezo.Client.Services.Api;
@@ -35,9 +33,7 @@ using Jaldezo.Shared.Models.Seasons;
 using Jaldezo.Shared.Models.Titles;
 using System.Security.Claims;
 using Jaldezo.Shared.Constants;
-using Jaldezo.Client.Components.Articles;
 using Jaldezo.Shared.Extensions;
-using Jaldezo.Client.Components.Splashes;
 
 namespace Jaldezo.Client.Pages.Events
 {

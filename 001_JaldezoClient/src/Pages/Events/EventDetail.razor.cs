@@ -5,8 +5,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.Logging;
 using Microsoft.JSInterop;
-using Jaldezo.Client.Components.Delegated;
-using Jaldezo.Client.Components.EventRegistrations;
 using Jaldezo.Client.Components.EventSplashes;
 using Jaldezo.Client.Components.Events;
 using Jaldezo.Client.Components.Facilities;
@@ -23,7 +21,6 @@ using Jaldezo.Shared.Models.Dogs;
 using Jaldezo.Shared.Models.EventRegistration;
 using Jaldezo.Shared.Models.EventSplashes;
 using Jaldezo.Shared.Models.Events;
-using Jaldezo.Shared.Models.EventSplashTypes;
 using Jaldezo.Shared.Models.Generic;
 using Telerik.Blazor.Components;
 

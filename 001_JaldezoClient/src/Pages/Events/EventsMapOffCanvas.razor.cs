@@ -1,4 +1,5 @@
 using System.Net;
+using Blazor.Geolocation.WebAssembly;
 using GoogleMapsComponents;
 using GoogleMapsComponents.Maps;
 using Havit.Blazor.Components.Web.Bootstrap;
@@ -6,7 +7,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
-using Jaldezo.Client.Components.Form;
 using Jaldezo.Client.Helpers;
 using Jaldezo.Client.Layouts;
 using Jaldezo.Client.Services.Api.Address;

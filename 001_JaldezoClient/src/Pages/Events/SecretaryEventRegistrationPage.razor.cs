@@ -8,16 +8,12 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.JSInterop;
 using Jaldezo.Client.Components.Watchlist;
-using Jaldezo.Client.Components.Watchlist.Components;
 using Jaldezo.Client.Layouts;
 using Jaldezo.Client.Services.Api;
 using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.Watchlists;
 using Jaldezo.Shared.Models.Dogs;
 using Jaldezo.Shared.Models.EventRegistration;
-using Jaldezo.Shared.Models.MasterEventWatchlist;
-using Jaldezo.Shared.Models.Splashes;
-using Jaldezo.Shared.Models.WatchlistDogs;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
 

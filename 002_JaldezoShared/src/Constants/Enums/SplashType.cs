@@ -32,15 +32,15 @@ public enum SplashType
    [Display(Name = "Countdown")]
    Countdown,
    [Display(Name = "Distance")]
-   Distance,
+   Distance = DistanceJump,
    [Display(Name = "Dock Diving")]
-   DockDiving,
+   DockDiving = DistanceJump,
    [Display(Name = "Dock Jumping")]
-   DockJumping,
+   DockJumping = 14,
    [Display(Name = "Extreme Vertical")]
-   ExtremeVertical,
+   ExtremeVertical = Vertical,
    [Display(Name = "Frisbee Style Grabs")]
-   FrisbeeStyleGrabs,
+   FrisbeeStyleGrabs = 16,
    [Display(Name = "HD")]
    HD,
    [Display(Name = "HD")]

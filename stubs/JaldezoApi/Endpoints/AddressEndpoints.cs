@@ -1,5 +1,5 @@
-// Stand-in for the Jaldezo backend, which is not in this code base: api/Address (geocoding from a small gazetteer).
-using System.Text.Json.Nodes;
+// Stand-in for the Jaldezo backend, which is not in this code base: api/Address, answered from a small gazetteer.
+using System.Text.RegularExpressions;
 using Jaldezo.Shared.Entities;
 using Jaldezo.Shared.Models.Address;
 using JaldezoApi.Api;
@@ -8,69 +8,82 @@ using JaldezoApi.Store;
 namespace JaldezoApi.Endpoints;
 
 /// <summary>
-/// api/Address: the outside geocoding service replaced by the store's "Zipcodes" collection (rows of the
-/// shared Zipcode entity: Code, City, State, Latitude, Longitude). Anonymous: the public maps ask.
+/// api/Address: geocoding without an outside service. The store's "Zipcodes" collection (the shared
+/// Zipcode entity: Code, City, State, Latitude, Longitude) is the gazetteer.
+/// <list type="bullet">
+/// <item>GET SearchAddress?address= — the places the text names, best first: a postal code in the text,
+/// then city and state both in the text, then "City, ST Code" containing the text (at most 10).</item>
+/// <item>POST AddressesFromLatLong {Lat, Lng} — the places nearest to the point (at most 5).</item>
+/// </list>
 /// </summary>
-public static class AddressEndpoints
+public static partial class AddressEndpoints
 {
     public static void Map(IEndpointRouteBuilder api)
     {
-        var address = api.MapGroup("Address").AllowAnonymous();
+        var address = api.MapGroup("Address");
 
-        // The places whose "City, State Code" contains every word typed (case-insensitive), by city.
         address.MapGet("SearchAddress", (DataStore store, string address = null) =>
-        {
-            var words = (address ?? "").Split([' ', ','], StringSplitOptions.RemoveEmptyEntries);
-            return ApiResults.Json(Places(store)
-                .Where(z => words.Length > 0 && words.All(w => Label(z).Contains(w, StringComparison.OrdinalIgnoreCase)))
-                .OrderBy(Label)
-                .Take(10)
-                .Select(ToModel)
-                .ToList());
-        });
+            ApiResults.Json(Search(store.All<Zipcode>("Zipcodes"), address))).AllowAnonymous();
 
-        // The place nearest to a point {Lat, Lng}.
         address.MapPost("AddressesFromLatLong", async (HttpRequest request, DataStore store) =>
         {
-            var (point, error) = await ApiResults.ReadBody<JsonObject>(request);
+            var (point, error) = await ApiResults.ReadBody<LatLng>(request);
             if (error != null)
             {
                 return error;
             }
-
-            var lat = point["lat"]?.GetValue<double>() ?? point["Lat"]?.GetValue<double>() ?? 0;
-            var lng = point["lng"]?.GetValue<double>() ?? point["Lng"]?.GetValue<double>() ?? 0;
-            return ApiResults.Json(Places(store)
-                .OrderBy(z => Geo.Miles(lat, lng, (double)z.Latitude, (double)z.Longitude))
-                .Take(1)
-                .Select(ToModel)
-                .ToList());
-        });
+            return ApiResults.Json(store.All<Zipcode>("Zipcodes")
+                .Where(z => z.Latitude != null && z.Longitude != null)
+                .OrderBy(z => EventsEditorEndpoints.Miles(point.Lat, point.Lng, (double)z.Latitude, (double)z.Longitude))
+                .Take(5).Select(ToModel).ToList());
+        }).AllowAnonymous();
     }
 
-    private static IEnumerable<Zipcode> Places(DataStore store) =>
-        store.All<Zipcode>("Zipcodes").Where(z => z.Latitude != null && z.Longitude != null);
+    /// <summary>The body of AddressesFromLatLong (GoogleMapsComponents' LatLngLiteral).</summary>
+    public record LatLng(double Lat, double Lng);
 
-    private static string Label(Zipcode z) => $"{z.City}, {z.State} {z.Code}";
+    public static List<AddressLocationModel> Search(List<Zipcode> places, string text)
+    {
+        text = Spaces().Replace(text ?? "", " ").Trim().Trim(',').Trim();
+        if (text.Length == 0)
+        {
+            return new List<AddressLocationModel>();
+        }
+
+        var words = Words().Matches(text.ToUpperInvariant()).Select(m => m.Value).ToHashSet();
+        var compact = text.Replace(" ", "");
+        int Rank(Zipcode z)
+        {
+            if (compact.Contains(z.Code.Replace(" ", ""), StringComparison.OrdinalIgnoreCase))
+            {
+                return 3;
+            }
+            if (text.Contains(z.City, StringComparison.OrdinalIgnoreCase) && words.Contains(z.State.ToUpperInvariant()))
+            {
+                return 2;
+            }
+            return Formatted(z).Contains(text, StringComparison.OrdinalIgnoreCase) ? 1 : 0;
+        }
+
+        return places.Where(z => z.Latitude != null && z.Longitude != null)
+            .Select(z => (Place: z, Rank: Rank(z)))
+            .Where(p => p.Rank > 0)
+            .OrderByDescending(p => p.Rank).ThenBy(p => Formatted(p.Place))
+            .Take(10).Select(p => ToModel(p.Place)).ToList();
+    }
+
+    private static string Formatted(Zipcode z) => $"{z.City}, {z.State} {z.Code}";
 
     private static AddressLocationModel ToModel(Zipcode z) => new()
     {
         Latitude = (double)z.Latitude,
         Longitude = (double)z.Longitude,
-        FormattedAddress = Label(z),
+        FormattedAddress = Formatted(z),
     };
-}
 
-/// <summary>Distances on the earth's surface.</summary>
-public static class Geo
-{
-    /// <summary>The great-circle distance in miles between two points given in degrees.</summary>
-    public static double Miles(double lat1, double lng1, double lat2, double lng2)
-    {
-        const double radiusMiles = 3958.8;
-        double Rad(double degrees) => degrees * Math.PI / 180;
-        var a = Math.Pow(Math.Sin(Rad(lat2 - lat1) / 2), 2)
-                + Math.Cos(Rad(lat1)) * Math.Cos(Rad(lat2)) * Math.Pow(Math.Sin(Rad(lng2 - lng1) / 2), 2);
-        return 2 * radiusMiles * Math.Asin(Math.Sqrt(a));
-    }
+    [GeneratedRegex(@"\s+")]
+    private static partial Regex Spaces();
+
+    [GeneratedRegex(@"[A-Z0-9]+")]
+    private static partial Regex Words();
 }

@@ -145,7 +145,7 @@ public static class EventRegistrationEndpoints
             FacilityName = e.FacilityName,
             EventStatus = e.Status,
             IsCheckedIn = mine.Any(r => r["CheckedIn"]?.GetValue<bool>() == true),
-            EventFacilityRequiredFiles = e.EventFacilityFiles?.Where(f => f.IsRequiredForRegistration).ToList(),
+            EventFacilityRequiredFiles = EventsEditorEndpoints.FacilityFiles(store, e.Id).Where(f => f.IsRequiredForRegistration).ToList(),
             ESigEditModel = signature == null ? null : DataStore.As<EventRegistrationESigEditModel>(signature),
         };
     }

@@ -109,7 +109,7 @@ public static class EventsEndpoints
                 return false;
             }
 
-            var away = Geo.Miles(address.Latitude, address.Longitude, lat.Value, lng.Value);
+            var away = EventsEditorEndpoints.Miles(address.Latitude, address.Longitude, lat.Value, lng.Value);
             setDistance(item, Math.Round(away, 1));
             return away <= limit;
         }).ToList();

@@ -299,7 +299,7 @@ public class UserGridPage : ComponentBase
             builder.OpenComponent<HxMultiSelect<string, DropdownItem>>(43);
             builder.AddComponentParameter(44, "Label", "");
             builder.AddComponentParameter(45, "EmptyText", "Account Types");
-            builder.AddComponentParameter(46, "Data", AccountTypes.TenantAdminList);
+            builder.AddComponentParameter(46, "Data", Shared.Constants.Authentication.AccountTypes.TenantAdminList);
             builder.AddComponentParameter(47, "TextSelector", new Func<DropdownItem, string>(p => p.Name));
             builder.AddComponentParameter(48, "ValueSelector", new Func<DropdownItem, string>(p => p.Value));
             builder.AddComponentParameter(49, "AutoSort", false);

@@ -14,7 +14,7 @@ namespace JaldezoApi.Endpoints;
 /// api/Document: shared documents over the "Documents" collection. A saved document takes its file
 /// name and Url from the secure upload named by FileServiceId. The content search looks through the
 /// names and the text of the stored files; EmailZip zips the chosen files into a secure file and
-/// records an e-mail with its link (nothing is sent).
+/// records an e-mail with its link (Mailer: nothing is sent).
 /// </summary>
 public static class DocumentEndpoints
 {
@@ -102,8 +102,8 @@ public static class DocumentEndpoints
         var link = $"{http.Request.Scheme}://{http.Request.Host}/api/download/DownloadPhoto?fileName={zipName}";
 
         var user = store.CurrentUser(http.User);
-        Outbox.Record(store, Resources.Text(user?["Email"]), "Your " + what + " download",
-            $"The {chosen.Count} {what} you asked for are ready: {link}");
+        Mailer.Send(store, http.User, "Your " + what + " download",
+            $"The {chosen.Count} {what} you asked for are ready: {link}", Resources.Text(user?["Email"]));
         return ApiResults.Id(zipName);
     }
 

@@ -8,7 +8,7 @@ using JaldezoApi.Store;
 namespace JaldezoApi.Endpoints;
 
 /// <summary>
-/// A member's no-shows: registrations ("EventRegistrations", EventRegistration fields) with EventNoShow
+/// A member's no-shows: registrations ("EventRegistrations", EventRegistration fields) with EventNoShow (or NoShow)
 /// set, and their entered splashes ("DogSplashes" with EventRegistrationId and EventSplashId) that were
 /// not completed.
 /// </summary>
@@ -63,7 +63,7 @@ public static class EventRegistrationNoShowEndpoints
 
     private static IEnumerable<JsonObject> NoShows(DataStore store, string userId) =>
         store.All("EventRegistrations").Where(reg =>
-            Resources.Text(reg["UserId"]) == userId && reg["EventNoShow"]?.GetValue<bool>() == true);
+            Resources.Text(reg["UserId"]) == userId && (reg["EventNoShow"]?.GetValue<bool>() == true || reg["NoShow"]?.GetValue<bool>() == true));
 
     private static List<JsonObject> MissedSplashes(DataStore store, JsonObject reg) =>
         store.All("DogSplashes")

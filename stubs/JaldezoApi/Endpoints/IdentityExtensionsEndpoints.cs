@@ -50,7 +50,14 @@ public static class IdentityExtensionsEndpoints
 
         var token = Guid.NewGuid().ToString("N");
         var link = $"{http.Request.Scheme}://{http.Request.Host}/Account/Login?userId={Uri.EscapeDataString(userId)}&token={token}";
-        Outbox.Record(store, address, subject, body(link), kind);
+        if (kind == "Text")
+        {
+            Outbox.Record(store, address, subject, body(link), kind);
+        }
+        else
+        {
+            Mailer.Send(store, http.User, subject, body(link), address);
+        }
         return ApiResults.Id(userId);
     }
 }

@@ -104,7 +104,7 @@ public static class Resources
     }
 
     /// <summary>
-    /// The grid pipeline: SearchText (any string property contains it, case-insensitive) →
+    /// The grid pipeline: SearchText (any string or whole-number property contains it, case-insensitive) →
     /// ShowInactive (rows with IsActive false are dropped unless asked for) → ToDataSourceResult
     /// (filter, sort, page, group) → the envelope the client reads.
     /// </summary>
@@ -113,8 +113,10 @@ public static class Resources
         filter ??= new GridFilter();
         var request = filter.DataSourceRequest ?? new DataSourceRequest();
 
+        // Text and whole-number columns (a year, a number) are searched.
         var stringProperties = typeof(TGrid).GetProperties(BindingFlags.Public | BindingFlags.Instance)
-            .Where(p => p.PropertyType == typeof(string) && p.CanRead && p.GetIndexParameters().Length == 0)
+            .Where(p => (p.PropertyType == typeof(string) || p.PropertyType == typeof(int) || p.PropertyType == typeof(int?))
+                && p.CanRead && p.GetIndexParameters().Length == 0)
             .ToList();
         var isActive = typeof(TGrid).GetProperty("IsActive");
         if (isActive != null && isActive.PropertyType != typeof(bool) && isActive.PropertyType != typeof(bool?))
@@ -127,7 +129,7 @@ public static class Resources
         {
             var text = filter.SearchText.Trim();
             items = items.Where(item => stringProperties.Any(p =>
-                ((string)p.GetValue(item))?.Contains(text, StringComparison.OrdinalIgnoreCase) == true));
+                p.GetValue(item)?.ToString()?.Contains(text, StringComparison.OrdinalIgnoreCase) == true));
         }
         if (isActive != null && !filter.ShowInactive)
         {

@@ -16,7 +16,8 @@ public static class EventsEndpoints
         var events = api.MapGroup("Events");
 
         // POST a DataSourceRequestExtra → DropdownDataEnvelope of {Name, Value = id}, the request's
-        // filter and paging applied (an empty request: all events).
+        // filter and paging applied (an empty request: all events); the event named by Extra (the one
+        // selected) is always among them.
         events.MapPost("GetDropdown", async (HttpRequest request, DataStore store) =>
         {
             var (dataSourceRequest, error) = await ApiResults.ReadBody<DataSourceRequestExtra>(request);
@@ -25,12 +26,11 @@ public static class EventsEndpoints
                 return error;
             }
 
-            var result = Dropdown(store.All("Events"), "Name").ToDataSourceResult(dataSourceRequest);
-            return ApiResults.Json(new DropdownDataEnvelope<DropdownItem>
-            {
-                Data = result.Data.Cast<DropdownItem>().ToList(),
-                Total = result.Total,
-            });
+            var all = Dropdown(store.All("Events"), "Name");
+            var result = all.ToDataSourceResult(dataSourceRequest);
+            var data = result.Data.Cast<DropdownItem>().ToList();
+            data.AddRange(all.Where(item => item.Value == dataSourceRequest.Extra && !data.Any(d => d.Value == item.Value)));
+            return ApiResults.Json(new DropdownDataEnvelope<DropdownItem> { Data = data, Total = result.Total });
         });
     }
 }

@@ -15,7 +15,15 @@ public static class SeasonsEndpoints
 {
     public static void Map(IEndpointRouteBuilder api)
     {
-        var seasons = Resource<SeasonGridModel, SeasonEditModel>(api, "Seasons", nameField: "SeasonYear");
+        // Grid columns ChampionshipName, JrChampionshipEventName = the names of the season's championship events.
+        var seasons = Resource<SeasonGridModel, SeasonEditModel>(api, "Seasons", nameField: "SeasonYear",
+            toGrid: (store, row) =>
+            {
+                var season = DataStore.As<SeasonGridModel>(row);
+                season.ChampionshipName = Text(store.Get("Events", Text(row["ChampionshipEventId"]))?["Name"]);
+                season.JrChampionshipEventName = Text(store.Get("Events", Text(row["JrChampionshipEventId"]))?["Name"]);
+                return season;
+            });
 
         // The season marked CurrentSeason, or JSON null.
         seasons.MapGet("GetCurrentSeason", (DataStore store) =>

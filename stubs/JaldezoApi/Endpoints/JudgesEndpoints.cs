@@ -59,6 +59,10 @@ public static class JudgesEndpoints
             }
             return ApiResults.Id(model.FacilityId);
         });
+
+        // The active judges, by name (e-mail recipients).
+        judges.MapGet("GetJudges", (DataStore store) =>
+            ApiResults.Json(store.All<JudgeGridModel>("Judges").Where(j => j.IsActive).OrderBy(j => j.Name).ToList()));
     }
 
     private static bool WorksAt(JsonObject row, string facilityId) =>

@@ -955,11 +955,11 @@ public class MemberProfilePage : ComponentBase
         // it, everyone gets the tenant-admin list.
         if (!FeaturesStateContainer.Features.ContainsKey("MultiTenancy"))
         {
-            accountTypes = _isSysAdmin ? AccountTypes.NoMultiTenancyListSystemAdminList : AccountTypes.NoMultiTenancyList;
+            accountTypes = _isSysAdmin ? Shared.Constants.Authentication.AccountTypes.NoMultiTenancyListSystemAdminList : Shared.Constants.Authentication.AccountTypes.NoMultiTenancyList;
         }
         else
         {
-            accountTypes = AccountTypes.TenantAdminList;
+            accountTypes = Shared.Constants.Authentication.AccountTypes.TenantAdminList;
         }
 
         builder.OpenElement(2, "div");

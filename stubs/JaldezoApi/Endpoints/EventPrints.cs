@@ -6,6 +6,7 @@ using Jaldezo.Shared.Models.DogSplashes;
 using Jaldezo.Shared.Models.Events;
 using Jaldezo.Shared.Models.EventSplashes;
 using JaldezoApi.Store;
+using UglyToad.PdfPig.Content;
 using UglyToad.PdfPig.Core;
 using UglyToad.PdfPig.Fonts.Standard14Fonts;
 using UglyToad.PdfPig.Writer;
@@ -24,7 +25,7 @@ public static class EventPrints
     private static List<EventSplashGridModel> Splashes(DataStore store, string eventId, string splashId) =>
         store.All("EventSplashes")
             .Where(s => Text(s["EventId"]) == eventId && (string.IsNullOrEmpty(splashId) || DataStore.IdOf(s) == splashId))
-            .Select(s => EventSplashesEndpoints.GridRow(store, s, true))
+            .Select(s => EventSplashEditorEndpoints.GridRow(store, s, true))
             .OrderBy(s => s.SplashDate).ToList();
 
     public static byte[] JumpCards(DataStore store, string eventId, string splashId)
@@ -123,7 +124,7 @@ public static class EventPrints
         {
             return null;
         }
-        var splash = EventSplashesEndpoints.GridRow(store, splashRow, true);
+        var splash = EventSplashEditorEndpoints.GridRow(store, splashRow, true);
         var all = store.All("DogSplashes");
         decimal? Inches(JsonObject d) => d["Jump1Ft"] == null ? null
             : new[] { (d["Jump1Ft"], d["Jump1In"]), (d["Jump2Ft"], d["Jump2In"]), (d["Jump3Ft"], d["Jump3In"]) }

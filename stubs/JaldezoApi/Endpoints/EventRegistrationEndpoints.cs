@@ -1,22 +1,28 @@
-// Stand-in for the Jaldezo backend, which is not in this code base: api/EventRegistration (the secretary's side).
+// Stand-in for the Jaldezo backend, which is not in this code base: api/EventRegistration.
 using System.Text.Json.Nodes;
 using Jaldezo.Shared.Constants.Enums;
+using Jaldezo.Shared.Extensions;
 using Jaldezo.Shared.Models.Dogs;
+using Jaldezo.Shared.Models.Emails;
 using Jaldezo.Shared.Models.EventRegistration;
 using Jaldezo.Shared.Models.Events;
-using Jaldezo.Shared.Models.Generic;
+using Jaldezo.Shared.Models.EventSplashes;
+using Jaldezo.Shared.Models.GlobalDefaults;
 using Jaldezo.Shared.Models.Users;
 using JaldezoApi.Api;
+using JaldezoApi.Auth;
 using JaldezoApi.Store;
 using static JaldezoApi.Api.Resources;
 
 namespace JaldezoApi.Endpoints;
 
 /// <summary>
-/// api/EventRegistration: the check-in desk, registration on an owner's behalf and no-shows.
-/// Store collection "EventRegistrations" (the EventRegistration entity's fields: UserId = the owner,
-/// DogId, EventId, EventRegType, PreRegSplashes, OnSiteSplashes, TotalDue, TotalPaid, PrePaid, CheckedIn,
-/// EventNoShow ...); the dog's entries in the event's splashes are "DogSplashes" rows.
+/// api/EventRegistration: an owner's registrations for an event. Store collections:
+/// "EventRegistrations" (rows of the EventRegistration entity: one per dog and event: UserId, EventId,
+/// DogId, PreRegSplashes, TotalDue, TotalPaid, CheckedIn ...), "DogSplashes" (rows of the DogSplash
+/// entity: one per dog and splash: EventId, DogId, EventRegistrationId, EventSplashId, DogSplashType,
+/// scores) and "EventRegistrationESignatures" (DogOwnerId = the owner's user id, EventId, Signature,
+/// SignerIpAddress, SignatureDateUtc).
 /// </summary>
 public static class EventRegistrationEndpoints
 {
@@ -24,301 +30,257 @@ public static class EventRegistrationEndpoints
     {
         var registrations = api.MapGroup("EventRegistration");
 
-        registrations.MapPost("GetEventRegistrationGrid", async (HttpRequest request, DataStore store) =>
-        {
-            var (body, filter, error) = await ReadFilter(request);
-            if (error != null)
-            {
-                return error;
-            }
-            var eventId = Text(body["EventId"] ?? body["eventId"]);
-            return Grid(ForEvent(store, eventId).Select(r => GridRow(store, r)).OrderBy(r => r.CallName), filter);
-        });
+        // Whether the signed-in user has a dog registered for the event; false for an anonymous visitor.
+        registrations.MapGet("IsRegisteredForEvent", (HttpContext http, DataStore store, string eventId = null) =>
+            ApiResults.Json(http.User.Identity?.IsAuthenticated == true
+                && MyRegistrations(store, http.User.GetId(), eventId).Any()))
+            .AllowAnonymous();
 
-        // The check-in desk toggles CheckedIn and NoShow.
-        registrations.MapPost("UpdateEventRegistration", async (HttpRequest request, DataStore store) =>
+        // The owners of the dogs registered for an event (store "DogOwners"), once per address.
+        registrations.MapGet("GetEventRegistrationOwnerEmails/{eventId}", (DataStore store, string eventId) =>
         {
-            var (model, error) = await ApiResults.ReadBody<EventRegistrationGridModel>(request);
-            if (error != null)
-            {
-                return error;
-            }
-            var changes = new JsonObject
-            {
-                ["Id"] = model.Id, ["CheckedIn"] = model.CheckedIn, ["NoShow"] = model.NoShow, ["EventNoShow"] = model.NoShow,
-                ["CheckInDate"] = model.CheckedIn ? DateTime.UtcNow : null,
-            };
-            return store.Update("EventRegistrations", changes) ? ApiResults.Id(model.Id) : ApiResults.NotFound();
-        });
-
-        registrations.MapDelete("DeleteEventRegistration", (DataStore store, string id = null) =>
-        {
-            if (!store.Delete("EventRegistrations", id))
-            {
-                return ApiResults.NotFound();
-            }
-            foreach (var entry in store.All("DogSplashes").Where(d => Text(d["EventRegistrationId"]) == id))
-            {
-                store.Delete("DogSplashes", DataStore.IdOf(entry));
-            }
-            return ApiResults.Id(id);
-        });
-
-        // On close, every registration not checked in is a no-show.
-        registrations.MapGet("SetNoShowsOnEventClose", (DataStore store, string eventId = null) =>
-        {
-            foreach (var registration in ForEvent(store, eventId).Where(r => !Flag(r, "CheckedIn")))
-            {
-                store.Update("EventRegistrations", new JsonObject { ["Id"] = DataStore.IdOf(registration), ["NoShow"] = true, ["EventNoShow"] = true });
-            }
-            return ApiResults.Json(true);
-        });
-
-        registrations.MapGet("SetNoShowAndVetNoteForEventReg", (DataStore store, string eventRegId = null, bool noShow = false, bool hasVetNote = false) =>
-            ApiResults.Json(store.Update("EventRegistrations", new JsonObject
-            {
-                ["Id"] = eventRegId, ["NoShow"] = noShow, ["EventNoShow"] = noShow, ["HasVetNote"] = hasVetNote,
-                ["NoShowCleared"] = hasVetNote ? "Excuse note" : null,
-            })));
-
-        // The event's no-show owners.
-        registrations.MapGet("GetNoShowGridForEvent", (DataStore store, string eventId = null) =>
-        {
-            var ev = store.Get("Events", eventId);
-            return ApiResults.Json(ForEvent(store, eventId).Where(IsNoShow)
-                .GroupBy(r => Text(r["UserId"]))
-                .Select(g => new NoShowGridModel
+            var dogIds = store.All("EventRegistrations")
+                .Where(r => Text(r["EventId"]) == eventId && r["IsActive"]?.GetValue<bool>() != false)
+                .Select(r => Text(r["DogId"]))
+                .ToHashSet();
+            return ApiResults.Json(store.All("DogOwners")
+                .Where(o => dogIds.Contains(Text(o["DogId"])) && !string.IsNullOrEmpty(Text(o["Email"])))
+                .Select(o => new SystemEmailTargetEditModel
                 {
-                    UserId = g.Key,
-                    UserName = UserName(store, g.Key),
-                    NoShowCount = g.Count(),
-                    MissedSplashes = g.Sum(r => EntriesOf(store, r).Count),
-                    LastMissedEventId = eventId,
-                    LastMissedEventName = Text(ev?["Name"]),
-                    LastMissedEventDate = DataStore.As<EventEditModel>(ev)?.StartDate,
-                    DogNames = g.Select(r => Text(store.Get("Dogs", Text(r["DogId"]))?["CallName"])).ToList(),
+                    EmailAddress = Text(o["Email"]),
+                    FirstName = Text(o["FirstName"]),
+                    LastName = Text(o["LastName"]),
                 })
+                .DistinctBy(t => t.EmailAddress)
                 .ToList());
         });
 
-        registrations.MapGet("GetMemberEventRegistrationNoShows", (DataStore store, string userId = null, string eventId = null) =>
-        {
-            var ev = store.Get("Events", eventId);
-            return ApiResults.Json(ForEvent(store, eventId).Where(r => IsNoShow(r) && Text(r["UserId"]) == userId)
-                .Select(r =>
-                {
-                    var dog = store.Get("Dogs", Text(r["DogId"])) ?? new JsonObject();
-                    return new NoShowEventRegGridModel
-                    {
-                        EventId = eventId, EventRegistrationId = DataStore.IdOf(r), EventName = Text(ev?["Name"]),
-                        UserId = userId, UserName = UserName(store, userId), DogId = Text(r["DogId"]),
-                        CallName = Text(dog["CallName"]), JaldezoNumber = dog["JaldezoId"]?.GetValue<int>() ?? 0,
-                        MissedSplashes = EntriesOf(store, r).Count, SecretaryId = Text(ev?["SecretaryUserId"]),
-                    };
-                })
-                .ToList());
-        });
+        registrations.MapGet("GetUserEventRegistrationInformation", (HttpContext http, DataStore store, string eventId = null) =>
+            ApiResults.Json(Information(store, http.User.GetId(), eventId)));
 
-        // Value = registration id, Name = "Owner, Dog(JALDEZO #)".
-        registrations.MapGet("GetEventRegDropdownForEvent", (DataStore store, string eventId = null) =>
-            ApiResults.Json(ForEvent(store, eventId).Select(r => GridRow(store, r))
-                .Select(r => new DropdownItem { Value = r.Id, Name = $"{r.Owner}, {r.CallName}({r.JaldezoId})" })
-                .OrderBy(i => i.Name).ToList()));
-
-        registrations.MapPost("GetOwnerEventRegistrationInformation", async (HttpRequest request, DataStore store) =>
-        {
-            var (model, error) = await ApiResults.ReadBody<EventRegOwnerRequestModel>(request);
-            return error ?? ApiResults.Json(Information(store, model.EventId, model.OwnerId));
-        });
-
-        registrations.MapPost("SecretaryRegisterEvent", async (HttpRequest request, DataStore store) =>
-        {
-            var (model, error) = await ApiResults.ReadBody<RegisterEventModel>(request);
-            return error ?? Register(store, model);
-        });
+        registrations.MapPost("OwnerRegisterEvent", (HttpContext http, DataStore store, RegisterEventModel model) =>
+            Register(store, http.User.GetId(), model));
     }
 
-    private static bool Flag(JsonObject row, string name) => row?[name]?.GetValue<bool>() == true;
+    private static IEnumerable<JsonObject> MyRegistrations(DataStore store, string userId, string eventId) =>
+        store.All("EventRegistrations").Where(r => Text(r["EventId"]) == eventId && Text(r["UserId"]) == userId
+                                                   && r["IsActive"]?.GetValue<bool>() != false);
 
-    private static bool IsNoShow(JsonObject registration) => Flag(registration, "EventNoShow") || Flag(registration, "NoShow");
-
-    public static List<JsonObject> ForEvent(DataStore store, string eventId) =>
-        store.All("EventRegistrations").Where(r => Text(r["EventId"]) == eventId && r["IsActive"]?.GetValue<bool>() != false).ToList();
-
-    private static List<JsonObject> EntriesOf(DataStore store, JsonObject registration) =>
-        store.All("DogSplashes").Where(d => Text(d["EventRegistrationId"]) == DataStore.IdOf(registration)).ToList();
-
-    public static string UserName(DataStore store, string userId)
+    /// <summary>The dogs the user owns (DogOwners rows with the user's id, or Dogs with OwnerId).</summary>
+    public static List<DogGridModel> OwnedDogs(DataStore store, string userId)
     {
-        var user = store.Get("Users", userId);
-        return user == null ? null : $"{Text(user["FirstName"])} {Text(user["LastName"])}".Trim();
+        var ids = store.All("DogOwners").Where(o => Text(o["UserId"]) == userId).Select(o => Text(o["DogId"])).ToHashSet();
+        return store.All("Dogs")
+            .Where(d => ids.Contains(DataStore.IdOf(d)) || Text(d["OwnerId"]) == userId)
+            .Select(DataStore.As<DogGridModel>)
+            .OrderBy(d => d.CallName)
+            .ToList();
     }
 
-    public static EventRegistrationGridModel GridRow(DataStore store, JsonObject registration)
+    /// <summary>The active splashes of an event offered for registration.</summary>
+    private static List<EventSplashEditModel> Splashes(DataStore store, string eventId) =>
+        store.All<EventSplashEditModel>("EventSplashes")
+            .Where(s => s.EventId == eventId && s.IsActive && s.HideFromReg != true)
+            .ToList();
+
+    /// <summary>
+    /// The per-splash prices of an event: its own PreRegPrice/PricePerSplash, else the Global defaults of
+    /// its country (US unless Canada).
+    /// </summary>
+    private static (decimal PreRegistration, decimal PerSplash) Prices(DataStore store, EventEditModel e)
     {
-        var dog = store.Get("Dogs", Text(registration["DogId"])) ?? new JsonObject();
-        var ownerId = Text(registration["UserId"]) ?? Text(registration["OwnerId"]);
-        var entries = EntriesOf(store, registration);
-        return new EventRegistrationGridModel
-        {
-            Id = DataStore.IdOf(registration),
-            DogId = Text(registration["DogId"]),
-            JaldezoId = dog["JaldezoId"]?.GetValue<int>() ?? 0,
-            CallName = Text(dog["CallName"]),
-            Breed = Text(dog["Breed"]),
-            Class = Text(dog["Class"]),
-            OwnerId = ownerId,
-            Owner = UserName(store, ownerId) ?? Text(dog["Owner"]),
-            PreRegSplashes = entries.Count(e => e["RegType"]?.GetValue<int>() == (int)EventRegistrationType.PreReg),
-            QuickRegSplashes = entries.Count(e => e["RegType"]?.GetValue<int>() != (int)EventRegistrationType.PreReg),
-            EntryFee = registration["TotalDue"]?.GetValue<decimal>() ?? 0,
-            EventRegType = (EventRegistrationType)(registration["EventRegType"]?.GetValue<int>() ?? 0),
-            CheckedIn = Flag(registration, "CheckedIn"),
-            NoShow = IsNoShow(registration),
-        };
+        var defaults = store.All<GlobalDefaultEditModel>("GlobalDefaults").FirstOrDefault() ?? new GlobalDefaultEditModel();
+        var canada = e.Country is Country.CA or Country.Canada;
+        return (e.PreRegPrice ?? (canada ? defaults.PreRegistrationCA : defaults.PreRegistrationUS),
+                e.PricePerSplash ?? (canada ? defaults.PaymentPerSplashCA : defaults.PaymentPerSplashUS));
     }
 
-    /// <summary>An owner's view of an event: the owner's dogs, the event's splashes with the dogs entered, and the fees.</summary>
-    public static EventRegistrationInformation Information(DataStore store, string eventId, string ownerId)
+    /// <summary>What the registration page shows the owner; JSON null for an unknown event.</summary>
+    public static EventRegistrationInformation Information(DataStore store, string userId, string eventId)
     {
-        var evRow = store.Get("Events", eventId);
-        if (evRow == null)
+        var e = store.Get<EventEditModel>("Events", eventId);
+        if (e == null)
         {
             return null;
         }
-        var ev = DataStore.As<EventEditModel>(evRow);
-        var registrations = ForEvent(store, eventId).Where(r => Text(r["UserId"]) == ownerId).ToList();
-        var entries = store.All("DogSplashes").Where(d => Text(d["EventId"]) == eventId).ToList();
-        var ownedDogIds = store.All("DogOwners").Where(o => Text(o["UserId"]) == ownerId).Select(o => Text(o["DogId"]));
-        var dogs = store.All("Dogs").Where(d => Text(d["OwnerId"]) == ownerId || ownedDogIds.Contains(DataStore.IdOf(d)))
-            .Select(d =>
-            {
-                var model = DataStore.As<DogGridModel>(d);
-                var registration = registrations.FirstOrDefault(r => Text(r["DogId"]) == model.Id);
-                var mine = registration == null ? new List<JsonObject>() : EntriesOf(store, registration);
-                model.PreRegSplashes = mine.Count(e => e["RegType"]?.GetValue<int>() == (int)EventRegistrationType.PreReg);
-                model.InitialPreRegSplashes = model.PreRegSplashes;
-                model.OnSiteSplashes = mine.Count - model.PreRegSplashes;
-                model.TotalPaid = registration?["TotalPaid"]?.GetValue<decimal>() ?? 0;
-                return model;
-            })
-            .OrderBy(d => d.CallName).ToList();
-        var dogIds = dogs.Select(d => d.Id).ToHashSet();
 
+        var mine = MyRegistrations(store, userId, eventId).ToList();
+        var dogSplashes = store.All("DogSplashes").Where(s => Text(s["EventId"]) == eventId && s["IsActive"]?.GetValue<bool>() != false).ToList();
+        var dogs = OwnedDogs(store, userId);
+        foreach (var dog in dogs)
+        {
+            var registration = mine.FirstOrDefault(r => Text(r["DogId"]) == dog.Id);
+            dog.TotalPaid = registration?["TotalPaid"]?.GetValue<decimal>() ?? 0;
+            dog.PreRegSplashes = registration?["PreRegSplashes"]?.GetValue<int>();
+            dog.OnSiteSplashes = registration?["OnSiteSplashes"]?.GetValue<int>();
+            dog.InitialPreRegSplashes = dog.PreRegSplashes;
+        }
+
+        var dogIds = dogs.Select(d => d.Id).ToHashSet();
+        var (preRegistration, perSplash) = Prices(store, e);
+        var signature = store.All("EventRegistrationESignatures")
+            .FirstOrDefault(s => Text(s["EventId"]) == eventId && Text(s["DogOwnerId"]) == userId);
         return new EventRegistrationInformation
         {
-            EventName = ev.Name,
-            FacilityName = Text(store.Get("Facilities", ev.FacilityId)?["Name"]),
-            EventStatus = ev.Status,
-            EventStart = ev.StartDate ?? default,
-            EventEnd = ev.EndDate ?? default,
-            PricePerSplash = ev.PricePerSplash ?? 0,
-            PreregistrationPrice = ev.PreRegPrice ?? 0,
-            PrepaymentRequired = ev.PrePayRequired,
-            Owner = DataStore.As<UserEditModel>(store.Get("Users", ownerId)),
-            IsCheckedIn = registrations.Any(r => Flag(r, "CheckedIn")),
-            DroppedSplashes = registrations.Sum(r => r["DroppedSplashes"]?.GetValue<int>() ?? 0),
-            EventFacilityRequiredFiles = EventsEndpoints.FacilityFiles(store, eventId).Where(f => f.IsRequiredForRegistration).ToList(),
+            Owner = DataStore.As<UserEditModel>(store.Get("Users", userId)),
             Dogs = dogs,
-            Splashes = store.All("EventSplashes").Where(s => Text(s["EventId"]) == eventId && s["HideFromReg"]?.GetValue<bool>() != true)
-                .Select(s => new RegisterEventSplashModel
-                {
-                    SplashId = DataStore.IdOf(s),
-                    Label = Text(s["Label"]),
-                    Number = s["SplashNumber"]?.GetValue<int>() ?? 0,
-                    SplashType = (SplashType)(s["SplashType"]?.GetValue<int>() ?? 0),
-                    Time = s["SplashDate"]?.GetValue<DateTime>() ?? default,
-                    Capacity = s["Capacity"]?.GetValue<int>() ?? 0,
-                    RegisteredCount = entries.Count(e => Text(e["EventSplashId"]) == DataStore.IdOf(s)),
-                    SelectedDogIds = entries.Where(e => Text(e["EventSplashId"]) == DataStore.IdOf(s) && dogIds.Contains(Text(e["DogId"])))
-                        .Select(e => Text(e["DogId"])).Distinct().ToList(),
-                })
-                .OrderBy(s => s.Time).ToList(),
+            Splashes = Splashes(store, eventId).Select(s => new RegisterEventSplashModel
+            {
+                SplashId = s.Id,
+                Label = s.Label,
+                Number = s.SplashNumber ?? 0,
+                SplashType = s.SplashType,
+                Time = s.SplashDate,
+                Capacity = s.Capacity ?? 0,
+                RegisteredCount = dogSplashes.Count(d => Text(d["EventSplashId"]) == s.Id),
+                SelectedDogIds = dogSplashes.Where(d => Text(d["EventSplashId"]) == s.Id && dogIds.Contains(Text(d["DogId"])))
+                    .Select(d => Text(d["DogId"])).ToList(),
+            }).ToList(),
+            DroppedSplashes = mine.Sum(r => r["DroppedSplashes"]?.GetValue<int>() ?? 0),
+            PricePerSplash = perSplash,
+            PreregistrationPrice = preRegistration,
+            PrepaymentRequired = e.PrePayRequired,
+            EventStart = e.StartDate ?? default,
+            EventEnd = e.EndDate ?? e.StartDate ?? default,
+            EventName = e.Name,
+            FacilityName = e.FacilityName,
+            EventStatus = e.Status,
+            IsCheckedIn = mine.Any(r => r["CheckedIn"]?.GetValue<bool>() == true),
+            EventFacilityRequiredFiles = e.EventFacilityFiles?.Where(f => f.IsRequiredForRegistration).ToList(),
+            ESigEditModel = signature == null ? null : DataStore.As<EventRegistrationESigEditModel>(signature),
         };
     }
 
     /// <summary>
-    /// Makes the owner's registrations match the selection: a dog's entries follow the splashes that list
-    /// it (entries added by the secretary are on-site ones), a dog left in no splash loses its registration;
-    /// IsCheckIn checks the dogs in. A splash over its capacity is a 400 keyed by its id.
+    /// Stores the owner's choice of splashes per dog. 400 with a JSON string when the event is unknown or
+    /// the waiver is not signed (first registration only); 400 {SplashId: [message]} when a dog is chosen
+    /// twice for a splash or a splash would hold more dogs than its capacity.
     /// </summary>
-    public static IResult Register(DataStore store, RegisterEventModel model)
+    public static IResult Register(DataStore store, string userId, RegisterEventModel model)
     {
-        var ev = DataStore.As<EventEditModel>(store.Get("Events", model.EventId));
-        if (ev == null || string.IsNullOrEmpty(model.OwnerId))
+        var e = store.Get<EventEditModel>("Events", model.EventId);
+        if (e == null)
         {
-            return ApiResults.Error("Unknown event or owner.");
+            return ApiResults.Error("The event was not found.");
         }
 
-        var entries = store.All("DogSplashes").Where(d => Text(d["EventId"]) == model.EventId).ToList();
-        var registrations = ForEvent(store, model.EventId).Where(r => Text(r["UserId"]) == model.OwnerId).ToList();
-        var ownerDogIds = model.Dogs.Select(d => d.Id).Concat(model.Splashes.SelectMany(s => s.SelectedDogIds))
-            .Concat(registrations.Select(r => Text(r["DogId"]))).Where(id => id != null).ToHashSet();
-
-        var full = model.Splashes.Where(s =>
+        var hasSignature = store.All("EventRegistrationESignatures")
+            .Any(s => Text(s["EventId"]) == e.Id && Text(s["DogOwnerId"]) == userId);
+        var signature = model.SignatureModel ?? new EventRegistrationESigEditModel();
+        if (!hasSignature && (!signature.IsSigned || !signature.SignatureMatch))
         {
-            var others = entries.Count(e => Text(e["EventSplashId"]) == s.SplashId && !ownerDogIds.Contains(Text(e["DogId"])));
-            var capacity = store.Get("EventSplashes", s.SplashId)?["Capacity"]?.GetValue<int>() ?? 0;
-            return capacity > 0 && others + s.SelectedDogIds.Distinct().Count() > capacity;
-        }).ToDictionary(s => s.SplashId, s => new[] { "This splash is full." });
-        if (full.Count > 0)
-        {
-            return ApiResults.FieldErrors(full);
+            return ApiResults.Error("Please agree to eSignatures, acknowledge the waiver and sign with your name.");
         }
 
-        var response = new RegisterEventResponseModel { EventId = model.EventId, MemberUserId = model.OwnerId };
-        foreach (var dogId in ownerDogIds)
+        var myDogIds = OwnedDogs(store, userId).Select(d => d.Id).ToHashSet();
+        var splashes = Splashes(store, e.Id).ToDictionary(s => s.Id);
+        var dogSplashes = store.All("DogSplashes").Where(s => Text(s["EventId"]) == e.Id && s["IsActive"]?.GetValue<bool>() != false).ToList();
+        var chosen = (model.Splashes ?? []).Where(s => s.SplashId != null && splashes.ContainsKey(s.SplashId)).ToList();
+
+        var errors = new Dictionary<string, string[]>();
+        foreach (var splash in chosen)
         {
-            var wanted = model.Splashes.Where(s => s.SelectedDogIds.Contains(dogId)).Select(s => s.SplashId).ToHashSet();
+            var selected = splash.SelectedDogIds ?? [];
+            var others = dogSplashes.Count(d => Text(d["EventSplashId"]) == splash.SplashId && !myDogIds.Contains(Text(d["DogId"])));
+            var capacity = splashes[splash.SplashId].Capacity;
+            if (selected.Count != selected.Distinct().Count())
+            {
+                errors[splash.SplashId] = ["A dog can be registered only once in a splash."];
+            }
+            else if (capacity != null && others + selected.Count(myDogIds.Contains) > capacity)
+            {
+                errors[splash.SplashId] = [$"This splash is full: {Math.Max(capacity.Value - others, 0)} place(s) left."];
+            }
+        }
+        if (errors.Count > 0)
+        {
+            return ApiResults.FieldErrors(errors);
+        }
+
+        if (!hasSignature)
+        {
+            store.Add("EventRegistrationESignatures", new JsonObject
+            {
+                ["IsActive"] = true,
+                ["DogOwnerId"] = userId,
+                ["EventId"] = e.Id,
+                ["Signature"] = signature.Signature,
+                ["SignerIpAddress"] = signature.SignerIpAddress,
+                ["SignatureDateUtc"] = DateTime.UtcNow.ToString("O"),
+            });
+        }
+
+        var (preRegistration, _) = Prices(store, e);
+        var registrations = MyRegistrations(store, userId, e.Id).ToList();
+        var registrationIds = new List<string>();
+        foreach (var dogId in myDogIds)
+        {
+            var wanted = chosen.Where(s => s.SelectedDogIds?.Contains(dogId) == true).Select(s => s.SplashId).ToHashSet();
             var registration = registrations.FirstOrDefault(r => Text(r["DogId"]) == dogId);
+            var current = dogSplashes.Where(d => Text(d["DogId"]) == dogId).ToList();
+
             if (wanted.Count == 0)
             {
-                if (registration != null)
+                if (registration != null && (registration["TotalPaid"]?.GetValue<decimal>() ?? 0) == 0
+                                         && registration["CheckedIn"]?.GetValue<bool>() != true)
                 {
+                    current.ForEach(d => store.Delete("DogSplashes", DataStore.IdOf(d)));
                     store.Delete("EventRegistrations", DataStore.IdOf(registration));
-                    entries.Where(e => Text(e["EventRegistrationId"]) == DataStore.IdOf(registration)).ToList()
-                        .ForEach(e => store.Delete("DogSplashes", DataStore.IdOf(e)));
                 }
                 continue;
             }
 
-            var registrationId = DataStore.IdOf(registration) ?? store.Add("EventRegistrations", new JsonObject
+            var fields = new JsonObject
             {
-                ["IsActive"] = true, ["DateCreatedUtc"] = DateTime.UtcNow, ["UserId"] = model.OwnerId, ["HandlerId"] = model.OwnerId,
-                ["EventId"] = model.EventId, ["DogId"] = dogId, ["EventRegType"] = (int)EventRegistrationType.OnSite,
-                ["TotalPaid"] = 0m, ["PrePaid"] = false, ["CheckedIn"] = false, ["EventNoShow"] = false, ["DroppedSplashes"] = 0,
-            });
-            var mine = entries.Where(e => Text(e["EventRegistrationId"]) == registrationId).ToList();
-            foreach (var entry in mine.Where(e => !wanted.Contains(Text(e["EventSplashId"]))))
+                ["PreRegSplashes"] = wanted.Count,
+                ["TotalDue"] = wanted.Count * preRegistration,
+            };
+            string registrationId;
+            if (registration == null)
             {
-                store.Delete("DogSplashes", DataStore.IdOf(entry));
+                fields["IsActive"] = true;
+                fields["UserId"] = userId;
+                fields["HandlerId"] = userId;
+                fields["EventId"] = e.Id;
+                fields["DogId"] = dogId;
+                fields["TotalPaid"] = 0m;
+                fields["CheckedIn"] = false;
+                fields["DateCreatedUtc"] = DateTime.UtcNow.ToString("O");
+                registrationId = store.Add("EventRegistrations", fields);
             }
-            foreach (var splashId in wanted.Where(id => mine.All(e => Text(e["EventSplashId"]) != id)))
+            else
+            {
+                registrationId = DataStore.IdOf(registration);
+                fields["Id"] = registrationId;
+                store.Update("EventRegistrations", fields);
+            }
+            registrationIds.Add(registrationId);
+
+            foreach (var dropped in current.Where(d => !wanted.Contains(Text(d["EventSplashId"]))))
+            {
+                store.Delete("DogSplashes", DataStore.IdOf(dropped));
+            }
+            foreach (var splashId in wanted.Where(id => current.All(d => Text(d["EventSplashId"]) != id)))
             {
                 store.Add("DogSplashes", new JsonObject
                 {
-                    ["IsActive"] = true, ["EventId"] = model.EventId, ["DogId"] = dogId, ["EventRegistrationId"] = registrationId,
-                    ["EventSplashId"] = splashId, ["RegType"] = (int)EventRegistrationType.OnSite,
+                    ["IsActive"] = true,
+                    ["EventId"] = e.Id,
+                    ["DogId"] = dogId,
+                    ["EventRegistrationId"] = registrationId,
+                    ["EventSplashId"] = splashId,
+                    ["DogSplashType"] = (int)splashes[splashId].SplashType,
+                    ["DogSplashSeasonId"] = e.SeasonId,
+                    ["DogSplashStatSeasonId"] = e.StatSeasonId,
                 });
             }
-
-            var now = store.All("DogSplashes").Where(e => Text(e["EventRegistrationId"]) == registrationId).ToList();
-            var preReg = now.Count(e => e["RegType"]?.GetValue<int>() == (int)EventRegistrationType.PreReg);
-            var changes = new JsonObject
-            {
-                ["Id"] = registrationId, ["PreRegSplashes"] = preReg, ["OnSiteSplashes"] = now.Count - preReg,
-                ["TotalDue"] = preReg * (ev.PreRegPrice ?? 0) + (now.Count - preReg) * (ev.PricePerSplash ?? 0),
-            };
-            if (model.IsCheckIn)
-            {
-                changes["CheckedIn"] = true;
-                changes["CheckInDate"] = DateTime.UtcNow;
-                changes["NoShow"] = false;
-                changes["EventNoShow"] = false;
-            }
-            store.Update("EventRegistrations", changes);
-            response.EventRegistrationIds.Add(registrationId);
         }
-        return ApiResults.Json(response);
+
+        return ApiResults.Json(new RegisterEventResponseModel
+        {
+            EventId = e.Id,
+            MemberUserId = userId,
+            EventRegistrationIds = registrationIds,
+        });
     }
 }

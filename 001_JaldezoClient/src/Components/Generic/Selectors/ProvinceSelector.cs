@@ -11,8 +11,8 @@ namespace Jaldezo.Client.Components.Generic.Selectors
 {
     /// <summary>
     /// Dropdown of Canadian provinces and territories, the sibling of StateSelector: the two-letter
-    /// code is the value, the full name is shown. Callers also read Data from an instance of their
-    /// own to map a stored province name to its code.
+    /// code is the value, the full name is shown. Callers also read Data to map a saved province name
+    /// to its code.
     /// </summary>
     public class ProvinceSelector : ComponentBase
     {
@@ -41,7 +41,7 @@ namespace Jaldezo.Client.Components.Generic.Selectors
             builder.CloseComponent();
         }
 
-        /// <summary>A saved value that is not in the list is added, so the record still shows it.</summary>
+        /// <summary>A saved value that is not in the list is added, as StateSelector does.</summary>
         protected override void OnParametersSet()
         {
             if (CurrentlySelectedProvince != null && !Data.Any(m => m.Value == CurrentlySelectedProvince))

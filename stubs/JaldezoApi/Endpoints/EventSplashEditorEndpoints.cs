@@ -88,11 +88,14 @@ public static class EventSplashEditorEndpoints
             return ApiResults.Id(http.User.GetId());
         });
 
-        // None saved yet: 200 with an empty body.
+        // None saved yet: the settings with no columns chosen (the editor trims its column lists).
         splashes.MapGet("GetEventSplashFilter", (HttpContext http, DataStore store) =>
         {
-            var row = store.Get("EventSplashFilters", http.User.GetId());
-            return row == null ? Results.Text("", "application/json") : ApiResults.Json(DataStore.As<EventSplashGridFilterModel>(row));
+            var filter = DataStore.As<EventSplashGridFilterModel>(store.Get("EventSplashFilters", http.User.GetId())) ?? new EventSplashGridFilterModel();
+            filter.DistanceJumpColumns ??= new List<string>();
+            filter.AirRetrieveColumns ??= new List<string>();
+            filter.HydroDashColumns ??= new List<string>();
+            return ApiResults.Json(filter);
         });
 
         splashes.MapGet("GetSplashesForEvent", (DataStore store, string id = null) =>

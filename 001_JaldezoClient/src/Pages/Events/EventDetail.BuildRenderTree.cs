@@ -41,7 +41,8 @@ public partial class EventDetail
         builder.OpenComponent<HxTabPanel>(9);
         builder.AddComponentParameter(10, "Variant", TabPanelVariant.Card);
         builder.AddComponentParameter(11, "CardSettings", _cardSettings);
-        builder.AddComponentParameter(12, "InitialActiveTabId", _persistentTabId);
+        builder.AddComponentParameter(12, "ActiveTabId", _persistentTabId);
+        builder.AddComponentParameter(39, "ActiveTabIdChanged", EventCallback.Factory.Create<string>(this, tabId => _persistentTabId = tabId));
         builder.AddAttribute(13, "ChildContent", (RenderFragment)(tabs =>
         {
             tabs.OpenComponent<HxTab>(14);

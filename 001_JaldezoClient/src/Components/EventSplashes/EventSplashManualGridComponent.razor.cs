@@ -219,7 +219,7 @@ public class EventSplashManualGridComponent : ComponentBase
         model.TotalMisses = bools * model.TotalMisses;
 
         decimal? finalScore;
-        if (model.JumpType == SplashType.DockDiving)
+        if (model.JumpType == SplashType.DistanceJump)
         {
             var scores = new List<decimal?>()
             {
@@ -231,7 +231,7 @@ public class EventSplashManualGridComponent : ComponentBase
             finalScore = scores.Max();
             model.Score = finalScore.ToFeetInches();
         }
-        else if (model.JumpType == SplashType.ExtremeVertical)
+        else if (model.JumpType == SplashType.AirRetrieve)
         {
             // HighestGrab is taken as whole feet, converted to inches and formatted the same way
             // as dock diving scores. For example, 7 gives 84 inches.
@@ -471,10 +471,10 @@ public class EventSplashManualGridComponent : ComponentBase
         var splashType = EventSplashModel.SplashType;
         // The three splash types map to the "dj", "ar" and "hd" CSS prefixes. Any type other than
         // dock diving or extreme vertical falls through to "hd".
-        var headerBorderClass = splashType == SplashType.DockDiving ? "dj-header-border" : splashType == SplashType.ExtremeVertical ? "ar-header-border" : "hd-header-border";
-        var bodyBorderClass = splashType == SplashType.DockDiving ? "dj-body-border" : splashType == SplashType.ExtremeVertical ? "ar-body-border" : "hd-body-border";
-        var tableBackgroundClass = splashType == SplashType.DockDiving ? "dj-background" : splashType == SplashType.ExtremeVertical ? "ar-background" : "hd-background";
-        var tableClass = splashType == SplashType.DockDiving ? "dj-table" : splashType == SplashType.ExtremeVertical ? "ar-table" : "hd-table";
+        var headerBorderClass = splashType == SplashType.DistanceJump ? "dj-header-border" : splashType == SplashType.AirRetrieve ? "ar-header-border" : "hd-header-border";
+        var bodyBorderClass = splashType == SplashType.DistanceJump ? "dj-body-border" : splashType == SplashType.AirRetrieve ? "ar-body-border" : "hd-body-border";
+        var tableBackgroundClass = splashType == SplashType.DistanceJump ? "dj-background" : splashType == SplashType.AirRetrieve ? "ar-background" : "hd-background";
+        var tableClass = splashType == SplashType.DistanceJump ? "dj-table" : splashType == SplashType.AirRetrieve ? "ar-table" : "hd-table";
 
         builder.OpenElement(1, "div");
         builder.AddAttribute(2, "class", "mb-2");
@@ -609,7 +609,7 @@ public class EventSplashManualGridComponent : ComponentBase
         builder.AddAttribute(46, "class", "d-flex flex-row justify-content-end gap-2");
         // Jump cards are offered only for dock diving events that have jump cards enabled and an
         // id. Every other case gets the judge sheet link.
-        if (EventEditModel.JumpCards && !string.IsNullOrEmpty(EventEditModel.Id) && EventSplashModel.SplashType == SplashType.DockDiving)
+        if (EventEditModel.JumpCards && !string.IsNullOrEmpty(EventEditModel.Id) && EventSplashModel.SplashType == SplashType.DistanceJump)
         {
             builder.OpenElement(47, "div");
             RenderSmallButton(builder, 48, "Jump Cards", PrintJumpCardsAsync);
@@ -703,15 +703,15 @@ public class EventSplashManualGridComponent : ComponentBase
         RenderSortHeader(builder, 2, "JaldezoNumber", "JALDEZO ID", "min-w-100");
         RenderSortHeader(builder, 3, "CallName", "Call Name", "min-w-110");
         builder.AddMarkupContent(4, "<th class=\"min-w-90\">Class</th>");
-        if (EventSplashModel.SplashType == SplashType.DockDiving)
+        if (EventSplashModel.SplashType == SplashType.DistanceJump)
         {
             builder.AddMarkupContent(5, "<th class=\"min-w-100 text-end\">Jump 1 FT</th><th class=\"min-w-100\">IN</th><th class=\"min-w-100 text-end\">Jump 2 FT</th><th class=\"min-w-100\">IN</th>");
         }
-        else if (EventSplashModel.SplashType == SplashType.ExtremeVertical)
+        else if (EventSplashModel.SplashType == SplashType.AirRetrieve)
         {
             builder.AddMarkupContent(6, "<th class=\"min-w-100\">Highest Grab</th><th class=\"min-w-100\">1st Grab</th><th class=\"min-w-100\">1st Miss</th><th class=\"min-w-100\">Grabs</th><th class=\"min-w-100\">Misses</th><th>VW</th>");
         }
-        else if (EventSplashModel.SplashType == SplashType.Hydrodash)
+        else if (EventSplashModel.SplashType == SplashType.HydroDash)
         {
             builder.AddMarkupContent(7, "<th class=\"min-w-100\">Time 1</th><th class=\"min-w-100\">Time 2</th>");
         }
@@ -834,7 +834,7 @@ public class EventSplashManualGridComponent : ComponentBase
         builder.CloseElement();
         builder.CloseElement();
 
-        if (EventSplashModel.SplashType == SplashType.DockDiving)
+        if (EventSplashModel.SplashType == SplashType.DistanceJump)
         {
             // Only dock diving inputs show regular validation messages and right-aligned feet. The
             // other number cells use the input's default message mode.
@@ -843,7 +843,7 @@ public class EventSplashManualGridComponent : ComponentBase
             RenderNumberCell(builder, 21, item, "Jump2Ft", item.Jump2Ft, () => item.Jump2Ft, "text-end", ValidationMessageMode.Regular);
             RenderNumberCell(builder, 22, item, "Jump2In", item.Jump2In, () => item.Jump2In, null, ValidationMessageMode.Regular);
         }
-        else if (EventSplashModel.SplashType == SplashType.ExtremeVertical)
+        else if (EventSplashModel.SplashType == SplashType.AirRetrieve)
         {
             RenderNumberCell(builder, 23, item, "HighestGrab", item.HighestGrab, () => item.HighestGrab);
             RenderNumberCell(builder, 24, item, "FirstGrab", item.FirstGrab, () => item.FirstGrab);
@@ -852,7 +852,7 @@ public class EventSplashManualGridComponent : ComponentBase
             RenderNumberCell(builder, 27, item, "TotalMisses", item.TotalMisses, () => item.TotalMisses);
             RenderCheckBoxCell(builder, 28, item, "Vw", item.Vw, () => item.Vw);
         }
-        else if (EventSplashModel.SplashType == SplashType.Hydrodash)
+        else if (EventSplashModel.SplashType == SplashType.HydroDash)
         {
             RenderTimeCell(builder, 29, item, "Time1String", item.Time1String, value => item.Time1String = value, () => item.Time1String, value => Time1Changed(value, item));
             RenderTimeCell(builder, 30, item, "Time2String", item.Time2String, value => item.Time2String = value, () => item.Time2String, value => Time2Changed(value, item));

@@ -77,9 +77,9 @@ public partial class EventDetail : ComponentBase
                 tabsBuilder.AddComponentParameter(1, "Title", $"{splashType.Name} ({EventSplashes.Count(m => m.SplashType == splashType.Value)})");
                 tabsBuilder.AddComponentParameter(2, "TitleCssClass", splashType.Value switch
                 {
-                    SplashType.Distance => "distance-color",
-                    SplashType.AgilityRelay => "ar-color",
-                    SplashType.Hd => "hd-color",
+                    SplashType.DistanceJump => "distance-color",
+                    SplashType.AirRetrieve => "ar-color",
+                    SplashType.HydroDash => "hd-color",
                     _ => ""
                 });
                 // The tab Id is the enum name, so InitialActiveTabId and the TabId route value
@@ -151,7 +151,7 @@ public partial class EventDetail : ComponentBase
 
         // Jump Cards appears only on the Distance tab, when the event allows jump cards and has
         // already been saved with an Id.
-        if (EventEditModel.JumpCards && !string.IsNullOrEmpty(EventEditModel.Id) && splashType == SplashType.Distance)
+        if (EventEditModel.JumpCards && !string.IsNullOrEmpty(EventEditModel.Id) && splashType == SplashType.DistanceJump)
         {
             builder.OpenComponent<HxButton>(27);
             builder.AddComponentParameter(28, "CssClass", "me-2");

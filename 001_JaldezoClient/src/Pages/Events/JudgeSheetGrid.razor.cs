@@ -121,7 +121,7 @@ public class JudgeSheetGrid : ComponentBase
         AddColumn(builder, "Dog", Model.SplashType == SplashType.AirRetrieve ? "70px" : "140px", DogTemplate,
             field: nameof(EventJudgeSheetItem.JaldezoId));
 
-        if (Model.SplashType == SplashType.Distance)
+        if (Model.SplashType == SplashType.DistanceJump)
         {
             AddColumn(builder, "Owner", "140px", field: nameof(EventJudgeSheetItem.Owner));
             AddColumn(builder, "History", "140px", HistoryTemplate);

@@ -32,15 +32,15 @@ public enum SplashType
    [Display(Name = "Countdown")]
    Countdown,
    [Display(Name = "Distance")]
-   Distance = DistanceJump,
+   Distance,
    [Display(Name = "Dock Diving")]
-   DockDiving = DistanceJump,
+   DockDiving,
    [Display(Name = "Dock Jumping")]
-   DockJumping = 14,
+   DockJumping,
    [Display(Name = "Extreme Vertical")]
-   ExtremeVertical = Vertical,
+   ExtremeVertical,
    [Display(Name = "Frisbee Style Grabs")]
-   FrisbeeStyleGrabs = 16,
+   FrisbeeStyleGrabs,
    [Display(Name = "HD")]
    HD,
    [Display(Name = "HD")]

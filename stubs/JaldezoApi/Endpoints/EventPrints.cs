@@ -25,7 +25,7 @@ public static class EventPrints
     private static List<EventSplashGridModel> Splashes(DataStore store, string eventId, string splashId) =>
         store.All("EventSplashes")
             .Where(s => Text(s["EventId"]) == eventId && (string.IsNullOrEmpty(splashId) || DataStore.IdOf(s) == splashId))
-            .Select(s => EventSplashEditorEndpoints.GridRow(store, s, true))
+            .Select(s => EventSplashesEndpoints.GridRow(store, s, true))
             .OrderBy(s => s.SplashDate).ToList();
 
     public static byte[] JumpCards(DataStore store, string eventId, string splashId)
@@ -124,7 +124,7 @@ public static class EventPrints
         {
             return null;
         }
-        var splash = EventSplashEditorEndpoints.GridRow(store, splashRow, true);
+        var splash = EventSplashesEndpoints.GridRow(store, splashRow, true);
         var all = store.All("DogSplashes");
         decimal? Inches(JsonObject d) => d["Jump1Ft"] == null ? null
             : new[] { (d["Jump1Ft"], d["Jump1In"]), (d["Jump2Ft"], d["Jump2In"]), (d["Jump3Ft"], d["Jump3In"]) }

@@ -112,7 +112,6 @@ public static class EventRegistrationEndpoints
             var registration = mine.FirstOrDefault(r => Text(r["DogId"]) == dog.Id);
             dog.TotalPaid = registration?["TotalPaid"]?.GetValue<decimal>() ?? 0;
             dog.PreRegSplashes = registration?["PreRegSplashes"]?.GetValue<int>();
-            dog.OnSiteSplashes = registration?["OnSiteSplashes"]?.GetValue<int>();
             dog.InitialPreRegSplashes = dog.PreRegSplashes;
         }
 
@@ -146,7 +145,7 @@ public static class EventRegistrationEndpoints
             FacilityName = e.FacilityName,
             EventStatus = e.Status,
             IsCheckedIn = mine.Any(r => r["CheckedIn"]?.GetValue<bool>() == true),
-            EventFacilityRequiredFiles = e.EventFacilityFiles?.Where(f => f.IsRequiredForRegistration).ToList(),
+            EventFacilityRequiredFiles = EventsEditorEndpoints.FacilityFiles(store, e.Id).Where(f => f.IsRequiredForRegistration).ToList(),
             ESigEditModel = signature == null ? null : DataStore.As<EventRegistrationESigEditModel>(signature),
         };
     }

@@ -84,8 +84,6 @@ public static class EventsEndpoints
         {
             model.HasVerticalEventSplashes = store.All<EventSplashEditModel>("EventSplashes")
                 .Any(s => s.EventId == model.Id && s.SplashType == SplashType.Vertical);
-            model.EventImages = EventImagesEndpoints.ImagesFor(store, model.Id);
-            model.EventFacilityFiles = EventEditorEndpoints.FacilityFiles(store, model.Id);
         }
         return model;
     }
@@ -111,7 +109,7 @@ public static class EventsEndpoints
                 return false;
             }
 
-            var away = Geo.Miles(address.Latitude, address.Longitude, lat.Value, lng.Value);
+            var away = EventsEditorEndpoints.Miles(address.Latitude, address.Longitude, lat.Value, lng.Value);
             setDistance(item, Math.Round(away, 1));
             return away <= limit;
         }).ToList();

@@ -1,4 +1,4 @@
-// Stand-in for the Jaldezo backend, which is not in this code base: api/Events, the secretary's event editor.
+// Stand-in for the Jaldezo backend, which is not in this code base: api/Events.
 using System.Security.Claims;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -19,7 +19,7 @@ namespace JaldezoApi.Endpoints;
 /// secretary's user id). Splashes are in "EventSplashes", registrations in "EventRegistrations", a dog's
 /// entry in one splash (and its scores) in "DogSplashes", attached facility files in "EventFacilityFiles".
 /// </summary>
-public static class EventEditorEndpoints
+public static class EventsEditorEndpoints
 {
     /// <summary>Two events conflict when their dates overlap and they are at most this far apart.</summary>
     public const double ConflictMiles = 250;
@@ -53,6 +53,9 @@ public static class EventEditorEndpoints
                 .OrderByDescending(g => g.StartDate);
             return Grid(rows, filter);
         });
+
+        // Anonymous too: the public event page and the scoreboards read it.
+        events.MapGet("GetById", (DataStore store, string id = null) => ApiResults.Json(EditModel(store, store.Get("Events", id)))).AllowAnonymous();
 
         events.MapPost("Add", async (HttpContext http, DataStore store) =>
         {
@@ -209,6 +212,22 @@ public static class EventEditorEndpoints
     public static bool IsScored(JsonObject dogSplash) =>
         !string.IsNullOrEmpty(Text(dogSplash["Score"])) || dogSplash["PaidNoJump"]?.GetValue<bool>() == true;
 
+    /// <summary>An event row as the edit model, with its images and attached facility files.</summary>
+    public static EventEditModel EditModel(DataStore store, JsonObject row)
+    {
+        if (row == null)
+        {
+            return null;
+        }
+        var model = DataStore.As<EventEditModel>(row);
+        var id = DataStore.IdOf(row);
+        model.EventImages = EventImagesEndpoints.ImagesFor(store, id);
+        model.EventFacilityFiles = FacilityFiles(store, id);
+        model.HasVerticalEventSplashes = store.All<EventSplashEditModel>("EventSplashes")
+            .Any(s => s.EventId == id && s.SplashType == SplashType.Vertical);
+        return model;
+    }
+
     /// <summary>The row to store for a posted event: the names shown in grids are looked up.</summary>
     private static JsonObject ToStoreRow(DataStore store, JsonObject row)
     {
@@ -262,9 +281,15 @@ public static class EventEditorEndpoints
     /// <summary>Great-circle distance in miles; infinite when a point is missing.</summary>
     public static double Miles(double? lat1, double? lon1, double? lat2, double? lon2)
     {
-        return lat1 == null || lon1 == null || lat2 == null || lon2 == null
-            ? double.PositiveInfinity
-            : Geo.Miles(lat1.Value, lon1.Value, lat2.Value, lon2.Value);
+        if (lat1 == null || lon1 == null || lat2 == null || lon2 == null)
+        {
+            return double.PositiveInfinity;
+        }
+        static double Rad(double degrees) => degrees * Math.PI / 180;
+        var dLat = Rad(lat2.Value - lat1.Value);
+        var dLon = Rad(lon2.Value - lon1.Value);
+        var a = Math.Pow(Math.Sin(dLat / 2), 2) + Math.Cos(Rad(lat1.Value)) * Math.Cos(Rad(lat2.Value)) * Math.Pow(Math.Sin(dLon / 2), 2);
+        return 3958.8 * 2 * Math.Asin(Math.Sqrt(a));
     }
 
     public static List<EventFacilityFileEditModel> FacilityFiles(DataStore store, string eventId) =>

@@ -18,7 +18,7 @@ namespace JaldezoApi.Endpoints;
 /// DogId, EventId, EventRegType, PreRegSplashes, OnSiteSplashes, TotalDue, TotalPaid, PrePaid, CheckedIn,
 /// EventNoShow ...); the dog's entries in the event's splashes are "DogSplashes" rows.
 /// </summary>
-public static class EventCheckInEndpoints
+public static class EventRegistrationEventEndpoints
 {
     public static void Map(IEndpointRouteBuilder api)
     {
@@ -74,6 +74,13 @@ public static class EventCheckInEndpoints
             return ApiResults.Json(true);
         });
 
+        registrations.MapGet("SetNoShowAndVetNoteForEventReg", (DataStore store, string eventRegId = null, bool noShow = false, bool hasVetNote = false) =>
+            ApiResults.Json(store.Update("EventRegistrations", new JsonObject
+            {
+                ["Id"] = eventRegId, ["NoShow"] = noShow, ["EventNoShow"] = noShow, ["HasVetNote"] = hasVetNote,
+                ["NoShowCleared"] = hasVetNote ? "Excuse note" : null,
+            })));
+
         // The event's no-show owners.
         registrations.MapGet("GetNoShowGridForEvent", (DataStore store, string eventId = null) =>
         {
@@ -112,16 +119,22 @@ public static class EventCheckInEndpoints
                 .ToList());
         });
 
+        // Value = registration id, Name = "Owner, Dog(JALDEZO #)".
+        registrations.MapGet("GetEventRegDropdownForEvent", (DataStore store, string eventId = null) =>
+            ApiResults.Json(ForEvent(store, eventId).Select(r => GridRow(store, r))
+                .Select(r => new DropdownItem { Value = r.Id, Name = $"{r.Owner}, {r.CallName}({r.JaldezoId})" })
+                .OrderBy(i => i.Name).ToList()));
+
         registrations.MapPost("GetOwnerEventRegistrationInformation", async (HttpRequest request, DataStore store) =>
         {
             var (model, error) = await ApiResults.ReadBody<EventRegOwnerRequestModel>(request);
-            return error ?? ApiResults.Json(EventRegistrationEndpoints.Information(store, model.OwnerId, model.EventId));
+            return error ?? ApiResults.Json(Information(store, model.EventId, model.OwnerId));
         });
 
         registrations.MapPost("SecretaryRegisterEvent", async (HttpRequest request, DataStore store) =>
         {
             var (model, error) = await ApiResults.ReadBody<RegisterEventModel>(request);
-            return error ?? SecretaryRegister(store, model);
+            return error ?? Register(store, model);
         });
     }
 
@@ -165,12 +178,71 @@ public static class EventCheckInEndpoints
         };
     }
 
+    /// <summary>An owner's view of an event: the owner's dogs, the event's splashes with the dogs entered, and the fees.</summary>
+    public static EventRegistrationInformation Information(DataStore store, string eventId, string ownerId)
+    {
+        var evRow = store.Get("Events", eventId);
+        if (evRow == null)
+        {
+            return null;
+        }
+        var ev = DataStore.As<EventEditModel>(evRow);
+        var registrations = ForEvent(store, eventId).Where(r => Text(r["UserId"]) == ownerId).ToList();
+        var entries = store.All("DogSplashes").Where(d => Text(d["EventId"]) == eventId).ToList();
+        var ownedDogIds = store.All("DogOwners").Where(o => Text(o["UserId"]) == ownerId).Select(o => Text(o["DogId"]));
+        var dogs = store.All("Dogs").Where(d => Text(d["OwnerId"]) == ownerId || ownedDogIds.Contains(DataStore.IdOf(d)))
+            .Select(d =>
+            {
+                var model = DataStore.As<DogGridModel>(d);
+                var registration = registrations.FirstOrDefault(r => Text(r["DogId"]) == model.Id);
+                var mine = registration == null ? new List<JsonObject>() : EntriesOf(store, registration);
+                model.PreRegSplashes = mine.Count(e => e["RegType"]?.GetValue<int>() == (int)EventRegistrationType.PreReg);
+                model.InitialPreRegSplashes = model.PreRegSplashes;
+                model.OnSiteSplashes = mine.Count - model.PreRegSplashes;
+                model.TotalPaid = registration?["TotalPaid"]?.GetValue<decimal>() ?? 0;
+                return model;
+            })
+            .OrderBy(d => d.CallName).ToList();
+        var dogIds = dogs.Select(d => d.Id).ToHashSet();
+
+        return new EventRegistrationInformation
+        {
+            EventName = ev.Name,
+            FacilityName = Text(store.Get("Facilities", ev.FacilityId)?["Name"]),
+            EventStatus = ev.Status,
+            EventStart = ev.StartDate ?? default,
+            EventEnd = ev.EndDate ?? default,
+            PricePerSplash = ev.PricePerSplash ?? 0,
+            PreregistrationPrice = ev.PreRegPrice ?? 0,
+            PrepaymentRequired = ev.PrePayRequired,
+            Owner = DataStore.As<UserEditModel>(store.Get("Users", ownerId)),
+            IsCheckedIn = registrations.Any(r => Flag(r, "CheckedIn")),
+            DroppedSplashes = registrations.Sum(r => r["DroppedSplashes"]?.GetValue<int>() ?? 0),
+            EventFacilityRequiredFiles = EventsEditorEndpoints.FacilityFiles(store, eventId).Where(f => f.IsRequiredForRegistration).ToList(),
+            Dogs = dogs,
+            Splashes = store.All("EventSplashes").Where(s => Text(s["EventId"]) == eventId && s["HideFromReg"]?.GetValue<bool>() != true)
+                .Select(s => new RegisterEventSplashModel
+                {
+                    SplashId = DataStore.IdOf(s),
+                    Label = Text(s["Label"]),
+                    Number = s["SplashNumber"]?.GetValue<int>() ?? 0,
+                    SplashType = (SplashType)(s["SplashType"]?.GetValue<int>() ?? 0),
+                    Time = s["SplashDate"]?.GetValue<DateTime>() ?? default,
+                    Capacity = s["Capacity"]?.GetValue<int>() ?? 0,
+                    RegisteredCount = entries.Count(e => Text(e["EventSplashId"]) == DataStore.IdOf(s)),
+                    SelectedDogIds = entries.Where(e => Text(e["EventSplashId"]) == DataStore.IdOf(s) && dogIds.Contains(Text(e["DogId"])))
+                        .Select(e => Text(e["DogId"])).Distinct().ToList(),
+                })
+                .OrderBy(s => s.Time).ToList(),
+        };
+    }
+
     /// <summary>
     /// Makes the owner's registrations match the selection: a dog's entries follow the splashes that list
     /// it (entries added by the secretary are on-site ones), a dog left in no splash loses its registration;
     /// IsCheckIn checks the dogs in. A splash over its capacity is a 400 keyed by its id.
     /// </summary>
-    public static IResult SecretaryRegister(DataStore store, RegisterEventModel model)
+    public static IResult Register(DataStore store, RegisterEventModel model)
     {
         var ev = DataStore.As<EventEditModel>(store.Get("Events", model.EventId));
         if (ev == null || string.IsNullOrEmpty(model.OwnerId))

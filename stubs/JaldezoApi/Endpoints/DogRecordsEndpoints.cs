@@ -128,7 +128,7 @@ public static class DogRecordsEndpoints
     public static bool OfDog(JsonObject body, JsonObject row) => Text(row["DogId"]) == Text(body["DogId"]);
 
     /// <summary>A dropdown page ({Data, Total}) filtered and paged by the request.</summary>
-    private static IResult DropdownEnvelope(IEnumerable<JsonObject> rows, string nameField, DataSourceRequestExtra request)
+    public static IResult DropdownEnvelope(IEnumerable<JsonObject> rows, string nameField, DataSourceRequestExtra request)
     {
         var items = rows.Select(row => new DropdownItem { Name = Text(row[nameField]), Value = DataStore.IdOf(row) }).ToList();
         var result = items.ToDataSourceResult(new DataSourceRequest { Filters = request.Filters, Page = request.Page, PageSize = request.PageSize, Skip = request.Skip });

@@ -4,6 +4,7 @@ using System.Text.Json.Nodes;
 using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Models.DogHeights;
 using Jaldezo.Shared.Models.Generic;
+using Jaldezo.Shared.Models.Scoreboard;
 using Jaldezo.Shared.Models.Events;
 using Jaldezo.Shared.Models.EventSplashes;
 using JaldezoApi.Api;
@@ -74,6 +75,73 @@ public static class EventsEndpoints
             rows = WithinDistance(rows, model.Address, model.Distance, e => (e.Latitude, e.Longitude), (e, miles) => e.Distance = miles);
             return Grid(rows.OrderBy(e => e.StartDate).ToList(), filter);
         }).AllowAnonymous();
+        // The events of a season and type for the scoreboards (cancelled ones left out), newest first.
+        events.MapPost("GetScoreboardGrid", async (HttpRequest request, DataStore store) =>
+        {
+            var (body, filter, error) = await ReadFilter(request);
+            if (error != null)
+            {
+                return error;
+            }
+
+            var model = body.Deserialize<ScoreboardEventFilterModel>(ApiResults.Web);
+            var splashes = store.All<EventSplashEditModel>("EventSplashes");
+            var rows = store.All<EventEditModel>("Events")
+                .Where(e => e.IsActive && e.Status != EventStatus.Cancelled && e.Type == model.EventType
+                            && (string.IsNullOrEmpty(model.SeasonId) || e.SeasonId == model.SeasonId))
+                .OrderByDescending(e => e.StartDate)
+                .Select(e => new ScoreboardEventModel
+                {
+                    Id = e.Id, Name = e.Name, StartDate = e.StartDate, EventType = e.Type,
+                    Splashes = splashes.Count(s => s.EventId == e.Id && s.IsActive),
+                });
+            return Grid(rows.ToList(), filter);
+        });
+
+        // The current season's championship: its ChampionshipEventId, else its national championship event.
+        events.MapGet("GetChampionshipForCurrentYear/", (DataStore store) =>
+            ApiResults.Json(Championship(store) is { } e ? store.Get<EventGridModel>("Events", e.Id) : null));
+
+        // Saves national invites from an event's placements of a class and splash type (its name): the
+        // first three of each division, as the scoreboard ranks them, unless already invited; answers
+        // the number of invites added.
+        events.MapGet("CapturePlacements", (DataStore store, string eventId = null, string selectedClass = null, string splashType = null) =>
+        {
+            if (!Enum.TryParse<SplashType>(splashType, out var type) || store.Get("Events", eventId) == null)
+            {
+                return ApiResults.Error("Unknown event or splash type.");
+            }
+
+            var season = SplashJumpsEndpoints.CurrentSeason(store);
+            var divisions = SplashJumpsEndpoints.Divisions(store, type, selectedClass);
+            var added = 0;
+            foreach (var group in SplashJumpsEndpoints.Scores(store, type, selectedClass, s => s.EventId == eventId)
+                         .GroupBy(s => s.Dog.Id)
+                         .Select(g => (DogId: g.Key, Top: SplashJumpsEndpoints.Best(g.Select(s => s.Value), s => s, type).First()))
+                         .GroupBy(r => SplashJumpsEndpoints.DivisionOf(divisions, r.Top)?.Id)
+                         .Where(g => g.Key != null))
+            {
+                foreach (var (dogId, _) in SplashJumpsEndpoints.Best(group, r => r.Top, type).Take(3))
+                {
+                    if (!SplashJumpsEndpoints.Invites(store, dogId, type, season?.Id).Any())
+                    {
+                        DogInvitesEndpoints.Add(store, dogId, NationalInviteReason.Top3, type, group.Key, selectedClass, eventId);
+                        added++;
+                    }
+                }
+            }
+            return ApiResults.Id(added.ToString());
+        });
+    }
+
+
+    /// <summary>The current season's ChampionshipEventId event, else its national championship event; or null.</summary>
+    public static EventEditModel Championship(DataStore store)
+    {
+        var season = SplashJumpsEndpoints.CurrentSeason(store);
+        var events = store.All<EventEditModel>("Events").Where(e => season != null && e.SeasonId == season.Id).ToList();
+        return events.FirstOrDefault(e => e.Id == season.ChampionshipEventId)
+               ?? events.FirstOrDefault(e => e.Type == EventType.NationalChampionship);
     }
 
     /// <summary>A store row as EventEditModel with the flags the pages compute from its splashes.</summary>

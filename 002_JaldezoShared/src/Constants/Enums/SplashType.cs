@@ -16,9 +16,9 @@ public enum SplashType
    [Display(Name = "Vertical")]
    Vertical,
    [Display(Name = "Accuracy")]
-   Accuracy,
+   Accuracy = AirRetrieve,
    [Display(Name = "Accuracy Relay")]
-   AccuracyRelay,
+   AccuracyRelay = 5,
    [Display(Name = "Agility Relay")]
    AgilityRelay,
    [Display(Name = "Air Time")]
@@ -32,19 +32,19 @@ public enum SplashType
    [Display(Name = "Countdown")]
    Countdown,
    [Display(Name = "Distance")]
-   Distance,
+   Distance = DistanceJump,
    [Display(Name = "Dock Diving")]
-   DockDiving,
+   DockDiving = 13,
    [Display(Name = "Dock Jumping")]
-   DockJumping,
+   DockJumping = DistanceJump,
    [Display(Name = "Extreme Vertical")]
-   ExtremeVertical,
+   ExtremeVertical = 15,
    [Display(Name = "Frisbee Style Grabs")]
    FrisbeeStyleGrabs,
    [Display(Name = "HD")]
-   HD,
+   HD = HydroDash,
    [Display(Name = "HD")]
-   Hd,
+   Hd = 18,
    [Display(Name = "Height")]
    Height,
    [Display(Name = "Height Distance")]

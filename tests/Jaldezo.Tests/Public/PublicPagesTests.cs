@@ -85,6 +85,6 @@ public class PublicPagesTests(ServerFactory server) : IClassFixture<ServerFactor
 
         Assert.Equal(["Lakeside Aquatic Center", "Splash Point Dock"], all.CurrentPageData.Select(f => f.Name));
         Assert.Empty(nearDallas.CurrentPageData);
-        Assert.Equal(["event-winter-2026", "event-summer-2026"], events.Select(e => e.Id));
+        Assert.Equal(["event-winter-2026", "event-regional-2026", "event-summer-2026"], events.Select(e => e.Id));
     }
 }

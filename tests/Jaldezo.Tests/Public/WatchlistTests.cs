@@ -55,7 +55,7 @@ public class WatchlistTests(ServerFactory server) : IClassFixture<ServerFactory>
         var row = Assert.Single((await watchlists.GetWatchedFacilitiesGrid(All)).CurrentPageData);
         var deleted = await watchlists.Delete(row.Id);
 
-        Assert.Equal(("Splash Point Dock", "Austin, TX", 3), (row.FacilityName, row.Location, row.NumberOfEvents));
+        Assert.Equal(("Splash Point Dock", "Austin, TX", 4), (row.FacilityName, row.Location, row.NumberOfEvents));
         Assert.True(deleted.HttpResponseMessage.IsSuccessStatusCode);
         Assert.Empty((await watchlists.GetWatchedFacilitiesGrid(All)).CurrentPageData);
         Assert.False(await watchlists.IsFacilityWatched("facility-splash-point"));

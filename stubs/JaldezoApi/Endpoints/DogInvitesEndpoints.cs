@@ -11,7 +11,7 @@ namespace JaldezoApi.Endpoints;
 
 /// <summary>
 /// api/DogInvites (store collection "DogInvites": DogId, Reason, SplashType, DivisionId, Class,
-/// SeasonId, EventId, DateEarned, IsActive): the saves of /NationalInviteTop10, /NationalInviteTop25
+/// SeasonId and Season (its year), EventId = InviteId, DivisionName, EventName, DateEarned, IsActive): the saves of /NationalInviteTop10, /NationalInviteTop25
 /// and the event scoreboard.
 /// </summary>
 public static class DogInvitesEndpoints
@@ -78,7 +78,11 @@ public static class DogInvitesEndpoints
             ["DivisionId"] = divisionId,
             ["Class"] = dogClass,
             ["SeasonId"] = SplashJumpsEndpoints.CurrentSeason(store)?.Id,
+            ["Season"] = SplashJumpsEndpoints.CurrentSeason(store)?.SeasonYear,
+            ["DivisionName"] = Text(store.Get("Divisions", divisionId)?["Name"]),
             ["EventId"] = eventId,
+            ["InviteId"] = eventId,
+            ["EventName"] = Text(store.Get("Events", eventId)?["Name"]),
             ["DateEarned"] = DateTime.UtcNow.ToString("O"),
         });
 }

@@ -10,7 +10,7 @@ namespace JaldezoApi.Endpoints;
 /// <summary>
 /// A member's no-shows: registrations ("EventRegistrations", EventRegistration fields) with EventNoShow
 /// set, and their entered splashes ("DogSplashes" with EventRegistrationId and EventSplashId) that were
-/// not completed. An excuse note clears the no-show (SetNoShowAndVetNoteForEventReg).
+/// not completed.
 /// </summary>
 public static class EventRegistrationNoShowEndpoints
 {
@@ -57,31 +57,8 @@ public static class EventRegistrationNoShowEndpoints
                 };
             }).ToList()));
 
-        // "Owner, Dog(JaldezoNumber)" for each registration of the event.
-        registrations.MapGet("GetEventRegDropdownForEvent", (DataStore store, string eventId = null) =>
-            ApiResults.Json(store.All("EventRegistrations")
-                .Where(reg => Resources.Text(reg["EventId"]) == eventId)
-                .Select(reg =>
-                {
-                    var dog = store.Get("Dogs", Resources.Text(reg["DogId"]));
-                    var user = store.Get("Users", Resources.Text(reg["UserId"]));
-                    return new DropdownItem
-                    {
-                        Name = $"{(user == null ? "" : UserEndpoints.FullName(user))}, {Resources.Text(dog?["CallName"])}({Resources.Text(dog?["JaldezoNumber"])})",
-                        Value = DataStore.IdOf(reg),
-                    };
-                })
-                .OrderBy(item => item.Name, StringComparer.OrdinalIgnoreCase)
-                .ToList()));
 
         // A GET that changes state; the booleans arrive as True/False.
-        registrations.MapGet("SetNoShowAndVetNoteForEventReg", (DataStore store, string eventRegId = null, bool noShow = false, bool hasVetNote = false) =>
-            ApiResults.Json(store.Update("EventRegistrations", new JsonObject
-            {
-                ["Id"] = eventRegId,
-                ["EventNoShow"] = noShow,
-                ["NoShowCleared"] = hasVetNote ? "Excuse note" : null,
-            })));
     }
 
     private static IEnumerable<JsonObject> NoShows(DataStore store, string userId) =>

@@ -17,7 +17,7 @@ namespace JaldezoApi.Endpoints;
 /// <summary>
 /// api/Events (store collection "Events": the fields of EventEditModel/EventGridModel, FacilityName,
 /// Location = "City, State"): the dropdown, the public reads (anonymous) and the scoreboard reads;
-/// GetById is in EventsCheckoutEndpoints.
+/// GetById is in EventsEditorEndpoints.
 /// </summary>
 public static class EventsEndpoints
 {
@@ -49,7 +49,7 @@ public static class EventsEndpoints
         // A facility's active events, latest first.
         events.MapGet("GetByFacilityId", (DataStore store, string id = null) => ApiResults.Json(store.All("Events")
                 .Where(row => Text(row["FacilityId"]) == id && row["IsActive"]?.GetValue<bool>() != false)
-                .Select(row => EditModel(store, row))
+                .Select(row => EventsEditorEndpoints.EditModel(store, row))
                 .OrderByDescending(e => e.StartDate)
                 .ToList()))
             .AllowAnonymous();
@@ -144,18 +144,6 @@ public static class EventsEndpoints
                ?? events.FirstOrDefault(e => e.Type == EventType.NationalChampionship);
     }
 
-    /// <summary>A store row as EventEditModel with the flags the pages compute from its splashes.</summary>
-    public static EventEditModel EditModel(DataStore store, JsonObject row)
-    {
-        var model = DataStore.As<EventEditModel>(row);
-        if (model != null)
-        {
-            model.HasVerticalEventSplashes = store.All<EventSplashEditModel>("EventSplashes")
-                .Any(s => s.EventId == model.Id && s.SplashType == SplashType.Vertical);
-        }
-        return model;
-    }
-
     /// <summary>
     /// Keeps the items within <paramref name="distance"/> miles (text; 500 when unreadable) of the address,
     /// setting each kept item's distance; without an address every item is kept.
@@ -177,7 +165,7 @@ public static class EventsEndpoints
                 return false;
             }
 
-            var away = Geo.Miles(address.Latitude, address.Longitude, lat.Value, lng.Value);
+            var away = EventsEditorEndpoints.Miles(address.Latitude, address.Longitude, lat.Value, lng.Value);
             setDistance(item, Math.Round(away, 1));
             return away <= limit;
         }).ToList();

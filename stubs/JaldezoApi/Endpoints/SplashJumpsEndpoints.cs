@@ -16,7 +16,7 @@ namespace JaldezoApi.Endpoints;
 /// <summary>
 /// api/SplashJumps: the scoreboards and the national-invite lists, computed from the recorded jumps:
 /// the scored rows of the store's "DogSplashes" (a splash's score = FinalScore, else the best of
-/// Splash1Score/Splash2Score; hydro dash is a time, lower is better), with "Dogs", "Events",
+/// Splash1Score/Splash2Score, else the recorded Jump{n}Ft/In in feet; hydro dash is a time, lower is better), with "Dogs", "Events",
 /// "EventSplashes", "Divisions", "Seasons" and "DogInvites" (DogId, Reason, SplashType, DivisionId,
 /// Class, SeasonId, EventId).
 /// </summary>
@@ -129,7 +129,8 @@ public static class SplashJumpsEndpoints
             var splash = splashes.GetValueOrDefault(Text(row["EventSplashId"]) ?? "");
             var splashType = row["DogSplashType"]?.GetValue<int>() ?? splash?["SplashType"]?.GetValue<int>() ?? 0;
             var score = row["FinalScore"]?.GetValue<decimal>()
-                        ?? new[] { row["Splash1Score"]?.GetValue<decimal>(), row["Splash2Score"]?.GetValue<decimal>() }.Max();
+                        ?? new[] { row["Splash1Score"]?.GetValue<decimal>(), row["Splash2Score"]?.GetValue<decimal>() }.Max()
+                        ?? Recorded(row, splashType == (int)SplashType.HydroDash);
             if (splashType != (int)type || score == null || !dogs.TryGetValue(Text(row["DogId"]) ?? "", out var dog))
             {
                 continue;
@@ -147,6 +148,19 @@ public static class SplashJumpsEndpoints
             }
         }
         return scores.OrderBy(s => s.Date).ToList();
+    }
+
+    /// <summary>
+    /// The score of the jumps the event editor records on a DogSplashes row: the longest of Jump{n}Ft/In in
+    /// feet, or for hydro dash the fastest Time{n}; null when nothing is recorded.
+    /// </summary>
+    private static decimal? Recorded(JsonObject row, bool hydroDash)
+    {
+        var values = Enumerable.Range(1, 4).Select(n => hydroDash
+                ? row[$"Time{n}"]?.GetValue<decimal>()
+                : row[$"Jump{n}Ft"] is { } feet ? feet.GetValue<int>() + (row[$"Jump{n}In"]?.GetValue<int>() ?? 0) / 12m : null)
+            .Where(v => v != null && v > 0).ToList();
+        return values.Count == 0 ? null : hydroDash ? values.Min() : values.Max();
     }
 
     /// <summary>The active divisions of a splash type and class (Veteran dogs jump in the Open divisions).</summary>
@@ -167,9 +181,13 @@ public static class SplashJumpsEndpoints
         !scores.Any() ? null : type == SplashType.HydroDash ? scores.Min() : scores.Max();
 
     /// <summary>A dog's invites of a splash type in a season.</summary>
-    public static IEnumerable<JsonObject> Invites(DataStore store, string dogId, SplashType type, string seasonId) =>
-        store.All("DogInvites").Where(i => Text(i["DogId"]) == dogId && i["SplashType"]?.GetValue<int>() == (int)type
-                                          && Text(i["SeasonId"]) == seasonId && i["IsActive"]?.GetValue<bool>() != false);
+    public static IEnumerable<JsonObject> Invites(DataStore store, string dogId, SplashType type, string seasonId)
+    {
+        var year = Text(store.Get("Seasons", seasonId)?["SeasonYear"]);
+        return store.All("DogInvites").Where(i => Text(i["DogId"]) == dogId && i["SplashType"]?.GetValue<int>() == (int)type
+                                                  && (Text(i["SeasonId"]) == seasonId || (year != null && Text(i["Season"]) == year))
+                                                  && i["IsActive"]?.GetValue<bool>() != false);
+    }
 
     /// <summary>A dog's scoreboard row from its scored splashes of one event.</summary>
     private static ScoreboardEventScoreModel ScoreRow(DataStore store, List<Score> splashes, SplashType type,

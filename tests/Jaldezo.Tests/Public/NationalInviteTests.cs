@@ -32,7 +32,7 @@ public class NationalInviteTests(ServerFactory server) : IClassFixture<ServerFac
         Assert.Equal(("Bolt", 1, 8, 24.17m, true), (elite.CallName, elite.Rank, elite.Count, elite.HighScoreAverage, elite.WillGetNationalInvite));
         Assert.Equal(("Nova", 5, false), (senior.CallName, senior.Count, senior.WillGetNationalInvite));
         Assert.False(before);
-        Assert.Equal("2", saved.Data);
+        Assert.Equal("1", saved.Data); // Rocket (Master) was already invited this season
         Assert.True((await invites.HasExistingTop10InvitesAsync(filter)).Data);
         Assert.True(Assert.Single(await Top10("division-master")).HasNationalInvite);
         Assert.False(Assert.Single(await Top10("division-elite")).WillGetNationalInvite);

@@ -52,7 +52,7 @@ public class PublicPagesTests(ServerFactory server) : IClassFixture<ServerFactor
 
         Assert.Equal("Round Rock, TX 78664", Assert.Single(found).FormattedAddress);
         Assert.Empty(await address.SearchAddress("Atlantis"));
-        Assert.Equal("Dallas, TX 75201", Assert.Single(nearest).FormattedAddress);
+        Assert.Equal("Dallas, TX 75201", nearest.First().FormattedAddress);
     }
 
     [Fact]

@@ -34,13 +34,13 @@ public enum SplashType
    [Display(Name = "Distance")]
    Distance = DistanceJump,
    [Display(Name = "Dock Diving")]
-   DockDiving = 13,
+   DockDiving = DistanceJump,
    [Display(Name = "Dock Jumping")]
    DockJumping = DistanceJump,
    [Display(Name = "Extreme Vertical")]
-   ExtremeVertical = 15,
+   ExtremeVertical = Vertical,
    [Display(Name = "Frisbee Style Grabs")]
-   FrisbeeStyleGrabs,
+   FrisbeeStyleGrabs = 16,
    [Display(Name = "HD")]
    HD = HydroDash,
    [Display(Name = "HD")]

@@ -3,7 +3,8 @@ using System.ComponentModel.DataAnnotations;
 namespace Jaldezo.Shared.Constants.Enums;
 
 /// <summary>
-/// Stored by position; keep order.
+/// Stored by position; keep order. A second name of a value carries that value's display name, since
+/// ToString may give either name.
 /// </summary>
 public enum SplashType
 {
@@ -15,10 +16,10 @@ public enum SplashType
    HydroDash,
    [Display(Name = "Vertical")]
    Vertical,
-   [Display(Name = "Accuracy")]
-   Accuracy,
+   [Display(Name = "Air Retrieve")]
+   Accuracy = AirRetrieve,
    [Display(Name = "Accuracy Relay")]
-   AccuracyRelay,
+   AccuracyRelay = 5,
    [Display(Name = "Agility Relay")]
    AgilityRelay,
    [Display(Name = "Air Time")]
@@ -31,20 +32,20 @@ public enum SplashType
    Conformation,
    [Display(Name = "Countdown")]
    Countdown,
-   [Display(Name = "Distance")]
-   Distance,
-   [Display(Name = "Dock Diving")]
-   DockDiving,
-   [Display(Name = "Dock Jumping")]
-   DockJumping,
-   [Display(Name = "Extreme Vertical")]
-   ExtremeVertical,
+   [Display(Name = "Distance Jump")]
+   Distance = DistanceJump,
+   [Display(Name = "Distance Jump")]
+   DockDiving = DistanceJump,
+   [Display(Name = "Distance Jump")]
+   DockJumping = DistanceJump,
+   [Display(Name = "Vertical")]
+   ExtremeVertical = Vertical,
    [Display(Name = "Frisbee Style Grabs")]
-   FrisbeeStyleGrabs,
+   FrisbeeStyleGrabs = 16,
+   [Display(Name = "Hydro Dash")]
+   HD = HydroDash,
    [Display(Name = "HD")]
-   HD,
-   [Display(Name = "HD")]
-   Hd,
+   Hd = 18,
    [Display(Name = "Height")]
    Height,
    [Display(Name = "Height Distance")]

@@ -8,16 +8,20 @@ using static JaldezoApi.Api.Resources;
 namespace JaldezoApi.Endpoints;
 
 /// <summary>
-/// api/Judges: GetGrid, GetById, Add, Update, Delete. (The client's Judges/GetDropdown is a POST with a
-/// DataSourceRequestExtra and answers a DropdownDataEnvelope: it is still to be written, like the
-/// facility filter of the grid.)
+/// api/Judges: GetGrid (with the facility filter), GetById, Add, Update, Delete, GetJudgesForFacility,
+/// UpdateJudgesForFacility. (The client's Judges/GetDropdown is a POST with a DataSourceRequestExtra and
+/// answers a DropdownDataEnvelope: it is still to be written.)
 /// </summary>
 public static class JudgesEndpoints
 {
     public static void Map(IEndpointRouteBuilder api)
     {
         // The edit model's JudgeTypeIds are the grid model's Types.
+        // In a facility's Judges tab the grid lists the facility's judges, or every judge with ShowAllJudges.
         var judges = Resource<JudgeGridModel, JudgeEditModel>(api, "Judges",
+            gridWhere: (body, row) => string.IsNullOrEmpty(Text(body["FacilityId"]))
+                                      || body["ShowAllJudges"]?.GetValue<bool>() == true
+                                      || FacilityIds(row).Contains(Text(body["FacilityId"])),
             beforeSave: (_, row) => row["Types"] = row["JudgeTypeIds"]?.DeepClone());
 
         // The judges whose FacilityIds hold the facility (the ticked rows of the facility's Judges tab).

@@ -14,4 +14,8 @@ public class JudgeGridModel
     public string State { get; set; }
     public Country Country { get; set; }
     public List<string> Types { get; set; } = new List<string>();
+
+    // The grid keeps ticked rows by Equals: rows read again from the server are the same judges.
+    public override bool Equals(object? obj) => obj is JudgeGridModel other && other.Id == Id;
+    public override int GetHashCode() => Id?.GetHashCode() ?? 0;
 }

@@ -1,4 +1,5 @@
 // Stand-in for the Jaldezo backend, which is not in this code base: api/EventRegistration.
+using Jaldezo.Shared.Models.Emails;
 using JaldezoApi.Api;
 using JaldezoApi.Store;
 using static JaldezoApi.Api.Resources;
@@ -6,8 +7,7 @@ using static JaldezoApi.Api.Resources;
 namespace JaldezoApi.Endpoints;
 
 /// <summary>
-/// api/EventRegistration (collection "EventRegistrations": Id, EventId, DogId, UserId, IsActive):
-/// GetEventRegDropdownForEvent.
+/// api/EventRegistration (store collection "EventRegistrations": EventId, DogId, UserId ...).
 /// </summary>
 public static class EventRegistrationEndpoints
 {
@@ -15,21 +15,23 @@ public static class EventRegistrationEndpoints
     {
         var registrations = api.MapGroup("EventRegistration");
 
-        // The event's registrations as {Name = "Owner, Dog(JaldezoId)", Value = registration id}.
-        registrations.MapGet("GetEventRegDropdownForEvent", (DataStore store, string eventId = null) =>
-            ApiResults.Json(store.All("EventRegistrations")
-                .Where(row => Text(row["EventId"]) == eventId)
-                .Select(row =>
+        // The owners of the dogs registered for an event (store "DogOwners"), once per address.
+        registrations.MapGet("GetEventRegistrationOwnerEmails/{eventId}", (DataStore store, string eventId) =>
+        {
+            var dogIds = store.All("EventRegistrations")
+                .Where(r => Text(r["EventId"]) == eventId && r["IsActive"]?.GetValue<bool>() != false)
+                .Select(r => Text(r["DogId"]))
+                .ToHashSet();
+            return ApiResults.Json(store.All("DogOwners")
+                .Where(o => dogIds.Contains(Text(o["DogId"])) && !string.IsNullOrEmpty(Text(o["Email"])))
+                .Select(o => new SystemEmailTargetEditModel
                 {
-                    var dog = store.Get("Dogs", Text(row["DogId"]));
-                    var owner = FacilitiesEndpoints.UserName(store.Get("Users", Text(row["UserId"])));
-                    return new Jaldezo.Shared.Models.Generic.DropdownItem
-                    {
-                        Name = $"{owner}, {Text(dog?["CallName"])}({Text(dog?["JaldezoId"])})",
-                        Value = DataStore.IdOf(row),
-                    };
+                    EmailAddress = Text(o["Email"]),
+                    FirstName = Text(o["FirstName"]),
+                    LastName = Text(o["LastName"]),
                 })
-                .OrderBy(item => item.Name)
-                .ToList()));
+                .DistinctBy(t => t.EmailAddress)
+                .ToList());
+        });
     }
 }

@@ -1,5 +1,7 @@
 // Stand-in for the Jaldezo backend, which is not in this code base: api/Judges.
 using System.Text.Json.Nodes;
+using Jaldezo.Shared.Constants.Enums;
+using Jaldezo.Shared.Models.Generic;
 using Jaldezo.Shared.Models.Judges;
 using JaldezoApi.Api;
 using JaldezoApi.Store;
@@ -8,28 +10,35 @@ using static JaldezoApi.Api.Resources;
 namespace JaldezoApi.Endpoints;
 
 /// <summary>
-/// api/Judges: GetGrid (with the facility filter), GetById, Add, Update, Delete, GetJudgesForFacility,
-/// UpdateJudgesForFacility. (The client's Judges/GetDropdown is a POST with a DataSourceRequestExtra and
-/// answers a DropdownDataEnvelope: it is still to be written.)
+/// api/Judges: GetGrid (with a facility: only its judges unless ShowAllJudges), GetById, Add, Update,
+/// Delete, GetJudgeTypesDropdown, GetJudgesForFacility, UpdateJudgesForFacility. A judge row keeps the
+/// facilities it works at in FacilityIds. (The client's Judges/GetDropdown and GetHeightJudgesDropdown
+/// are POSTs with a DataSourceRequestExtra answering a DropdownDataEnvelope: still to be written.)
 /// </summary>
 public static class JudgesEndpoints
 {
     public static void Map(IEndpointRouteBuilder api)
     {
         // The edit model's JudgeTypeIds are the grid model's Types.
-        // In a facility's Judges tab the grid lists the facility's judges, or every judge with ShowAllJudges.
         var judges = Resource<JudgeGridModel, JudgeEditModel>(api, "Judges",
-            gridWhere: (body, row) => string.IsNullOrEmpty(Text(body["FacilityId"]))
-                                      || body["ShowAllJudges"]?.GetValue<bool>() == true
-                                      || FacilityIds(row).Contains(Text(body["FacilityId"])),
+            gridWhere: (body, row) =>
+            {
+                var facilityId = Text(body["facilityId"] ?? body["FacilityId"]);
+                var showAll = (body["showAllJudges"] ?? body["ShowAllJudges"])?.GetValue<bool>() == true;
+                return string.IsNullOrEmpty(facilityId) || showAll || WorksAt(row, facilityId);
+            },
             beforeSave: (_, row) => row["Types"] = row["JudgeTypeIds"]?.DeepClone());
 
-        // The judges whose FacilityIds hold the facility (the ticked rows of the facility's Judges tab).
+        // The judge types are the constants of JudgeTypes; a type's id is its name.
+        judges.MapGet("GetJudgeTypesDropdown", () =>
+            ApiResults.Json(new[] { JudgeTypes.Height, JudgeTypes.Regular, JudgeTypes.Senior }
+                .Select(type => new DropdownItem { Name = type, Value = type }).ToList()));
+
         judges.MapGet("GetJudgesForFacility", (DataStore store, string facilityId = null) =>
-            ApiResults.Json(store.All("Judges").Where(row => FacilityIds(row).Contains(facilityId))
+            ApiResults.Json(store.All("Judges").Where(row => WorksAt(row, facilityId))
                 .Select(DataStore.As<JudgeGridModel>).ToList()));
 
-        // Full replacement: exactly the posted judges hold the facility afterwards.
+        // Full replacement: the listed judges work at the facility, all others no longer do.
         judges.MapPost("UpdateJudgesForFacility", async (HttpRequest request, DataStore store) =>
         {
             var (model, error) = await ApiResults.ReadBody<AddJudgeToFacilityModel>(request);
@@ -37,24 +46,26 @@ public static class JudgesEndpoints
             {
                 return error;
             }
-            var chosen = model.JudgeIds ?? [];
-            foreach (var row in store.All("Judges"))
+
+            var judgeIds = model.JudgeIds ?? new List<string>();
+            foreach (var judge in store.All<JudgeEditModel>("Judges"))
             {
-                var ids = FacilityIds(row).Where(id => id != model.FacilityId).ToList();
-                if (chosen.Contains(DataStore.IdOf(row)))
+                var facilityIds = (judge.FacilityIds ?? new List<string>()).Where(id => id != model.FacilityId).ToList();
+                if (judgeIds.Contains(judge.Id))
                 {
-                    ids.Add(model.FacilityId);
+                    facilityIds.Add(model.FacilityId);
                 }
-                store.Update("Judges", new JsonObject
-                {
-                    ["Id"] = DataStore.IdOf(row),
-                    ["FacilityIds"] = new JsonArray(ids.Select(id => (JsonNode)id).ToArray()),
-                });
+                store.Update("Judges", new JsonObject { ["Id"] = judge.Id, ["FacilityIds"] = new JsonArray(facilityIds.Select(id => (JsonNode)id).ToArray()) });
             }
             return ApiResults.Id(model.FacilityId);
         });
+
+        // The active judges, by name (e-mail recipients).
+        judges.MapGet("GetJudges", (DataStore store) =>
+            ApiResults.Json(store.All<JudgeGridModel>("Judges").Where(j => j.IsActive).OrderBy(j => j.Name).ToList()));
     }
 
-    private static List<string> FacilityIds(JsonObject row) =>
-        (row["FacilityIds"]?.AsArray() ?? new JsonArray()).Select(Text).ToList();
+    private static bool WorksAt(JsonObject row, string facilityId) =>
+        !string.IsNullOrEmpty(facilityId) &&
+        (row["FacilityIds"] as JsonArray ?? new JsonArray()).Any(id => Text(id) == facilityId);
 }

@@ -32,8 +32,9 @@ public static class VetNotesEndpoints
             var ofUser = Text(body["UserId"]);
             var rows = store.All("VetNotes")
                 .Where(row => !onlyMine || Text(row["SecretaryId"]) == userId)
-                .Where(row => string.IsNullOrEmpty(ofUser) || Text(row["UserId"]) == ofUser);
-            return Grid(rows.Select(row => GridModel(store, row)), filter);
+                .Select(row => GridModel(store, row))
+                .Where(note => string.IsNullOrEmpty(ofUser) || note.UserId == ofUser);
+            return Grid(rows, filter);
         });
 
         notes.MapGet("GetById", (DataStore store, string id = null) =>
@@ -84,10 +85,17 @@ public static class VetNotesEndpoints
         return (row, null);
     }
 
-    /// <summary>A note row as a grid row: vet, clinic, and the names of its event, member and dog.</summary>
+    /// <summary>
+/// A note row as a grid row: vet, clinic, and the names of its event, member and dog (the member and
+/// dog of its event registration when the row has none).
+/// </summary>
     private static VetNoteGridModel GridModel(DataStore store, JsonObject row)
     {
         var note = DataStore.As<VetNoteGridModel>(row);
+        var registration = store.Get("EventRegistrations", Text(row["EventRegistrationId"]));
+        note.UserId ??= Text(registration?["UserId"]);
+        note.DogId ??= Text(registration?["DogId"]);
+        note.DateCreated ??= row["DateCreatedUtc"]?.GetValue<DateTime>();
         note.VetName = Text(row["DoctorName"]);
         note.VetClinic = Text(row["ClinicName"]);
         note.EventName = Text(store.Get("Events", Text(row["EventId"]))?["Name"]);

@@ -3,7 +3,6 @@ using System.IO.Compression;
 using System.Security.Claims;
 using System.Text.Json.Nodes;
 using Jaldezo.Shared.Entities;
-using Jaldezo.Shared.Extensions;
 using Jaldezo.Shared.Models.Facilities;
 using Jaldezo.Shared.Models.Photos;
 using JaldezoApi.Api;
@@ -15,8 +14,8 @@ namespace JaldezoApi.Endpoints;
 /// <summary>
 /// api/FacilityFiles (collection "FacilityFiles": FacilityFileEditModel rows): GetGrid (of the
 /// filter's FacilityId), GetById, Add, Update, Delete, EmailZip. A file needs its upload and a Name.
-/// EmailZip builds a real zip of the chosen files, keeps it as a public file and records the e-mail
-/// with its link in the "SendGridEvents" collection (nothing is sent).
+/// EmailZip builds a real zip of the chosen files, keeps it as a public file and sends the signed-in
+/// user its link through the Mailer (recorded, nothing leaves the machine).
 /// </summary>
 public static class FacilityFilesEndpoints
 {
@@ -84,16 +83,8 @@ public static class FacilityFilesEndpoints
             });
 
             var user = request.HttpContext.User;
-            var now = DateTime.UtcNow;
-            var sent = new JsonObject
-            {
-                ["IsActive"] = true, ["DateCreatedUtc"] = now, ["Timestamp"] = now, ["Email"] = email,
-                ["EventType"] = "processed", ["MessageId"] = Guid.NewGuid().ToString("N"),
-                ["Subject"] = $"Your facility files ({chosen.Count})",
-                ["Link"] = link, ["Body"] = "Download the files you selected: " + link,
-                ["InitiatedByUserId"] = user.GetId(), ["InitiatedByUserName"] = user.Identity?.Name,
-            };
-            return ApiResults.Id(store.Add("SendGridEvents", sent));
+            return ApiResults.Id(Mailer.Send(store, user, $"Your facility files ({chosen.Count})",
+                "Download the files you selected: " + link, new[] { new MailRecipient(email, user.Identity?.Name) }, new[] { link }));
         });
     }
 

@@ -278,7 +278,7 @@ internal sealed class GridView<TItem> : ComponentBase
     private static string Join(params string[] classes) => string.Join(" ", classes.Where(c => !string.IsNullOrWhiteSpace(c)));
 
     /// <summary>The value of a property (or dotted path of properties) of a row; null where a step is missing.</summary>
-    private static object ValueOf(object item, string field)
+    internal static object ValueOf(object item, string field)
     {
         var value = item;
         foreach (var name in (field ?? "").Split('.', StringSplitOptions.RemoveEmptyEntries))

@@ -1,6 +1,7 @@
 // Stand-in for Telerik UI for Blazor (not served by any registry here): the data grid (state and data; GridView draws it).
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.JSInterop;
 using Telerik.DataSource;
 using Telerik.DataSource.Extensions;
 
@@ -10,8 +11,10 @@ namespace Telerik.Blazor.Components;
 /// A grid of rows read page by page from OnRead (or sliced from Data). It pages and sorts with a real
 /// DataSourceRequest; it never groups or filters by itself, so Groups and Filters stay empty.
 /// </summary>
-public class TelerikGrid<TItem> : ComponentBase, IGridColumnOwner, IDisposable
+public class TelerikGrid<TItem> : ComponentBase, IGridColumnOwner, IGridExportOwner, IDisposable
 {
+    [Inject] private IJSRuntime JS { get; set; }
+
     [Parameter] public IEnumerable<TItem> Data { get; set; }
     [Parameter] public EventCallback<GridReadEventArgs> OnRead { get; set; }
 
@@ -61,6 +64,8 @@ public class TelerikGrid<TItem> : ComponentBase, IGridColumnOwner, IDisposable
     private bool _readOnce;
     private bool _disposed;
     private Task _pendingRebind;
+    private GridExcelExport _excelExport;
+    private GridCsvExport _csvExport;
 
     internal IReadOnlyList<ComponentBase> Columns => _columns;
     internal IReadOnlyList<object> Rows { get; private set; } = Array.Empty<object>();
@@ -140,10 +145,62 @@ public class TelerikGrid<TItem> : ComponentBase, IGridColumnOwner, IDisposable
         await ReadAsync();
     }
 
-    // Excel and CSV files are made and downloaded by the browser side of the real grid; this plain stand-in makes none.
-    public Task SaveAsExcelFileAsync() => Task.CompletedTask;
+    /// <summary>
+    /// Writes the grid's data columns (Title, Field) of the shown page, or of all pages with AllPages,
+    /// as an .xlsx file (GridExcelExport's FileName) and starts its download in the browser.
+    /// </summary>
+    public async Task SaveAsExcelFileAsync()
+    {
+        var (columns, rows) = await ExportDataAsync(_excelExport?.AllPages == true);
+        var bytes = Telerik.Documents.SpreadsheetStreaming.XlsxFile.Write(
+            columns.Select(c => c.Title ?? c.Field).ToList(),
+            rows.Select(row => columns.Select(c => GridView<TItem>.ValueOf(row, c.Field)).ToList()).ToList());
+        await DownloadAsync((_excelExport?.FileName ?? "Export") + ".xlsx",
+            "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", bytes);
+    }
 
-    public Task SaveAsCsvFileAsync() => Task.CompletedTask;
+    /// <summary>Like SaveAsExcelFileAsync, as a .csv file (GridCsvExport's FileName).</summary>
+    public async Task SaveAsCsvFileAsync()
+    {
+        var (columns, rows) = await ExportDataAsync(_csvExport?.AllPages == true);
+        static string Cell(object value)
+        {
+            var text = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture) ?? "";
+            return text.IndexOfAny(new[] { ',', '"', '\n', '\r' }) >= 0 ? "\"" + text.Replace("\"", "\"\"") + "\"" : text;
+        }
+        var lines = new[] { string.Join(",", columns.Select(c => Cell(c.Title ?? c.Field))) }
+            .Concat(rows.Select(row => string.Join(",", columns.Select(c => Cell(GridView<TItem>.ValueOf(row, c.Field))))));
+        await DownloadAsync((_csvExport?.FileName ?? "Export") + ".csv", "text/csv",
+            System.Text.Encoding.UTF8.GetBytes(string.Join("\r\n", lines) + "\r\n"));
+    }
+
+    void IGridExportOwner.SetExport(ComponentBase export)
+    {
+        if (export is GridExcelExport excel)
+            _excelExport = excel;
+        else if (export is GridCsvExport csv)
+            _csvExport = csv;
+    }
+
+    /// <summary>The data columns and the rows to export: the shown ones, or every row read again through OnRead.</summary>
+    private async Task<(List<GridColumn> Columns, List<object> Rows)> ExportDataAsync(bool allPages)
+    {
+        var columns = _columns.OfType<GridColumn>().Where(c => !string.IsNullOrEmpty(c.Field)).ToList();
+        var rows = Rows.ToList();
+        var request = new DataSourceRequest { Page = 1, PageSize = 0, Sorts = CopySorts() };
+        if (allPages && OnRead.HasDelegate)
+        {
+            var args = new GridReadEventArgs(request);
+            await OnRead.InvokeAsync(args);
+            rows = args.Data?.Cast<object>().ToList() ?? rows;
+        }
+        else if (allPages)
+            rows = (Data ?? Enumerable.Empty<TItem>()).ToDataSourceResult(request).Data.Cast<object>().ToList();
+        return (columns, rows);
+    }
+
+    private async Task DownloadAsync(string fileName, string contentType, byte[] bytes)
+        => await JS.InvokeVoidAsync("DownloadFile", fileName, $"data:{contentType};base64,{Convert.ToBase64String(bytes)}");
 
     private void ApplyState(GridState<TItem> state)
     {

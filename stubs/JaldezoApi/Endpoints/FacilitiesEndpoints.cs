@@ -68,8 +68,6 @@ public static class FacilitiesEndpoints
         facilities.MapDelete("Delete", (DataStore store, string id = null) =>
             store.Delete("Facilities", id) ? ApiResults.Id(id) : ApiResults.NotFound());
 
-        facilities.MapGet("GetDropdown", (DataStore store) => ApiResults.Json(Dropdown(store.All("Facilities"), "Name")));
-
         // The signed-in user's facilities (SecretaryId = user id) as FacilityPublicGridModel rows
         // (sidebar "My Items" for admins and secretaries).
         facilities.MapGet("GetMyFacilities", (HttpContext http, DataStore store) =>

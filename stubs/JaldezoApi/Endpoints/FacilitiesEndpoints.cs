@@ -1,6 +1,8 @@
 // Stand-in for the Jaldezo backend, which is not in this code base: api/Facilities.
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using Jaldezo.Shared.Extensions;
+using Jaldezo.Shared.Models.Events;
 using Jaldezo.Shared.Models.Facilities;
 using JaldezoApi.Api;
 using JaldezoApi.Store;
@@ -51,7 +53,7 @@ public static class FacilitiesEndpoints
                 facility.FacilityImages = FacilityImagesEndpoints.ImagesOf(store, facility.Id);
             }
             return ApiResults.Json(facility);
-        });
+        }).AllowAnonymous(); // the public facility and event pages ask
 
         facilities.MapPost("Add", async (HttpRequest request, DataStore store) =>
         {
@@ -68,6 +70,26 @@ public static class FacilitiesEndpoints
         facilities.MapDelete("Delete", (DataStore store, string id = null) =>
             store.Delete("Facilities", id) ? ApiResults.Id(id) : ApiResults.NotFound());
 
+        facilities.MapGet("GetDropdown", (DataStore store) => ApiResults.Json(Dropdown(store.All("Facilities"), "Name")));
+
+        // The public facility list: active facilities; with an Address, only those within Distance miles.
+        facilities.MapPost("GetPublicGrid", async (HttpRequest request, DataStore store) =>
+        {
+            var (body, filter, error) = await ReadFilter(request);
+            if (error != null)
+            {
+                return error;
+            }
+
+            var model = body.Deserialize<EventGridFilterModel>(ApiResults.Web);
+            var events = store.All("Events");
+            var rows = store.All("Facilities")
+                .Where(row => row["IsActive"]?.GetValue<bool>() != false)
+                .Select(row => PublicGridModel(row, events));
+            rows = EventsEndpoints.WithinDistance(rows, model.Address, model.Distance, f => (f.Latitude, f.Longitude), (_, _) => { });
+            return Grid(rows.OrderBy(f => f.Name).ToList(), filter);
+        }).AllowAnonymous();
+
         // The signed-in user's facilities (SecretaryId = user id) as FacilityPublicGridModel rows
         // (sidebar "My Items" for admins and secretaries).
         facilities.MapGet("GetMyFacilities", (HttpContext http, DataStore store) =>
@@ -80,9 +102,6 @@ public static class FacilitiesEndpoints
                 .OrderBy(f => f.Name)
                 .ToList());
         });
-
-        // Value = facility id, Name = facility name (judge editor, e-mail, event pickers).
-        facilities.MapGet("GetDropdown", (DataStore store) => ApiResults.Json(Dropdown(store.All("Facilities"), "Name")));
     }
 
     /// <summary>

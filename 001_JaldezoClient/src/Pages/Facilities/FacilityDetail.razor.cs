@@ -592,7 +592,7 @@ public class FacilityDetail : ComponentBase
         builder.CloseComponent();
         builder.AddMarkupContent(17, "\n");
         builder.OpenComponent<HxBreadcrumbItem>(18);
-        builder.AddComponentParameter(19, "Href", "/facilities/edit/" + FacilityEditModel.Id);
+        builder.AddComponentParameter(19, "Href", "/facility/edit/" + FacilityEditModel.Id);
         builder.AddComponentParameter(20, "Text", FacilityEditModel.Name);
         builder.AddComponentParameter(21, "Active", true);
         builder.CloseComponent();

@@ -12,7 +12,7 @@ namespace JaldezoApi.Endpoints;
 
 /// <summary>
 /// api/Facilities (store collection "Facilities": the fields of FacilityEditModel/GridModel, with
-/// SecretaryId = the id of the secretary's user): GetGrid, GetById, Add, Update, Delete, GetDropdown,
+/// SecretaryId = the id of the secretary's user): GetGrid, GetById, Add, Update, Delete, GetDropdown, GetFacilityIdsForSecretary,
 /// GetMyFacilities. Written out rather than with Resource() because the grid's EventCount depends on
 /// the filter's Year.
 /// </summary>
@@ -89,6 +89,14 @@ public static class FacilitiesEndpoints
             rows = EventsEndpoints.WithinDistance(rows, model.Address, model.Distance, f => (f.Latitude, f.Longitude), (_, _) => { });
             return Grid(rows.OrderBy(f => f.Name).ToList(), filter);
         }).AllowAnonymous();
+
+        // The ids of the facilities a secretary (empty: the signed-in user) is the secretary of.
+        facilities.MapGet("GetFacilityIdsForSecretary", (HttpContext http, DataStore store, string secretaryId = null) =>
+        {
+            var userId = string.IsNullOrEmpty(secretaryId) ? http.User.GetId() : secretaryId;
+            return ApiResults.Json(store.All("Facilities").Where(row => Text(row["SecretaryId"]) == userId)
+                .Select(DataStore.IdOf).ToList());
+        });
 
         // The signed-in user's facilities (SecretaryId = user id) as FacilityPublicGridModel rows
         // (sidebar "My Items" for admins and secretaries).

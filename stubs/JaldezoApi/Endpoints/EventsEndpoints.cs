@@ -2,20 +2,18 @@
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Jaldezo.Shared.Constants.Enums;
-using Jaldezo.Shared.Models.DogHeights;
-using Jaldezo.Shared.Models.Generic;
 using Jaldezo.Shared.Models.Events;
 using Jaldezo.Shared.Models.EventSplashes;
 using JaldezoApi.Api;
 using JaldezoApi.Store;
-using Telerik.DataSource.Extensions;
 using static JaldezoApi.Api.Resources;
 
 namespace JaldezoApi.Endpoints;
 
 /// <summary>
 /// api/Events (store collection "Events": the fields of EventEditModel/EventGridModel, FacilityName,
-/// Location = "City, State"): the dropdown, the public reads (anonymous) and the scoreboard reads;
+/// Location = "City, State"): the public reads (anonymous) and the scoreboard reads (the dropdown is
+/// in DogRecordsEndpoints);
 /// GetById is in EventsCheckoutEndpoints.
 /// </summary>
 public static class EventsEndpoints
@@ -26,24 +24,6 @@ public static class EventsEndpoints
     public static void Map(IEndpointRouteBuilder api)
     {
         var events = api.MapGroup("Events");
-
-        // POST a DataSourceRequestExtra → DropdownDataEnvelope of {Name, Value = id}, the request's
-        // filter and paging applied (an empty request: all events).
-        events.MapPost("GetDropdown", async (HttpRequest request, DataStore store) =>
-        {
-            var (dataSourceRequest, error) = await ApiResults.ReadBody<DataSourceRequestExtra>(request);
-            if (error != null)
-            {
-                return error;
-            }
-
-            var result = Dropdown(store.All("Events"), "Name").ToDataSourceResult(dataSourceRequest);
-            return ApiResults.Json(new DropdownDataEnvelope<DropdownItem>
-            {
-                Data = result.Data.Cast<DropdownItem>().ToList(),
-                Total = result.Total,
-            });
-        });
 
         // A facility's active events, latest first.
         events.MapGet("GetByFacilityId", (DataStore store, string id = null) => ApiResults.Json(store.All("Events")

@@ -8,6 +8,7 @@ using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.Judges;
 using Jaldezo.Client.Services.Api.Sendgrid;
 using Jaldezo.Shared.Constants.Enums;
+using Jaldezo.Shared.Models.DogHeights;
 using Jaldezo.Shared.Models.Emails;
 using Jaldezo.Shared.Models.Sendgrid;
 using Jaldezo.Tests.Infrastructure;
@@ -148,7 +149,12 @@ public class SystemEmailTests(ServerFactory server) : IClassFixture<ServerFactor
         Assert.Equal(users.Count, await emails.GetAllMemberEmailCount());
         // The inactive judge is left out.
         Assert.DoesNotContain(await client.GetRequiredService<JudgeService>().GetJudges(), j => j.Email == "robin.hayes@mail.example");
-        Assert.Empty(await client.GetRequiredService<EventRegistrationService>().GetEventRegistrationOwnerEmails("event-winter-2026"));
+        // The event picker lists the events (as the page asks: an empty request), then the owners of
+        // the registered dogs, once each.
+        var events = await client.GetRequiredService<EventService>().GetDropdownAsync(new DataSourceRequestExtra(new DataSourceRequest()));
+        Assert.Contains(events.Data, e => e.Value == "event-summer-2026");
+        Assert.Equal(["member@mail.example", "secretary@mail.example"],
+            (await client.GetRequiredService<EventRegistrationService>().GetEventRegistrationOwnerEmails("event-summer-2026")).Select(t => t.EmailAddress).Order());
     }
 
     [Fact]

@@ -3,9 +3,14 @@ using JaldezoApi.Store;
 
 namespace JaldezoApi.Api;
 
-/// <summary>Records an outgoing e-mail or text message in the store's "RecordedMessages" collection.</summary>
+/// <summary>
+/// Records an outgoing message: an e-mail through the <see cref="Mailer"/> (so the e-mail history shows it),
+/// a text message in the store's "RecordedMessages" collection.
+/// </summary>
 public static class Outbox
 {
     public static string Record(DataStore store, string to, string subject, string body, string kind = "Email") =>
-        store.Add("RecordedMessages", new { Kind = kind, To = to, Subject = subject, Body = body, DateCreatedUtc = DateTime.UtcNow });
+        kind == "Email"
+            ? Mailer.Send(store, null, subject, body, to)
+            : store.Add("RecordedMessages", new { Kind = kind, To = to, Subject = subject, Body = body, DateCreatedUtc = DateTime.UtcNow });
 }

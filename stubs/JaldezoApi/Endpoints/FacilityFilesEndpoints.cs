@@ -16,7 +16,7 @@ namespace JaldezoApi.Endpoints;
 /// api/FacilityFiles (collection "FacilityFiles": FacilityFileEditModel rows): GetGrid (of the
 /// filter's FacilityId), GetById, Add, Update, Delete, EmailZip. A file needs its upload and a Name.
 /// EmailZip builds a real zip of the chosen files, keeps it as a public file and records the e-mail
-/// with its link in the "SendGridEvents" collection (nothing is sent).
+/// with its link through the Mailer (nothing is sent).
 /// </summary>
 public static class FacilityFilesEndpoints
 {
@@ -83,17 +83,8 @@ public static class FacilityFilesEndpoints
                 Url = link, OriginalFileName = "FacilityFiles.zip", FileSizeInBytes = bytes.Length,
             });
 
-            var user = request.HttpContext.User;
-            var now = DateTime.UtcNow;
-            var sent = new JsonObject
-            {
-                ["IsActive"] = true, ["DateCreatedUtc"] = now, ["Timestamp"] = now, ["Email"] = email,
-                ["EventType"] = "processed", ["MessageId"] = Guid.NewGuid().ToString("N"),
-                ["Subject"] = $"Your facility files ({chosen.Count})",
-                ["Link"] = link, ["Body"] = "Download the files you selected: " + link,
-                ["InitiatedByUserId"] = user.GetId(), ["InitiatedByUserName"] = user.Identity?.Name,
-            };
-            return ApiResults.Id(store.Add("SendGridEvents", sent));
+            return ApiResults.Id(Mailer.Send(store, request.HttpContext.User, $"Your facility files ({chosen.Count})",
+                "Download the files you selected: " + link, email));
         });
     }
 

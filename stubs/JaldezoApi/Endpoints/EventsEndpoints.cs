@@ -16,7 +16,7 @@ namespace JaldezoApi.Endpoints;
 
 /// <summary>
 /// api/Events (store collection "Events": the fields of EventEditModel/EventGridModel, FacilityName,
-/// Location = "City, State"): the dropdown, the public reads (anonymous) and the scoreboard reads;
+/// Location = "City, State"): the public reads (anonymous) and the scoreboard reads (the dropdown is in DogRecordsEndpoints);
 /// GetById is in EventsEditorEndpoints.
 /// </summary>
 public static class EventsEndpoints
@@ -27,24 +27,6 @@ public static class EventsEndpoints
     public static void Map(IEndpointRouteBuilder api)
     {
         var events = api.MapGroup("Events");
-
-        // POST a DataSourceRequestExtra → DropdownDataEnvelope of {Name, Value = id}, the request's
-        // filter and paging applied (an empty request: all events); the event named by Extra (the one
-        // selected) is always among them.
-        events.MapPost("GetDropdown", async (HttpRequest request, DataStore store) =>
-        {
-            var (dataSourceRequest, error) = await ApiResults.ReadBody<DataSourceRequestExtra>(request);
-            if (error != null)
-            {
-                return error;
-            }
-
-            var all = Dropdown(store.All("Events"), "Name");
-            var result = all.ToDataSourceResult(dataSourceRequest);
-            var data = result.Data.Cast<DropdownItem>().ToList();
-            data.AddRange(all.Where(item => item.Value == dataSourceRequest.Extra && !data.Any(d => d.Value == item.Value)));
-            return ApiResults.Json(new DropdownDataEnvelope<DropdownItem> { Data = data, Total = result.Total });
-        });
 
         // A facility's active events, latest first.
         events.MapGet("GetByFacilityId", (DataStore store, string id = null) => ApiResults.Json(store.All("Events")

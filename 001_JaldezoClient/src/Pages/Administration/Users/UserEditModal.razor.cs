@@ -558,11 +558,11 @@ namespace Jaldezo.Client.Pages.Administration.Users
             {
                 if (_isSysAdmin)
                 {
-                    RenderAccountTypeSelect(builder, 32, AccountTypes.NoMultiTenancyListSystemAdminList);
+                    RenderAccountTypeSelect(builder, 32, Shared.Constants.Authentication.AccountTypes.NoMultiTenancyListSystemAdminList);
                 }
                 else
                 {
-                    RenderAccountTypeSelect(builder, 33, AccountTypes.NoMultiTenancyList);
+                    RenderAccountTypeSelect(builder, 33, Shared.Constants.Authentication.AccountTypes.NoMultiTenancyList);
                 }
             }
             else
@@ -572,12 +572,12 @@ namespace Jaldezo.Client.Pages.Administration.Users
                 // list from the next block instead. Exactly one select is ever rendered.
                 if (_isSysAdmin && _editingTenantUser || !_isSysAdmin)
                 {
-                    RenderAccountTypeSelect(builder, 34, AccountTypes.TenantAdminList);
+                    RenderAccountTypeSelect(builder, 34, Shared.Constants.Authentication.AccountTypes.TenantAdminList);
                 }
 
                 if (_isSysAdmin && !_editingTenantUser)
                 {
-                    RenderAccountTypeSelect(builder, 35, AccountTypes.SystemAdminList);
+                    RenderAccountTypeSelect(builder, 35, Shared.Constants.Authentication.AccountTypes.SystemAdminList);
                 }
             }
 

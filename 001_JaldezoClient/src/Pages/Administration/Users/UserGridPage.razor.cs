@@ -16,7 +16,6 @@ using Jaldezo.Shared.Models.Users;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Havit.Blazor.Components.Web;
 using Jaldezo.Shared.Models.Tenants;
-using Jaldezo.Client.Components.Administration.Users;
 using Jaldezo.Client.Components.Generic.Environment;
 using Jaldezo.Client.Layouts;
 using Jaldezo.Client.Helpers;
@@ -300,7 +299,7 @@ public class UserGridPage : ComponentBase
             builder.OpenComponent<HxMultiSelect<string, DropdownItem>>(43);
             builder.AddComponentParameter(44, "Label", "");
             builder.AddComponentParameter(45, "EmptyText", "Account Types");
-            builder.AddComponentParameter(46, "Data", AccountTypes.TenantAdminList);
+            builder.AddComponentParameter(46, "Data", Shared.Constants.Authentication.AccountTypes.TenantAdminList);
             builder.AddComponentParameter(47, "TextSelector", new Func<DropdownItem, string>(p => p.Name));
             builder.AddComponentParameter(48, "ValueSelector", new Func<DropdownItem, string>(p => p.Value));
             builder.AddComponentParameter(49, "AutoSort", false);

@@ -193,12 +193,7 @@ public static class EventsEditorEndpoints
                 .Where(j => DataStore.IdOf(j) == extra.Extra || j["IsActive"]?.GetValue<bool>() != false), "Name", extra);
         });
 
-        // The facilities a secretary (empty: the signed-in user) may create events at: those they are secretary of.
-        api.MapGet("Facilities/GetFacilityIdsForSecretary", (HttpContext http, DataStore store, string secretaryId = null) =>
-        {
-            var userId = string.IsNullOrEmpty(secretaryId) ? http.User.GetId() : secretaryId;
-            return ApiResults.Json(store.All("Facilities").Where(f => Text(f["SecretaryId"]) == userId).Select(DataStore.IdOf).ToList());
-        });
+        // Facilities/GetFacilityIdsForSecretary (the facilities a secretary may create events at) is in FacilitiesEndpoints.
 
         events.MapGet("PrintJumpCards", (DataStore store, string id = null, string splashId = null) =>
             Results.File(EventPrints.JumpCards(store, id, splashId), "application/pdf", "JumpCards.pdf"));

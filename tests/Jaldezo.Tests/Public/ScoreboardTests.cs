@@ -75,7 +75,7 @@ public class ScoreboardTests(ServerFactory server) : IClassFixture<ServerFactory
             new ScoreboardSplashesFilter { EventId = "event-summer-2026", SplashType = SplashType.Distance, Class = "Open" });
 
         Assert.Equal(3, rows.Count(r => r.CallName == "Rocket"));
-        Assert.True(rows.First(r => r.CallName == "Bolt").QualifiedDistanceJump);
+        Assert.True(rows.First(r => r.CallName == "Rocket").QualifiedDistanceJump);
         Assert.False(rows.First(r => r.CallName == "Nova").QualifiedDistanceJump);
         Assert.Equal([20.1m, 20.8m, 21.2m], rows.Where(r => r.CallName == "Rocket").Select(r => r.TopScore.Value));
     }

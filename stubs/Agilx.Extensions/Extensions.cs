@@ -6,12 +6,15 @@ namespace Agilx.Extensions;
 
 public static class Extensions
 {
-    /// <summary>The [Display(Name)] of an enum value, else its name.</summary>
+    /// <summary>
+    /// The [Display(Name)] of an enum value, else its name. A value with several names (an appended
+    /// alias) is shown by the name declared first.
+    /// </summary>
     public static string GetDisplayAttribute(this Enum value)
     {
         if (value == null)
             return string.Empty;
-        var field = value.GetType().GetField(value.ToString());
+        var field = value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(f => value.Equals(f.GetValue(null)));
         return field?.GetCustomAttribute<DisplayAttribute>()?.GetName() ?? value.ToString();
     }
 

@@ -113,12 +113,7 @@ public static class DogRecordsEndpoints
                     && (j["Types"] as JsonArray)?.Any(t => Text(t) == "Height") == true)), "Name", extra);
         });
 
-        // All events, newest first; the selected one (Extra) is always listed.
-        api.MapPost("Events/GetDropdown", async (HttpRequest request, DataStore store) =>
-        {
-            var (extra, error) = await ApiResults.ReadBody<DataSourceRequestExtra>(request);
-            return error ?? DropdownEnvelope(store.All("Events").OrderByDescending(e => Text(e["StartDate"])), "Name", extra);
-        });
+        // Events/GetDropdown (the event pickers) is mapped once, in EventsEndpoints.
 
         api.MapGet("Events/EventsForQualifier/{seasonId}", (DataStore store, string seasonId) =>
             ApiResults.Json(Dropdown(store.All("Events").Where(e => Text(e["SeasonId"]) == seasonId), "Name")));

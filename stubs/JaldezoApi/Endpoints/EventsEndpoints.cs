@@ -27,9 +27,9 @@ public static class EventsEndpoints
     {
         var events = api.MapGroup("Events");
 
-        // POST a DataSourceRequestExtra → DropdownDataEnvelope of {Name, Value = id}, the request's
-        // filter and paging applied (an empty request: all events); the event named by Extra (the one
-        // selected) is always among them.
+        // POST a DataSourceRequestExtra → DropdownDataEnvelope of {Name, Value = id} of all events, newest
+        // first, the request's filter and paging applied (an empty request: all events); the event named
+        // by Extra (the one selected) is always among them.
         events.MapPost("GetDropdown", async (HttpRequest request, DataStore store) =>
         {
             var (dataSourceRequest, error) = await ApiResults.ReadBody<DataSourceRequestExtra>(request);
@@ -38,7 +38,8 @@ public static class EventsEndpoints
                 return error;
             }
 
-            var all = Dropdown(store.All("Events"), "Name");
+            var all = store.All("Events").OrderByDescending(e => Text(e["StartDate"]))
+                .Select(row => new DropdownItem { Name = Text(row["Name"]), Value = DataStore.IdOf(row) }).ToList();
             var result = all.ToDataSourceResult(dataSourceRequest);
             var data = result.Data.Cast<DropdownItem>().ToList();
             data.AddRange(all.Where(item => item.Value == dataSourceRequest.Extra && !data.Any(d => d.Value == item.Value)));

@@ -1,6 +1,7 @@
 using Jaldezo.Client.Services.Api.AccountTypes;
 using Jaldezo.Client.Services.Api.Breeds;
 using Jaldezo.Client.Services.Api.Divisions;
+using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.Facilities;
 using Jaldezo.Client.Services.Api.Features;
 using Jaldezo.Client.Services.Api.GlobalDefaults;
@@ -13,6 +14,7 @@ using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Models.AccountTypes;
 using Jaldezo.Shared.Models.Breeds;
 using Jaldezo.Shared.Models.Divisions;
+using Jaldezo.Shared.Models.DogHeights;
 using Jaldezo.Shared.Models.Features;
 using Jaldezo.Shared.Models.Judges;
 using Jaldezo.Shared.Models.Seasons;
@@ -113,6 +115,16 @@ public class ReferenceDataTests(ServerFactory server) : IClassFixture<ServerFact
         Assert.Equal([id], current.Select(s => s.Id));
 
         await seasons.SetNewCurrentSeason("season-2026");
+    }
+
+    [Fact]
+    public async Task The_season_editors_event_picker_pages_events_and_keeps_the_selected_one()
+    {
+        var picker = await Admin<EventService>().GetDropdownAsync(new DataSourceRequestExtra { Page = 1, PageSize = 1, Extra = "event-fall-2025" });
+
+        Assert.True(picker.Total > 2);
+        Assert.Contains(picker.Data, e => e.Value == "event-fall-2025");
+        Assert.Equal(2, picker.Data.Count);
     }
 
     [Fact]

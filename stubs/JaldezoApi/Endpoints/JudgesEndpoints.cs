@@ -1,19 +1,21 @@
 // Stand-in for the Jaldezo backend, which is not in this code base: api/Judges.
 using System.Text.Json.Nodes;
 using Jaldezo.Shared.Constants.Enums;
+using Jaldezo.Shared.Models.DogHeights;
 using Jaldezo.Shared.Models.Generic;
 using Jaldezo.Shared.Models.Judges;
 using JaldezoApi.Api;
 using JaldezoApi.Store;
+using Telerik.DataSource.Extensions;
 using static JaldezoApi.Api.Resources;
 
 namespace JaldezoApi.Endpoints;
 
 /// <summary>
 /// api/Judges: GetGrid (with a facility: only its judges unless ShowAllJudges), GetById, Add, Update,
-/// Delete, GetJudgeTypesDropdown, GetJudgesForFacility, UpdateJudgesForFacility. A judge row keeps the
-/// facilities it works at in FacilityIds. (The client's Judges/GetDropdown and GetHeightJudgesDropdown
-/// are POSTs with a DataSourceRequestExtra answering a DropdownDataEnvelope: still to be written.)
+/// Delete, GetJudgeTypesDropdown, GetJudgesForFacility, UpdateJudgesForFacility, and the POST GetDropdown of
+/// the splash judge pickers. A judge row keeps the facilities it works at in FacilityIds.
+/// (GetHeightJudgesDropdown is mapped in DogRecordsEndpoints.)
 /// </summary>
 public static class JudgesEndpoints
 {
@@ -33,6 +35,27 @@ public static class JudgesEndpoints
         judges.MapGet("GetJudgeTypesDropdown", () =>
             ApiResults.Json(new[] { JudgeTypes.Height, JudgeTypes.Regular, JudgeTypes.Senior }
                 .Select(type => new DropdownItem { Name = type, Value = type }).ToList()));
+
+        // POST a DataSourceRequestExtra → DropdownDataEnvelope of the active judges {Name, Value = id} by name,
+        // the request's filter and paging applied; the judge named by Extra (the one selected) is always among them.
+        judges.MapPost("GetDropdown", async (HttpRequest request, DataStore store) =>
+        {
+            var (dataSourceRequest, error) = await ApiResults.ReadBody<DataSourceRequestExtra>(request);
+            if (error != null)
+            {
+                return error;
+            }
+
+            var active = Dropdown(store.All("Judges"), "Name");
+            var result = active.ToDataSourceResult(dataSourceRequest);
+            var data = result.Data.Cast<DropdownItem>().ToList();
+            var selected = store.Get("Judges", dataSourceRequest.Extra);
+            if (selected != null && !data.Any(d => d.Value == dataSourceRequest.Extra))
+            {
+                data.Add(new DropdownItem { Name = Text(selected["Name"]), Value = dataSourceRequest.Extra });
+            }
+            return ApiResults.Json(new DropdownDataEnvelope<DropdownItem> { Data = data, Total = result.Total });
+        });
 
         judges.MapGet("GetJudgesForFacility", (DataStore store, string facilityId = null) =>
             ApiResults.Json(store.All("Judges").Where(row => WorksAt(row, facilityId))

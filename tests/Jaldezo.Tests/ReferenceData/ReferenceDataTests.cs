@@ -160,6 +160,19 @@ public class ReferenceDataTests(ServerFactory server) : IClassFixture<ServerFact
     }
 
     [Fact]
+    public async Task The_splash_judge_picker_lists_active_judges_and_keeps_a_selected_inactive_one()
+    {
+        var judges = Admin<JudgeService>();
+
+        var picker = await judges.GetDropdownAsync(new DataSourceRequestExtra { Page = 1, PageSize = 25 });
+        var withSelected = await judges.GetDropdownAsync(new DataSourceRequestExtra { Page = 1, PageSize = 25, Extra = "judge-robin" });
+
+        Assert.Contains(picker.Data, j => j.Value == "judge-pat");
+        Assert.DoesNotContain(picker.Data, j => j.Value == "judge-robin");
+        Assert.Contains(withSelected.Data, j => j.Value == "judge-robin" && j.Name == "Robin Hayes");
+    }
+
+    [Fact]
     public async Task A_facilitys_judges_are_replaced_as_a_whole()
     {
         var judges = Admin<JudgeService>();

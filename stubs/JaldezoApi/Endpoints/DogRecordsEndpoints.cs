@@ -127,12 +127,14 @@ public static class DogRecordsEndpoints
     /// <summary>A grid row of the dog posted as "DogId".</summary>
     public static bool OfDog(JsonObject body, JsonObject row) => Text(row["DogId"]) == Text(body["DogId"]);
 
-    /// <summary>A dropdown page ({Data, Total}) filtered and paged by the request.</summary>
+    /// <summary>A dropdown page ({Data, Total}) filtered and paged by the request; the selected row (Extra) is always on it.</summary>
     public static IResult DropdownEnvelope(IEnumerable<JsonObject> rows, string nameField, DataSourceRequestExtra request)
     {
         var items = rows.Select(row => new DropdownItem { Name = Text(row[nameField]), Value = DataStore.IdOf(row) }).ToList();
         var result = items.ToDataSourceResult(new DataSourceRequest { Filters = request.Filters, Page = request.Page, PageSize = request.PageSize, Skip = request.Skip });
-        return ApiResults.Json(new DropdownDataEnvelope<DropdownItem> { Data = result.Data.Cast<DropdownItem>().ToList(), Total = result.Total });
+        var data = result.Data.Cast<DropdownItem>().ToList();
+        data.AddRange(items.Where(item => item.Value == request.Extra && !data.Any(d => d.Value == item.Value)));
+        return ApiResults.Json(new DropdownDataEnvelope<DropdownItem> { Data = data, Total = result.Total });
     }
 
     /// <summary>Names and numbers the qualifier/invite grids show: event, season year, division and class.</summary>

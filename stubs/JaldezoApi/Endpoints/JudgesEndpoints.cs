@@ -12,8 +12,8 @@ namespace JaldezoApi.Endpoints;
 /// <summary>
 /// api/Judges: GetGrid (with a facility: only its judges unless ShowAllJudges), GetById, Add, Update,
 /// Delete, GetJudgeTypesDropdown, GetJudgesForFacility, UpdateJudgesForFacility. A judge row keeps the
-/// facilities it works at in FacilityIds. (The client's Judges/GetDropdown and GetHeightJudgesDropdown
-/// are POSTs with a DataSourceRequestExtra answering a DropdownDataEnvelope: still to be written.)
+/// facilities it works at in FacilityIds. (The POST GetDropdown of the splash judge pickers is mapped in
+/// EventsEditorEndpoints, GetHeightJudgesDropdown in DogRecordsEndpoints.)
 /// </summary>
 public static class JudgesEndpoints
 {

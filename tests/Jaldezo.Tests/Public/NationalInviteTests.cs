@@ -28,7 +28,7 @@ public class NationalInviteTests(ServerFactory server) : IClassFixture<ServerFac
         var before = (await invites.HasExistingTop10InvitesAsync(filter)).Data;
         var saved = await invites.SaveTop10InvitesAsync(filter);
 
-        Assert.Equal("event-summer-2026", championship.Id); // the season's ChampionshipEventId
+        Assert.Equal("event-nationals-2026", championship.Id); // the season's ChampionshipEventId
         Assert.Equal(("Bolt", 1, 6, 24.23m, true), (elite.CallName, elite.Rank, elite.Count, elite.HighScoreAverage, elite.WillGetNationalInvite));
         Assert.Equal(("Nova", 5, false), (senior.CallName, senior.Count, senior.WillGetNationalInvite));
         Assert.False(before);

@@ -4,6 +4,7 @@ using System.Text.Json.Nodes;
 using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Models.DogHeights;
 using Jaldezo.Shared.Models.Generic;
+using Jaldezo.Shared.Models.Scoreboard;
 using Jaldezo.Shared.Models.Events;
 using Jaldezo.Shared.Models.EventSplashes;
 using JaldezoApi.Api;
@@ -15,8 +16,8 @@ namespace JaldezoApi.Endpoints;
 
 /// <summary>
 /// api/Events (store collection "Events": the fields of EventEditModel/EventGridModel, FacilityName,
-/// Location = "City, State"): the dropdown, the public reads (anonymous) and the scoreboard reads;
-/// GetById is in EventsCheckoutEndpoints.
+/// Location = "City, State"): the public reads (anonymous) and the scoreboard reads (the dropdown is in DogRecordsEndpoints);
+/// GetById is in EventsEditorEndpoints.
 /// </summary>
 public static class EventsEndpoints
 {
@@ -27,28 +28,10 @@ public static class EventsEndpoints
     {
         var events = api.MapGroup("Events");
 
-        // POST a DataSourceRequestExtra → DropdownDataEnvelope of {Name, Value = id}, the request's
-        // filter and paging applied (an empty request: all events).
-        events.MapPost("GetDropdown", async (HttpRequest request, DataStore store) =>
-        {
-            var (dataSourceRequest, error) = await ApiResults.ReadBody<DataSourceRequestExtra>(request);
-            if (error != null)
-            {
-                return error;
-            }
-
-            var result = Dropdown(store.All("Events"), "Name").ToDataSourceResult(dataSourceRequest);
-            return ApiResults.Json(new DropdownDataEnvelope<DropdownItem>
-            {
-                Data = result.Data.Cast<DropdownItem>().ToList(),
-                Total = result.Total,
-            });
-        });
-
         // A facility's active events, latest first.
         events.MapGet("GetByFacilityId", (DataStore store, string id = null) => ApiResults.Json(store.All("Events")
                 .Where(row => Text(row["FacilityId"]) == id && row["IsActive"]?.GetValue<bool>() != false)
-                .Select(row => EditModel(store, row))
+                .Select(row => EventsEditorEndpoints.EditModel(store, row))
                 .OrderByDescending(e => e.StartDate)
                 .ToList()))
             .AllowAnonymous();
@@ -74,18 +57,73 @@ public static class EventsEndpoints
             rows = WithinDistance(rows, model.Address, model.Distance, e => (e.Latitude, e.Longitude), (e, miles) => e.Distance = miles);
             return Grid(rows.OrderBy(e => e.StartDate).ToList(), filter);
         }).AllowAnonymous();
+        // The events of a season and type for the scoreboards (cancelled ones left out), newest first.
+        events.MapPost("GetScoreboardGrid", async (HttpRequest request, DataStore store) =>
+        {
+            var (body, filter, error) = await ReadFilter(request);
+            if (error != null)
+            {
+                return error;
+            }
+
+            var model = body.Deserialize<ScoreboardEventFilterModel>(ApiResults.Web);
+            var splashes = store.All<EventSplashEditModel>("EventSplashes");
+            var rows = store.All<EventEditModel>("Events")
+                .Where(e => e.IsActive && e.Status != EventStatus.Cancelled && e.Type == model.EventType
+                            && (string.IsNullOrEmpty(model.SeasonId) || e.SeasonId == model.SeasonId))
+                .OrderByDescending(e => e.StartDate)
+                .Select(e => new ScoreboardEventModel
+                {
+                    Id = e.Id, Name = e.Name, StartDate = e.StartDate, EventType = e.Type,
+                    Splashes = splashes.Count(s => s.EventId == e.Id && s.IsActive),
+                });
+            return Grid(rows.ToList(), filter);
+        });
+
+        // The current season's championship: its ChampionshipEventId, else its national championship event.
+        events.MapGet("GetChampionshipForCurrentYear/", (DataStore store) =>
+            ApiResults.Json(Championship(store) is { } e ? store.Get<EventGridModel>("Events", e.Id) : null));
+
+        // Saves national invites from an event's placements of a class and splash type (its name): the
+        // first three of each division, as the scoreboard ranks them, unless already invited; answers
+        // the number of invites added.
+        events.MapGet("CapturePlacements", (DataStore store, string eventId = null, string selectedClass = null, string splashType = null) =>
+        {
+            if (!Enum.TryParse<SplashType>(splashType, out var type) || store.Get("Events", eventId) == null)
+            {
+                return ApiResults.Error("Unknown event or splash type.");
+            }
+
+            var season = SplashJumpsEndpoints.CurrentSeason(store);
+            var divisions = SplashJumpsEndpoints.Divisions(store, type, selectedClass);
+            var added = 0;
+            foreach (var group in SplashJumpsEndpoints.Scores(store, type, selectedClass, s => s.EventId == eventId)
+                         .GroupBy(s => s.Dog.Id)
+                         .Select(g => (DogId: g.Key, Top: SplashJumpsEndpoints.Best(g.Select(s => s.Value), s => s, type).First()))
+                         .GroupBy(r => SplashJumpsEndpoints.DivisionOf(divisions, r.Top)?.Id)
+                         .Where(g => g.Key != null))
+            {
+                foreach (var (dogId, _) in SplashJumpsEndpoints.Best(group, r => r.Top, type).Take(3))
+                {
+                    if (!SplashJumpsEndpoints.Invites(store, dogId, type, season?.Id).Any())
+                    {
+                        DogInvitesEndpoints.Add(store, dogId, NationalInviteReason.Top3, type, group.Key, selectedClass, eventId);
+                        added++;
+                    }
+                }
+            }
+            return ApiResults.Id(added.ToString());
+        });
     }
 
-    /// <summary>A store row as EventEditModel with the flags the pages compute from its splashes.</summary>
-    public static EventEditModel EditModel(DataStore store, JsonObject row)
+
+    /// <summary>The current season's ChampionshipEventId event, else its national championship event; or null.</summary>
+    public static EventEditModel Championship(DataStore store)
     {
-        var model = DataStore.As<EventEditModel>(row);
-        if (model != null)
-        {
-            model.HasVerticalEventSplashes = store.All<EventSplashEditModel>("EventSplashes")
-                .Any(s => s.EventId == model.Id && s.SplashType == SplashType.Vertical);
-        }
-        return model;
+        var season = SplashJumpsEndpoints.CurrentSeason(store);
+        var events = store.All<EventEditModel>("Events").Where(e => season != null && e.SeasonId == season.Id).ToList();
+        return events.FirstOrDefault(e => e.Id == season.ChampionshipEventId)
+               ?? events.FirstOrDefault(e => e.Type == EventType.NationalChampionship);
     }
 
     /// <summary>

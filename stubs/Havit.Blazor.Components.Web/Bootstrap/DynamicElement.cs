@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 
 namespace Havit.Blazor.Components.Web.Bootstrap;
 
-internal class DynamicElement : ComponentBase
+public class DynamicElement : ComponentBase
 {
     [Parameter] public string Name { get; set; }
     [Parameter] public IEnumerable<KeyValuePair<string, object>> Attributes { get; set; }

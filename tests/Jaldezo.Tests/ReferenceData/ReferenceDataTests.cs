@@ -1,6 +1,7 @@
 using Jaldezo.Client.Services.Api.AccountTypes;
 using Jaldezo.Client.Services.Api.Breeds;
 using Jaldezo.Client.Services.Api.Divisions;
+using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.Facilities;
 using Jaldezo.Client.Services.Api.Features;
 using Jaldezo.Client.Services.Api.GlobalDefaults;
@@ -13,6 +14,7 @@ using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Models.AccountTypes;
 using Jaldezo.Shared.Models.Breeds;
 using Jaldezo.Shared.Models.Divisions;
+using Jaldezo.Shared.Models.DogHeights;
 using Jaldezo.Shared.Models.Features;
 using Jaldezo.Shared.Models.Judges;
 using Jaldezo.Shared.Models.Seasons;
@@ -116,6 +118,16 @@ public class ReferenceDataTests(ServerFactory server) : IClassFixture<ServerFact
     }
 
     [Fact]
+    public async Task The_season_editors_event_picker_pages_events_and_keeps_the_selected_one()
+    {
+        var picker = await Admin<EventService>().GetDropdownAsync(new DataSourceRequestExtra { Page = 1, PageSize = 1, Extra = "event-fall-2025" });
+
+        Assert.True(picker.Total > 2);
+        Assert.Contains(picker.Data, e => e.Value == "event-fall-2025");
+        Assert.Equal(2, picker.Data.Count);
+    }
+
+    [Fact]
     public async Task Global_defaults_are_read_and_saved()
     {
         var defaults = Admin<GlobalDefaultsService>();
@@ -145,6 +157,19 @@ public class ReferenceDataTests(ServerFactory server) : IClassFixture<ServerFact
         Assert.Contains(atFacility.CurrentPageData, j => j.Id == id);
         Assert.DoesNotContain(atFacility.CurrentPageData, j => j.Id == "judge-lee");
         Assert.Contains(everyone.CurrentPageData, j => j.Id == "judge-lee");
+    }
+
+    [Fact]
+    public async Task The_splash_judge_picker_lists_active_judges_and_keeps_a_selected_inactive_one()
+    {
+        var judges = Admin<JudgeService>();
+
+        var picker = await judges.GetDropdownAsync(new DataSourceRequestExtra { Page = 1, PageSize = 25 });
+        var withSelected = await judges.GetDropdownAsync(new DataSourceRequestExtra { Page = 1, PageSize = 25, Extra = "judge-robin" });
+
+        Assert.Contains(picker.Data, j => j.Value == "judge-pat");
+        Assert.DoesNotContain(picker.Data, j => j.Value == "judge-robin");
+        Assert.Contains(withSelected.Data, j => j.Value == "judge-robin" && j.Name == "Robin Hayes");
     }
 
     [Fact]

@@ -63,7 +63,7 @@ public partial class EventDetail : ComponentBase
 
         builder.OpenComponent<HxTabPanel>(19);
         builder.AddComponentParameter(20, "CssClass", "justify-content-center");
-        builder.AddComponentParameter(21, "InitialActiveTabId", "DistanceJump");
+        builder.AddComponentParameter(21, "InitialActiveTabId", SplashType.DistanceJump.ToString());
         builder.AddComponentParameter(22, "NavVariant", NavVariant.Pills);
         // Tab content is built inside a child fragment whose builder starts its own sequence
         // numbering, which is why the numbers restart at 0.

@@ -64,6 +64,7 @@ public class TelerikGrid<TItem> : ComponentBase, IGridColumnOwner, IGridExportOw
     private bool _readOnce;
     private bool _disposed;
     private Task _pendingRebind;
+    private Task _stateInit = Task.CompletedTask;
     private GridExcelExport _excelExport;
     private GridCsvExport _csvExport;
 
@@ -81,7 +82,10 @@ public class TelerikGrid<TItem> : ComponentBase, IGridColumnOwner, IGridExportOw
         set => _page = Math.Max(1, value);
     }
 
-    protected override async Task OnInitializedAsync()
+    // The first read waits for OnStateInit, also when the parent sets parameters again meanwhile.
+    protected override Task OnInitializedAsync() => _stateInit = InitStateAsync();
+
+    private async Task InitStateAsync()
     {
         if (OnStateInit.HasDelegate)
         {
@@ -110,6 +114,7 @@ public class TelerikGrid<TItem> : ComponentBase, IGridColumnOwner, IGridExportOw
         if (!_readOnce)
         {
             _readOnce = true;
+            await _stateInit;
             await ReadAsync();
         }
         else if (!OnRead.HasDelegate)

@@ -98,7 +98,7 @@ public static class EventRegistrationEndpoints
     /// <summary>What the registration page shows the owner; JSON null for an unknown event.</summary>
     public static EventRegistrationInformation Information(DataStore store, string userId, string eventId)
     {
-        var e = store.Get<EventEditModel>("Events", eventId);
+        var e = EventsEditorEndpoints.EditModel(store, store.Get("Events", eventId));
         if (e == null)
         {
             return null;

@@ -4,6 +4,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Extensions;
+using Jaldezo.Shared.Models.DogHeights;
 using Jaldezo.Shared.Models.Dogs;
 using Jaldezo.Shared.Models.Events;
 using Jaldezo.Shared.Models.EventSplashes;
@@ -183,6 +184,16 @@ public static class EventsEditorEndpoints
 
         events.MapGet("judgeSheet/{eventId}/{splashId}", (DataStore store, string eventId, string splashId) =>
             ApiResults.Json(EventPrints.JudgeSheet(store, eventId, splashId)));
+
+        // The splash judge pickers: the active judges; the selected one (Extra) is always listed.
+        api.MapPost("Judges/GetDropdown", async (HttpRequest request, DataStore store) =>
+        {
+            var (extra, error) = await ApiResults.ReadBody<DataSourceRequestExtra>(request);
+            return error ?? DogRecordsEndpoints.DropdownEnvelope(store.All("Judges")
+                .Where(j => DataStore.IdOf(j) == extra.Extra || j["IsActive"]?.GetValue<bool>() != false), "Name", extra);
+        });
+
+        // Facilities/GetFacilityIdsForSecretary (the facilities a secretary may create events at) is in FacilitiesEndpoints.
 
         events.MapGet("PrintJumpCards", (DataStore store, string id = null, string splashId = null) =>
             Results.File(EventPrints.JumpCards(store, id, splashId), "application/pdf", "JumpCards.pdf"));

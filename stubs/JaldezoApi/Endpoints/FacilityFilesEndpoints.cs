@@ -3,6 +3,7 @@ using System.IO.Compression;
 using System.Security.Claims;
 using System.Text.Json.Nodes;
 using Jaldezo.Shared.Entities;
+using Jaldezo.Shared.Extensions;
 using Jaldezo.Shared.Models.Facilities;
 using Jaldezo.Shared.Models.Photos;
 using JaldezoApi.Api;
@@ -14,8 +15,8 @@ namespace JaldezoApi.Endpoints;
 /// <summary>
 /// api/FacilityFiles (collection "FacilityFiles": FacilityFileEditModel rows): GetGrid (of the
 /// filter's FacilityId), GetById, Add, Update, Delete, EmailZip. A file needs its upload and a Name.
-/// EmailZip builds a real zip of the chosen files, keeps it as a public file and sends the signed-in
-/// user its link through the Mailer (recorded, nothing leaves the machine).
+/// EmailZip builds a real zip of the chosen files, keeps it as a public file and records the e-mail
+/// with its link through the Mailer (nothing is sent).
 /// </summary>
 public static class FacilityFilesEndpoints
 {
@@ -82,9 +83,8 @@ public static class FacilityFilesEndpoints
                 Url = link, OriginalFileName = "FacilityFiles.zip", FileSizeInBytes = bytes.Length,
             });
 
-            var user = request.HttpContext.User;
-            return ApiResults.Id(Mailer.Send(store, user, $"Your facility files ({chosen.Count})",
-                "Download the files you selected: " + link, new[] { new MailRecipient(email, user.Identity?.Name) }, new[] { link }));
+            return ApiResults.Id(Mailer.Send(store, request.HttpContext.User, $"Your facility files ({chosen.Count})",
+                "Download the files you selected: " + link, email));
         });
     }
 

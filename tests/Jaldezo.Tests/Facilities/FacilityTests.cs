@@ -121,7 +121,7 @@ public class FacilityTests(ServerFactory server) : IClassFixture<ServerFactory>
         Assert.Equal([("Map", false), ("Waiver", true)], rows.OrderBy(r => r.Name).Select(r => (r.Name, r.IsRequiredForRegistration)));
         var message = server.Services.GetRequiredService<api::JaldezoApi.Store.DataStore>().Get("MailMessages", mailed.Data);
         Assert.Equal("secretary@mail.example", message["Recipients"]![0]!["Email"]!.GetValue<string>());
-        var link = message["Attachments"]![0]!.GetValue<string>();
+        var link = message["Body"]!.GetValue<string>().Split(' ').Last();
         using var zip = new ZipArchive(await server.SignedIn(null).GetStreamAsync(link.TrimStart('/')));
         Assert.Equal(["dock-map.png", "dock-waiver.png"], zip.Entries.Select(e => e.FullName).Order());
     }

@@ -29,7 +29,7 @@ public class NationalInviteTests(ServerFactory server) : IClassFixture<ServerFac
         var saved = await invites.SaveTop10InvitesAsync(filter);
 
         Assert.Equal("event-nationals-2026", championship.Id); // the season's ChampionshipEventId
-        Assert.Equal(("Bolt", 1, 6, 24.23m, true), (elite.CallName, elite.Rank, elite.Count, elite.HighScoreAverage, elite.WillGetNationalInvite));
+        Assert.Equal(("Bolt", 1, 6, 290.8m, true), (elite.CallName, elite.Rank, elite.Count, elite.HighScoreAverage, elite.WillGetNationalInvite));
         Assert.Equal(("Nova", 5, false), (senior.CallName, senior.Count, senior.WillGetNationalInvite));
         Assert.False(before);
         Assert.Equal("1", saved.Data); // Rocket (Master) was already invited this season

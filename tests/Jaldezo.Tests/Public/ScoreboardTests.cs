@@ -47,7 +47,7 @@ public class ScoreboardTests(ServerFactory server) : IClassFixture<ServerFactory
 
         Assert.Equal([("Bolt", "Elite"), ("Rocket", "Master"), ("Nova", "Senior")], open.Select(r => (r.CallName, r.Division)));
         var bolt = Assert.Single(elite);
-        Assert.Equal((24.1m, 23.6m, 24.4m), (bolt.Score1, bolt.Score2, bolt.TopScore));
+        Assert.Equal((289.2m, 283.2m, 292.8m), (bolt.Score1, bolt.Score2, bolt.TopScore));
         Assert.Equal(("Pip", "Lap Junior"), (Assert.Single(lap).CallName, lap[0].Division));
         Assert.Equal(["Bolt", "Rocket"], ScoreboardHelper.GetRegionalScoreboard(hydro, "Open", SplashType.HydroDash, divisions, "division-hydro-dash")
             .OrderBy(r => r.Rank).Select(r => r.CallName));
@@ -77,6 +77,6 @@ public class ScoreboardTests(ServerFactory server) : IClassFixture<ServerFactory
         Assert.Equal(3, rows.Count(r => r.CallName == "Rocket"));
         Assert.True(rows.First(r => r.CallName == "Rocket").QualifiedDistanceJump);
         Assert.False(rows.First(r => r.CallName == "Nova").QualifiedDistanceJump);
-        Assert.Equal([20.1m, 20.8m, 21.2m], rows.Where(r => r.CallName == "Rocket").Select(r => r.TopScore.Value));
+        Assert.Equal([241.2m, 249.6m, 254.4m], rows.Where(r => r.CallName == "Rocket").Select(r => r.TopScore.Value));
     }
 }

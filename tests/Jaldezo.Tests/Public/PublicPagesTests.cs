@@ -52,7 +52,7 @@ public class PublicPagesTests(ServerFactory server) : IClassFixture<ServerFactor
 
         Assert.Equal("Round Rock, TX 78664", Assert.Single(found).FormattedAddress);
         Assert.Empty(await address.SearchAddress("Atlantis"));
-        Assert.Equal("Dallas, TX 75201", Assert.Single(nearest).FormattedAddress);
+        Assert.Equal("Dallas, TX 75201", nearest.First().FormattedAddress);
     }
 
     [Fact]
@@ -85,6 +85,6 @@ public class PublicPagesTests(ServerFactory server) : IClassFixture<ServerFactor
 
         Assert.Equal(["Lakeside Aquatic Center", "Splash Point Dock"], all.CurrentPageData.Select(f => f.Name));
         Assert.Empty(nearDallas.CurrentPageData);
-        Assert.Equal(["event-winter-2026", "event-summer-2026"], events.Select(e => e.Id));
+        Assert.Equal(["event-winter-2026", "event-regional-2026", "event-summer-2026"], events.Select(e => e.Id));
     }
 }

@@ -191,4 +191,14 @@ public class AdminDogsTests(ServerFactory server) : IClassFixture<ServerFactory>
         Assert.Equal(noShows.Sum(r => r["PreRegSplashes"]?.GetValue<int>() ?? 0), casey.MissedSplashes);
         Assert.Contains("Nova", casey.DogNames);
     }
+
+    [Fact]
+    public async Task The_dropped_splashes_report_sums_each_owners_dropped_splashes()
+    {
+        var grid = await Admin<EventRegistrationService>().GetDroppedSplashesGrid(new NoShowFilterModel { DataSourceRequest = Page });
+
+        var dropped = Store.All("EventRegistrations").Where(r => (r["DroppedSplashes"]?.GetValue<int>() ?? 0) > 0).ToList();
+        Assert.Equal(dropped.Select(r => r["UserId"]?.ToString()).Distinct().Order(), grid.CurrentPageData.Select(r => r.UserId).Order());
+        Assert.Equal(dropped.Sum(r => r["DroppedSplashes"].GetValue<int>()), grid.CurrentPageData.Sum(r => r.DroppedSplashes));
+    }
 }

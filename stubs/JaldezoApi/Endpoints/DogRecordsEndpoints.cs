@@ -164,17 +164,12 @@ public static class DogRecordsEndpoints
         return id == null ? ApiResults.NotFound() : ApiResults.Json(new DogRegistrationResponseModel { Id = id, BreedHasChanged = false });
     }
 
-    /// <summary>Records an e-mail the real system would send (collection "SendGridEvents"); nothing is sent.</summary>
+    /// <summary>Records an e-mail the real system would send (Mailer: the message and its delivery event); nothing is sent.</summary>
     public static void RecordEmail(DataStore store, string email, string subject)
     {
-        if (string.IsNullOrWhiteSpace(email))
+        if (!string.IsNullOrWhiteSpace(email))
         {
-            return;
+            Mailer.Send(store, null, subject, subject, email);
         }
-        store.Add("SendGridEvents", new JsonObject
-        {
-            ["IsActive"] = true, ["Email"] = email, ["Subject"] = subject, ["EventType"] = "processed",
-            ["MessageId"] = DataStore.NewId(), ["Timestamp"] = DateTime.UtcNow, ["DateCreatedUtc"] = DateTime.UtcNow,
-        });
     }
 }

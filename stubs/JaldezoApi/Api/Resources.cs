@@ -147,6 +147,10 @@ public static class Resources
             .OrderBy(item => item.Name, StringComparer.OrdinalIgnoreCase)
             .ToList();
 
+    /// <summary>"FirstName LastName" of a user row, or null when there is no row.</summary>
+    public static string UserName(JsonObject user) =>
+        user == null ? null : $"{Text(user["FirstName"])} {Text(user["LastName"])}".Trim();
+
     /// <summary>A field's value as text: a string as it is, a number or bool as written in JSON, null as null.</summary>
     public static string Text(JsonNode node) => node switch
     {

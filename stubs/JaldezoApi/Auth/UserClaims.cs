@@ -31,7 +31,7 @@ public static class UserClaims
     /// </summary>
     public static List<Claim> Build(JsonObject user)
     {
-        var name = $"{Resources.Text(user["FirstName"])} {Resources.Text(user["LastName"])}".Trim();
+        var name = Resources.UserName(user);
         var claims = new List<Claim>
         {
             new(ClaimTypes.NameIdentifier, DataStore.IdOf(user)),

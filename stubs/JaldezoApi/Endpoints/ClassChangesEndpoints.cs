@@ -69,7 +69,7 @@ public static class ClassChangesEndpoints
             row["CurrentClass"] = newClass;
         }
         row["Confirmed"] = approve;
-        row["ReviewedBy"] = DogsEndpoints.UserName(store.CurrentUser(http.User));
+        row["ReviewedBy"] = UserName(store.CurrentUser(http.User));
         row["DateReviewed"] = DateOnly.FromDateTime(DateTime.Today).ToString("yyyy-MM-dd");
         store.Update("ClassChanges", row);
         return ApiResults.Id(id);

@@ -1,5 +1,4 @@
 // Stand-in for the Jaldezo backend, which is not in this code base: api/Document.
-using System.IO.Compression;
 using System.Text;
 using System.Text.Json.Nodes;
 using Jaldezo.Shared.Extensions;
@@ -81,24 +80,9 @@ public static class DocumentEndpoints
             return ApiResults.Error("None of the chosen " + what + " has a stored file.");
         }
 
-        using var bytes = new MemoryStream();
-        using (var archive = new ZipArchive(bytes, ZipArchiveMode.Create, leaveOpen: true))
-        {
-            var names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            foreach (var file in chosen)
-            {
-                var name = file.OriginalFileName ?? file.FileName;
-                for (var n = 2; !names.Add(name); n++)
-                {
-                    name = $"{Path.GetFileNameWithoutExtension(file.OriginalFileName)} ({n}){Path.GetExtension(file.OriginalFileName)}";
-                }
-                using var entry = archive.CreateEntry(name).Open();
-                entry.Write(file.Bytes);
-            }
-        }
-
+        var bytes = FileStore.Zip(chosen.Select(file => (file.OriginalFileName ?? file.FileName, file.Bytes)));
         var zipName = Guid.NewGuid().ToString("N") + ".zip";
-        files.Save(new StoredFile(zipName, what + ".zip", "application/zip", bytes.ToArray(), false));
+        files.Save(new StoredFile(zipName, what + ".zip", "application/zip", bytes, false));
         var link = $"{http.Request.Scheme}://{http.Request.Host}/api/download/DownloadPhoto?fileName={zipName}";
 
         var user = store.CurrentUser(http.User);

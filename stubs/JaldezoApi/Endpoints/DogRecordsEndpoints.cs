@@ -74,7 +74,7 @@ public static class DogRecordsEndpoints
                 var user = store.All("Users").FirstOrDefault(u => !string.IsNullOrEmpty(Text(row["Email"]))
                     && string.Equals(Text(u["Email"]), Text(row["Email"]), StringComparison.OrdinalIgnoreCase));
                 row["UserId"] = DataStore.IdOf(user);
-                var name = $"{Text(row["FirstName"])} {Text(row["LastName"])}".Trim();
+                var name = UserName(row);
                 var ownerName = name.Length > 0 ? name : Text(row["OwnerName"]);
                 row["Name"] = ownerName;
                 row["OwnerName"] = ownerName;

@@ -213,10 +213,6 @@ public static class DogsEndpoints
         });
     }
 
-    /// <summary>"FirstName LastName" of a user row.</summary>
-    public static string UserName(JsonObject user) =>
-        user == null ? null : $"{Text(user["FirstName"])} {Text(user["LastName"])}".Trim();
-
     /// <summary>The user ids of a dog's owners and handlers.</summary>
     public static List<string> OwnerIds(DataStore store, JsonObject dog) =>
         store.All("DogOwners").Where(o => Text(o["DogId"]) == DataStore.IdOf(dog)).Select(o => Text(o["UserId"]))

@@ -90,7 +90,7 @@ public static class EventRegistrationEventEndpoints
                 .Select(g => new NoShowGridModel
                 {
                     UserId = g.Key,
-                    UserName = UserName(store, g.Key),
+                    UserName = UserName(store.Get("Users", g.Key)),
                     NoShowCount = g.Count(),
                     MissedSplashes = g.Sum(r => EntriesOf(store, r).Count),
                     LastMissedEventId = eventId,
@@ -111,7 +111,7 @@ public static class EventRegistrationEventEndpoints
                     return new NoShowEventRegGridModel
                     {
                         EventId = eventId, EventRegistrationId = DataStore.IdOf(r), EventName = Text(ev?["Name"]),
-                        UserId = userId, UserName = UserName(store, userId), DogId = Text(r["DogId"]),
+                        UserId = userId, UserName = UserName(store.Get("Users", userId)), DogId = Text(r["DogId"]),
                         CallName = Text(dog["CallName"]), JaldezoNumber = dog["JaldezoId"]?.GetValue<int>() ?? 0,
                         MissedSplashes = EntriesOf(store, r).Count, SecretaryId = Text(ev?["SecretaryUserId"]),
                     };
@@ -148,11 +148,6 @@ public static class EventRegistrationEventEndpoints
     private static List<JsonObject> EntriesOf(DataStore store, JsonObject registration) =>
         store.All("DogSplashes").Where(d => Text(d["EventRegistrationId"]) == DataStore.IdOf(registration)).ToList();
 
-    public static string UserName(DataStore store, string userId)
-    {
-        var user = store.Get("Users", userId);
-        return user == null ? null : $"{Text(user["FirstName"])} {Text(user["LastName"])}".Trim();
-    }
 
     public static EventRegistrationGridModel GridRow(DataStore store, JsonObject registration)
     {
@@ -168,7 +163,7 @@ public static class EventRegistrationEventEndpoints
             Breed = Text(dog["Breed"]),
             Class = Text(dog["Class"]),
             OwnerId = ownerId,
-            Owner = UserName(store, ownerId) ?? Text(dog["Owner"]),
+            Owner = UserName(store.Get("Users", ownerId)) ?? Text(dog["Owner"]),
             PreRegSplashes = entries.Count(e => e["RegType"]?.GetValue<int>() == (int)EventRegistrationType.PreReg),
             QuickRegSplashes = entries.Count(e => e["RegType"]?.GetValue<int>() != (int)EventRegistrationType.PreReg),
             EntryFee = registration["TotalDue"]?.GetValue<decimal>() ?? 0,

@@ -47,7 +47,7 @@ public static class EventRegistrationNoShowEndpoints
                     EventId = DataStore.IdOf(ev),
                     EventRegistrationId = DataStore.IdOf(reg),
                     EventName = Resources.Text(ev?["Name"]),
-                    UserName = user == null ? null : UserEndpoints.FullName(user),
+                    UserName = Resources.UserName(user),
                     UserId = DataStore.IdOf(user),
                     CallName = Resources.Text(dog?["CallName"]),
                     JaldezoNumber = dog?["JaldezoNumber"]?.GetValue<int>() ?? 0,

@@ -231,7 +231,7 @@ public static class EventsEditorEndpoints
         row.Remove("EventSplashes");
         var secretary = store.Get("Users", Text(row["SecretaryUserId"]));
         row["SecretaryId"] = Text(row["SecretaryUserId"]);
-        row["SecretaryName"] = secretary == null ? null : $"{Text(secretary["FirstName"])} {Text(secretary["LastName"])}".Trim();
+        row["SecretaryName"] = UserName(secretary);
         row["FacilityName"] = Text(store.Get("Facilities", Text(row["FacilityId"]))?["Name"]);
         row["Location"] = string.Join(", ", new[] { Text(row["City"]), Text(row["State"]) }.Where(p => !string.IsNullOrEmpty(p)));
         return row;

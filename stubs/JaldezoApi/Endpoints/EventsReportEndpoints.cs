@@ -47,7 +47,7 @@ public static class EventsReportEndpoints
         report.SecretaryId ??= Text(row["SecretaryUserId"]);
         report.SeasonYear = int.TryParse(FacilitiesEndpoints.EventYear(store, row), out var year) ? year : null;
         report.FacilityName = Text(store.Get("Facilities", report.FacilityId)?["Name"]) ?? report.FacilityName;
-        report.SecretaryName = FacilitiesEndpoints.UserName(store.Get("Users", report.SecretaryId)) ?? report.SecretaryName;
+        report.SecretaryName = UserName(store.Get("Users", report.SecretaryId)) ?? report.SecretaryName;
         report.Location ??= "";
         return report;
     }

@@ -133,10 +133,6 @@ public static class FacilitiesEndpoints
         return (row, null);
     }
 
-    /// <summary>"FirstName LastName" of a user row, or null.</summary>
-    public static string UserName(JsonObject user) =>
-        user == null ? null : $"{Text(user["FirstName"])} {Text(user["LastName"])}".Trim();
-
     /// <summary>An event's season year: its season's SeasonYear, else the year of its StartDate.</summary>
     public static string EventYear(DataStore store, JsonObject row) =>
         Text(store.Get("Seasons", Text(row["SeasonId"]))?["SeasonYear"]) ?? Text(row["StartDate"])?[..4];

@@ -1,5 +1,4 @@
 // Stand-in for the Jaldezo backend, which is not in this code base: api/FacilityFiles.
-using System.IO.Compression;
 using System.Security.Claims;
 using System.Text.Json.Nodes;
 using Jaldezo.Shared.Entities;
@@ -88,30 +87,10 @@ public static class FacilityFilesEndpoints
         });
     }
 
-    /// <summary>A zip of the files' bytes, each under its original name (made unique).</summary>
-    private static byte[] Zip(List<FacilityFileEditModel> chosen, DataStore store, FileStore fileStore)
-    {
-        using var output = new MemoryStream();
-        using (var zip = new ZipArchive(output, ZipArchiveMode.Create, leaveOpen: true))
-        {
-            var names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            foreach (var file in chosen)
-            {
-                var stored = fileStore.Get(Text(store.Get("UploadedFiles", file.UploadedFileId)?["FileName"]) ?? "");
-                if (stored == null)
-                {
-                    continue;
-                }
-                var original = file.OriginalFileName ?? stored.OriginalFileName ?? stored.FileName;
-                var name = original;
-                for (var i = 2; !names.Add(name); i++)
-                {
-                    name = $"{Path.GetFileNameWithoutExtension(original)} ({i}){Path.GetExtension(original)}";
-                }
-                using var entry = zip.CreateEntry(name).Open();
-                entry.Write(stored.Bytes);
-            }
-        }
-        return output.ToArray();
-    }
+    /// <summary>A zip of the files' stored bytes, each under its original name.</summary>
+    private static byte[] Zip(List<FacilityFileEditModel> chosen, DataStore store, FileStore fileStore) =>
+        FileStore.Zip(chosen
+            .Select(file => (file, stored: fileStore.Get(Text(store.Get("UploadedFiles", file.UploadedFileId)?["FileName"]) ?? "")))
+            .Where(x => x.stored != null)
+            .Select(x => (x.file.OriginalFileName ?? x.stored.OriginalFileName ?? x.stored.FileName, x.stored.Bytes)));
 }

@@ -46,7 +46,7 @@ public static class NoShowsEndpoints
                 return new NoShowGridModel
                 {
                     UserId = group.Key,
-                    UserName = DogsEndpoints.UserName(user) ?? Text(group.First()["Owner"]),
+                    UserName = UserName(user) ?? Text(group.First()["Owner"]),
                     NoShowCount = events.Select(DataStore.IdOf).Distinct().Count(),
                     MissedSplashes = group.Sum(row => row["PreRegSplashes"]?.GetValue<int>() ?? 0),
                     DroppedSplashes = group.Sum(row => row["DroppedSplashes"]?.GetValue<int>() ?? 0),

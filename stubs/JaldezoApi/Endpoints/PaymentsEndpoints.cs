@@ -202,7 +202,7 @@ public static class PaymentsEndpoints
         }
 
         var user = store.Get("Users", Text(row["UserId"]));
-        payment.UserDisplayName = user == null ? null : $"{Text(user["FirstName"])} {Text(user["LastName"])}".Trim();
+        payment.UserDisplayName = UserName(user);
         payment.UserEmail = Text(user?["Email"]);
         var dog = store.Get("Dogs", payment.DogId);
         payment.DogName = Text(dog?["CallName"]);

@@ -114,13 +114,10 @@ public static class UserEndpoints
             ApiResults.Json(store.All("Users")
                 .Where(row => DataStore.IdOf(row) == currentSecretaryId
                               || (row["IsActive"]?.GetValue<bool>() != false && UserClaims.AccountTypes(row).Contains("Secretary")))
-                .Select(row => new DropdownItem { Name = FullName(row), Value = DataStore.IdOf(row) })
+                .Select(row => new DropdownItem { Name = Resources.UserName(row), Value = DataStore.IdOf(row) })
                 .OrderBy(item => item.Name, StringComparer.OrdinalIgnoreCase)
                 .ToList()));
     }
-
-    public static string FullName(JsonObject row) =>
-        $"{Resources.Text(row["FirstName"])} {Resources.Text(row["LastName"])}".Trim();
 
     /// <summary>A posted UserEditModel as a row, validated; a second user with the same e-mail is refused.</summary>
     private static async Task<(JsonObject Row, IResult Error)> ReadUser(HttpRequest request, DataStore store)

@@ -99,7 +99,7 @@ public static class VetNotesEndpoints
         note.VetName = Text(row["DoctorName"]);
         note.VetClinic = Text(row["ClinicName"]);
         note.EventName = Text(store.Get("Events", Text(row["EventId"]))?["Name"]);
-        note.UserName = FacilitiesEndpoints.UserName(store.Get("Users", note.UserId));
+        note.UserName = UserName(store.Get("Users", note.UserId));
         note.DogName = Text(store.Get("Dogs", note.DogId)?["CallName"]);
         return note;
     }

@@ -1,5 +1,6 @@
 // Stand-in for the Jaldezo backend, which is not in this code base: uploaded files, kept in memory.
 using System.Collections.Concurrent;
+using System.IO.Compression;
 
 namespace JaldezoApi.Store;
 
@@ -20,4 +21,25 @@ public class FileStore
     /// <summary>The file of that stored name, or null.</summary>
     public StoredFile Get(string fileName) =>
         fileName != null && _files.TryGetValue(fileName, out var file) ? file : null;
+
+    /// <summary>A zip of the files, each under its name; a repeated name gets " (2)", " (3)" ... before its extension.</summary>
+    public static byte[] Zip(IEnumerable<(string Name, byte[] Bytes)> files)
+    {
+        using var output = new MemoryStream();
+        using (var zip = new ZipArchive(output, ZipArchiveMode.Create, leaveOpen: true))
+        {
+            var names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var (original, bytes) in files)
+            {
+                var name = original;
+                for (var i = 2; !names.Add(name); i++)
+                {
+                    name = $"{Path.GetFileNameWithoutExtension(original)} ({i}){Path.GetExtension(original)}";
+                }
+                using var entry = zip.CreateEntry(name).Open();
+                entry.Write(bytes);
+            }
+        }
+        return output.ToArray();
+    }
 }

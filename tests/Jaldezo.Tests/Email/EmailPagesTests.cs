@@ -3,7 +3,6 @@ using Bunit;
 using Jaldezo.Client.Pages.Email;
 using Jaldezo.Client.Services.Api.EmailTemplates;
 using Jaldezo.Shared.Constants.Enums;
-using Jaldezo.Shared.Config.Settings;
 using Jaldezo.Tests.Infrastructure;
 using Xunit;
 
@@ -14,11 +13,7 @@ public class EmailPagesTests(ServerFactory server) : IClassFixture<ServerFactory
 {
     private BunitContext Context()
     {
-        var ctx = new BunitContext();
-        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
-        // Signed in before rendering: the sign-in waits for its answer, which must not happen on the renderer.
-        var http = server.SignedIn(ServerFactory.Admin);
-        global::Program.AddClientServices(ctx.Services, new ClientAppSettings(), _ => http);
+        var ctx = server.Pages(ServerFactory.Admin);
         ctx.AddAuthorization().SetAuthorized("Morgan Reyes").SetPolicies("Tenant Admin")
             .SetClaims(new Claim("AccountType", "Admin"), new Claim(ClaimTypes.Email, "admin@mail.example"));
         return ctx;

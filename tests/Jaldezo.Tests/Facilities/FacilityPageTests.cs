@@ -1,7 +1,6 @@
 using System.Security.Claims;
 using Bunit;
 using Jaldezo.Client.Pages.Facilities;
-using Jaldezo.Shared.Config.Settings;
 using Jaldezo.Tests.Infrastructure;
 using Xunit;
 
@@ -15,10 +14,7 @@ public class FacilityPageTests(ServerFactory server) : IClassFixture<ServerFacto
     [InlineData("facility-lakeside", "Lakeside Aquatic Center", false)]
     public void Only_the_facilitys_secretary_gets_the_save_button(string facilityId, string name, bool canEdit)
     {
-        var http = server.SignedIn(ServerFactory.Secretary);
-        using var ctx = new BunitContext();
-        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
-        global::Program.AddClientServices(ctx.Services, new ClientAppSettings(), _ => http);
+        using var ctx = server.Pages(ServerFactory.Secretary);
         ctx.AddAuthorization().SetAuthorized("Sam Carter")
             .SetClaims(new Claim(ClaimTypes.NameIdentifier, ServerFactory.Secretary), new Claim("AccountType", "Secretary"));
 

@@ -1,5 +1,6 @@
 extern alias api;
 using Jaldezo.Shared.Config.Settings;
+using Bunit;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.Mvc.Testing.Handlers;
 using Microsoft.Extensions.DependencyInjection;
@@ -40,6 +41,20 @@ public class ServerFactory : WebApplicationFactory<api::Program>
         var services = new ServiceCollection().AddLogging();
         global::Program.AddClientServices(services, new ClientAppSettings(), _ => http);
         return services.BuildServiceProvider().CreateScope().ServiceProvider;
+    }
+
+    /// <summary>
+    /// A bunit context with the client's services, talking to this server as the user (signed in before
+    /// anything renders: signing in waits on a request, which must not block the renderer).
+    /// The caller sets the authorization state the page needs.
+    /// </summary>
+    public BunitContext Pages(string userId, ClientAppSettings settings = null)
+    {
+        var ctx = new BunitContext();
+        var http = SignedIn(userId);
+        global::Program.AddClientServices(ctx.Services, settings ?? new ClientAppSettings(), _ => http);
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        return ctx;
     }
 
     /// <summary>A client service of type T, as the user.</summary>

@@ -41,16 +41,13 @@ public class PaymentsTests(ServerFactory server) : IClassFixture<ServerFactory>
 
     private BunitContext Page(string userId, string accountType)
     {
-        var ctx = new BunitContext();
-        var http = server.SignedIn(userId);
-        global::Program.AddClientServices(ctx.Services, new ClientAppSettings
+        var ctx = server.Pages(userId, new ClientAppSettings
         {
             Square = new SquareSettings { ApplicationId = "app", LocationId = "loc", SquareEnvironment = "sandbox" },
             Paypal = new PaypalSettings { ClientId = "paypal", Environment = "sandbox" },
-        }, _ => http);
+        });
         ctx.AddAuthorization().SetAuthorized(userId).SetClaims(new Claim("AccountType", accountType),
             new Claim(ClaimTypes.NameIdentifier, userId)).SetPolicies(accountType == "Admin" ? ["Tenant Admin", "Member"] : ["Member"]);
-        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
         return ctx;
     }
 

@@ -1,7 +1,6 @@
 using Bunit;
 using Jaldezo.Client.Components.Judges;
 using Jaldezo.Client.Services.Api.Judges;
-using Jaldezo.Shared.Config.Settings;
 using Jaldezo.Shared.Models.Judges;
 using Jaldezo.Tests.Infrastructure;
 using Microsoft.Extensions.DependencyInjection;
@@ -16,12 +15,8 @@ public class JudgeEditorTests(ServerFactory server) : IClassFixture<ServerFactor
     [Fact]
     public async Task A_judge_cannot_be_both_regular_and_senior_and_is_not_saved()
     {
-        await using var ctx = new BunitContext();
-        // Signed in before rendering: signing in waits on a request, which would block the renderer.
-        var http = server.SignedIn(ServerFactory.Admin);
-        global::Program.AddClientServices(ctx.Services, new ClientAppSettings(), _ => http);
+        await using var ctx = server.Pages(ServerFactory.Admin);
         ctx.AddAuthorization().SetAuthorized("Morgan Reyes").SetClaims(new System.Security.Claims.Claim("AccountType", "Admin"));
-        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
 
         var cut = ctx.Render<JudgeEditOffCanvasComponent>();
         await cut.InvokeAsync(() => cut.Instance.AddEdit());

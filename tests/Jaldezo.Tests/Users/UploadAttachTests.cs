@@ -1,7 +1,6 @@
 using Bunit;
 using Jaldezo.Client.Pages.Documents;
 using Jaldezo.Client.Pages.Photos;
-using Jaldezo.Shared.Config.Settings;
 using Jaldezo.Tests.Infrastructure;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
@@ -16,11 +15,8 @@ public class UploadAttachTests(ServerFactory server) : IClassFixture<ServerFacto
 
     private BunitContext Context()
     {
-        var ctx = new BunitContext();
-        var http = server.SignedIn(ServerFactory.Member);
-        global::Program.AddClientServices(ctx.Services, new ClientAppSettings(), _ => http);
+        var ctx = server.Pages(ServerFactory.Member);
         ctx.AddAuthorization().SetAuthorized("Casey Brooks");
-        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
         return ctx;
     }
 

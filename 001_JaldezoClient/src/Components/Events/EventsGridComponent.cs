@@ -93,11 +93,11 @@ public partial class EventsGridComponent : ComponentBase
         {
             if (id == null)
             {
-                await JS.InvokeAsync<object>("open", $"/event/edit/");
+                await JS.InvokeVoidAsync("open", $"/event/edit/");
             }
             else
             {
-                await JS.InvokeAsync<object>("open", $"/event/edit/{id}");
+                await JS.InvokeVoidAsync("open", $"/event/edit/{id}");
             }
         }
         else
@@ -147,7 +147,7 @@ public partial class EventsGridComponent : ComponentBase
 
     private async Task EditUser(string? id = null)
     {
-        await JS.InvokeAsync<object>("open", $"/administration/user/edit/{id}");
+        await JS.InvokeVoidAsync("open", $"/administration/user/edit/{id}");
     }
     private void OnFilter()
     {

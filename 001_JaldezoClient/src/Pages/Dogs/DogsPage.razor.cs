@@ -130,7 +130,7 @@ public class DogsPage : ComponentBase
     {
         // Opens the user editor through the browser's window.open, so it appears in a new tab
         // rather than replacing this page.
-        await JS.InvokeAsync<object>("open", $"/administration/user/edit/{id}");
+        await JS.InvokeVoidAsync("open", $"/administration/user/edit/{id}");
     }
 
     #endregion

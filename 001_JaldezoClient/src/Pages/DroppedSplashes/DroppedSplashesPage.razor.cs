@@ -80,12 +80,12 @@ public partial class DroppedSplashesPage : ComponentBase
 
     private async Task EditEvent(string id)
     {
-        await JS.InvokeAsync<object>("open", "/event/edit/" + id);
+        await JS.InvokeVoidAsync("open", "/event/edit/" + id);
     }
 
     private async Task EditUser(string id = null)
     {
-        await JS.InvokeAsync<object>("open", "/administration/user/edit/" + id);
+        await JS.InvokeVoidAsync("open", "/administration/user/edit/" + id);
     }
 
     #endregion

@@ -653,7 +653,7 @@ namespace Jaldezo.Client.Pages.Events
         {
             // Opens the user editor through the browser's window.open, so this page and its
             // unsaved edits stay in place.
-            await JS.InvokeAsync<object>(
+            await JS.InvokeVoidAsync(
                "open",
                "/administration/user/edit/" + id);
         }

@@ -142,11 +142,11 @@ public class EventsMapOffCanvas : ComponentBase, IAsyncDisposable
     
     private async Task ViewEvent(string id)
     {
-        await JS.InvokeAsync<dynamic>("open", $"/event/edit/{id}");
+        await JS.InvokeVoidAsync("open", $"/event/edit/{id}");
     }
     private async Task ViewFacility(string id)
     {
-        await JS.InvokeAsync<dynamic>("open", $"/facility/edit/{id}");
+        await JS.InvokeVoidAsync("open", $"/facility/edit/{id}");
     }
     
     private EventGridFilterModel Filter { get; set; } = new()

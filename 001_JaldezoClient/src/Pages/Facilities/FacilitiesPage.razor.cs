@@ -97,7 +97,7 @@ public partial class FacilitiesPage : ComponentBase
 
     private async Task EditUser(string? id = null)
     {
-        await JS.InvokeAsync<object>("open", $"/administration/user/edit/{id}");
+        await JS.InvokeVoidAsync("open", $"/administration/user/edit/{id}");
     }
 
     public void OnCellRenderHandler(GridCellRenderEventArgs args)

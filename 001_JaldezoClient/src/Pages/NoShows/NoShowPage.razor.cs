@@ -81,12 +81,12 @@ public partial class NoShowPage
     private async Task EditEvent(string id)
     {
         // Opens the event in a new browser window so the grid keeps its page, sort and search.
-        await JS.InvokeAsync<object>("open", [$"/event/edit/{id}"]);
+        await JS.InvokeVoidAsync("open", [$"/event/edit/{id}"]);
     }
     
     private async Task EditUser(string? id = null)
     {
-        await JS.InvokeAsync<object>("open", [$"/administration/user/edit/{id}"]);
+        await JS.InvokeVoidAsync("open", [$"/administration/user/edit/{id}"]);
     }
     
     private string? SearchText

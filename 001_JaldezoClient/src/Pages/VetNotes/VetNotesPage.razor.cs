@@ -111,7 +111,7 @@ public class VetNotesPage : ComponentBase
     /// </summary>
     private async Task EditUser(string id = null) 
     {
-        await JS.InvokeAsync<object>("open", CancellationToken.None, new object[] { $"/administration/user/edit/{id}" });
+        await JS.InvokeVoidAsync("open", CancellationToken.None, new object[] { $"/administration/user/edit/{id}" });
     }
     
     /// <summary>

@@ -394,17 +394,17 @@ public class MemberProfilePage : ComponentBase
     {
         if (_isAdmin && _userId != UserEditModel.Id)
         {
-            await JS.InvokeAsync<object>("open", $"/dog/edit/{id}");
+            await JS.InvokeVoidAsync("open", $"/dog/edit/{id}");
         }
         else
         {
-            await JS.InvokeAsync<object>("open", $"member/dogs/{id}");
+            await JS.InvokeVoidAsync("open", $"member/dogs/{id}");
         }
     }
 
     private async Task EditEvent(string id)
     {
-        await JS.InvokeAsync<object>("open", $"/event/edit/{id}");
+        await JS.InvokeVoidAsync("open", $"/event/edit/{id}");
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 extern alias api;
 using System.Net;
+using Bunit;
 using System.Text.Json.Nodes;
 using Jaldezo.Client.Services.Api.ClassChanges;
 using Jaldezo.Client.Services.Api.DogHeights;
@@ -38,6 +39,11 @@ public class AdminDogsTests(ServerFactory server) : IClassFixture<ServerFactory>
     public async Task Dogs_list_searches_by_name_or_number_and_keeps_each_users_filter()
     {
         var dogs = Admin<DogService>();
+        await dogs.Add(new DogEditModel { CallName = "Outcast", Sex = "M", BreedId = "breed-lab", DogStatus = DogStatus.Banned });
+        using var ctx = server.Pages(ServerFactory.Admin);
+        ctx.AddAuthorization().SetAuthorized("Morgan Reyes").SetPolicies("Tenant Admin");
+        var page = ctx.Render<Jaldezo.Client.Pages.Dogs.DogsPage>();
+        page.WaitForAssertion(() => Assert.Contains("Outcast", page.Markup), TimeSpan.FromSeconds(10));
 
         var byNumber = await dogs.GetGrid(new DogGridFilterModel { SearchText = "1002", DataSourceRequest = Page });
         var byOwner = await dogs.GetGrid(new DogGridFilterModel { SearchText = "brooks", DataSourceRequest = Page });

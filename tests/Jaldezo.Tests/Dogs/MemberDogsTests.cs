@@ -1,4 +1,6 @@
 using System.Net;
+using System.Security.Claims;
+using Bunit;
 using Jaldezo.Client.Services.Api.DogImages;
 using Jaldezo.Client.Services.Api.Dogs;
 using Jaldezo.Client.Services.Api.Events;
@@ -43,12 +45,16 @@ public class MemberDogsTests(ServerFactory server) : IClassFixture<ServerFactory
         var payment = await Member<PaymentService>().CreatePendingPayment(new CreatePendingPaymentModel { Amount = 35m, DogId = registered.Data, PaymentType = PaymentType.DogRegistration });
         var pending = await Member<PaymentService>().GetDogRegistrationPendingPaymentId(registered.Data);
         var dog = await dogs.GetById(registered.Data);
+        using var ctx = server.Pages(ServerFactory.Secretary);
+        ctx.AddAuthorization().SetAuthorized("Sam Carter").SetClaims(new Claim(ClaimTypes.NameIdentifier, ServerFactory.Secretary));
+        var profile = ctx.Render<Jaldezo.Client.Pages.Administration.Users.MemberProfilePage>(p => p.Add(x => x.TabId, "dogs"));
 
         Assert.Equal(HttpStatusCode.BadRequest, unknown.HttpResponseMessage.StatusCode);
         Assert.Equal("Invalid owner", await unknown.HttpResponseMessage.Content.ReadAsStringAsync());
         Assert.Equal((DogStatus.PendingPayment, "Lap"), (dog.DogStatus, dog.Class));
         Assert.Equal(payment.Data, pending.Data);
         Assert.Contains(await server.Service<DogService>(ServerFactory.Secretary).GetUserDogs(), d => d.Id == registered.Data);
+        profile.WaitForAssertion(() => Assert.Contains("Ripple", profile.Markup), TimeSpan.FromSeconds(10));
     }
 
     [Fact]

@@ -1,3 +1,5 @@
+using Bunit;
+using Jaldezo.Client.Components.Events;
 using Jaldezo.Client.Services.Api.DogSplashes;
 using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.EventSplashes;
@@ -57,6 +59,11 @@ public class CheckInTests(ServerFactory server) : IClassFixture<ServerFactory>
     public async Task A_secretary_registers_and_checks_in_an_owners_dogs_and_a_full_splash_is_refused()
     {
         var eventId = await NewEvent();
+        using var ctx = server.Pages(ServerFactory.Secretary);
+        var addDog = ctx.Render<RegisterExistingDogModal>();
+        await addDog.InvokeAsync(() => addDog.Instance.ShowRegisterDogModalAsync(eventId));
+        addDog.Find("input").Change("1001");
+        addDog.WaitForAssertion(() => Assert.Contains("Rocket", addDog.Markup), TimeSpan.FromSeconds(10));
         var splashes = server.Service<EventSplashService>(ServerFactory.Secretary);
         var small = (await splashes.Add(new EventSplashEditModel { EventId = eventId, SplashDate = new DateTime(2026, 9, 12, 9, 0, 0), Capacity = 1 })).Data;
         var info = (await Registrations.GetOwnerEventRegistrationInformationAsync(new EventRegOwnerRequestModel { EventId = eventId, OwnerId = ServerFactory.Member })).Data;

@@ -586,8 +586,7 @@ public class DogsPage : ComponentBase
         return builder =>
         {
             var item = (DogGridModel)grid;
-            // Every status shown must have an entry here, because the indexer throws for a missing
-            // key.
+            // A status without an entry here gets the plain (secondary) badge.
             var statusColors = new Dictionary<Jaldezo.Shared.Constants.Enums.DogStatus, ThemeColor>()
             {
                 { Jaldezo.Shared.Constants.Enums.DogStatus.Active, ThemeColor.Success },
@@ -601,7 +600,7 @@ public class DogsPage : ComponentBase
             builder.OpenComponent<HxBadge>(0);
             builder.AddComponentParameter(1, "CssClass", "w-100");
             builder.AddComponentParameter(2, "Type", (BadgeType?)BadgeType.RoundedPill);
-            builder.AddComponentParameter(3, "Color", (ThemeColor?)statusColors[item.Status]);
+            builder.AddComponentParameter(3, "Color", (ThemeColor?)statusColors.GetValueOrDefault(item.Status, ThemeColor.Secondary));
             builder.AddAttribute(4, "ChildContent", (RenderFragment)(badgeBuilder =>
             {
                 // The badge text is the status's display attribute, not the enum name.

@@ -669,8 +669,7 @@ public class MemberProfilePage : ComponentBase
     };
 
     /// <summary>
-    /// Maps dog status to badge colour. The status column indexes this table directly, so a status
-    /// added without an entry here will throw while rendering.
+    /// Maps dog status to badge colour. A status without an entry here gets the plain (secondary) badge.
     /// </summary>
     private static readonly Dictionary<DogStatus, ThemeColor> DogStatusColors = new()
     {
@@ -1440,7 +1439,7 @@ public class MemberProfilePage : ComponentBase
             cell.OpenComponent<HxBadge>(0);
             cell.AddAttribute(1, "CssClass", "w-100");
             cell.AddAttribute(2, "Type", BadgeType.RoundedPill);
-            cell.AddAttribute(3, "Color", DogStatusColors[dog.Status]);
+            cell.AddAttribute(3, "Color", DogStatusColors.GetValueOrDefault(dog.Status, ThemeColor.Secondary));
             cell.AddAttribute(4, "ChildContent", (RenderFragment)(badge => badge.AddContent(0, dog.Status)));
             cell.CloseComponent();
         }));

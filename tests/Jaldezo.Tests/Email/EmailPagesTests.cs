@@ -43,7 +43,11 @@ public class EmailPagesTests(ServerFactory server) : IClassFixture<ServerFactory
 
         var page = ctx.Render<Edit>(p => p.Add(e => e.EmailId, "system-email-judges"));
         page.WaitForAssertion(() => Assert.Contains("has not been sent or scheduled", page.Markup));
-        page.Find("input[type=checkbox]").Change(true);
+        var userType = page.FindAll("select").Single(s => s.TextContent.Contains("Manual Entry"));
+        userType.Change(userType.QuerySelectorAll("option").Single(o => o.TextContent == "Secretaries").GetAttribute("value"));
+        page.FindAll("button").First(b => b.TextContent.Trim() == "Add").Click();
+        page.WaitForAssertion(() => Assert.True(page.Markup.Contains("secretary@mail.example") && !page.Markup.Contains("Saving...")));
+        await page.InvokeAsync(() => page.Find("input[type=checkbox]").Change(true));
         page.FindAll("button").First(b => b.TextContent.Contains("Save & Send")).Click();
 
         page.WaitForAssertion(() => Assert.Contains("cannot be edited", page.Markup));

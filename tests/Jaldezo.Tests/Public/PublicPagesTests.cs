@@ -4,6 +4,7 @@ using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.EventSplashes;
 using Jaldezo.Client.Services.Api.Facilities;
 using Jaldezo.Client.Services.Api.Watchlists;
+using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Models.Address;
 using Jaldezo.Shared.Models.Events;
 using Jaldezo.Tests.Infrastructure;
@@ -84,6 +85,7 @@ public class PublicPagesTests(ServerFactory server) : IClassFixture<ServerFactor
         var events = await client.GetRequiredService<EventService>().GetByFacilityId("facility-lakeside");
 
         Assert.Equal(["Lakeside Aquatic Center", "Splash Point Dock"], all.CurrentPageData.Select(f => f.Name));
+        Assert.Equal(LocationType.Indoor, all.CurrentPageData[0].LocationType);
         Assert.Empty(nearDallas.CurrentPageData);
         Assert.Equal(["event-winter-2026", "event-regional-2026", "event-summer-2026"], events.Select(e => e.Id));
     }

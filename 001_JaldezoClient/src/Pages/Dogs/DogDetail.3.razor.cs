@@ -44,11 +44,11 @@ public partial class DogDetail
     };
 
     /// <summary>
-    /// Built from Enum.GetValues, so every DogStatus member appears in declaration order, labelled
+    /// Built from Enum.GetValues, so every DogStatus value appears once, in order of value, labelled
     /// with its enum name; adding a member to the enum adds an option here without further change.
     /// </summary>
     private List<DropdownItem<DogStatus>> Statuses { get; set; } = Enum.GetValues(typeof(DogStatus))
-        .Cast<DogStatus>().Select(m =>
+        .Cast<DogStatus>().Distinct().Select(m =>
         {
             return new DropdownItem<DogStatus>()
             {

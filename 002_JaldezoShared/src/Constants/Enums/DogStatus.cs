@@ -37,10 +37,10 @@ public enum DogStatus
    PaymentFailed,
    [Display(Name = "Pending")]
    Pending,
-   [Display(Name = "Pending Payment")]
-   PendingPayment,
+   [Display(Name = "Payment Pending")]
+   PendingPayment = PaymentPending,
    [Display(Name = "Suspended")]
-   Suspended,
+   Suspended = 16,
    [Display(Name = "Waitlist")]
    Waitlist
 }

@@ -12,7 +12,7 @@ public static class DogStatuses
     /// Uses the raw enum member names as labels, not display text.
     /// </summary>
     public static List<DropdownItem<DogStatus>> DogStatusesList =>
-        Enum.GetValues(typeof(DogStatus)).Cast<DogStatus>().Select(m => new DropdownItem<DogStatus>
+        Enum.GetValues(typeof(DogStatus)).Cast<DogStatus>().Distinct().Select(m => new DropdownItem<DogStatus>
         {
             Name = m.ToString(),
             Value = m,

@@ -20,14 +20,14 @@ public enum EmailTargetType
    Facilities,
    [Display(Name = "Manual Entry")]
    ManualEntry,
-   [Display(Name = "All Users")]
-   AllUsers,
-   [Display(Name = "Event")]
-   Event,
-   [Display(Name = "Facility")]
-   Facility,
-   [Display(Name = "Manual")]
-   Manual,
-   [Display(Name = "Secretary")]
-   Secretary
+   [Display(Name = "Members")]
+   AllUsers = Members,
+   [Display(Name = "Event Registrants")]
+   Event = EventRegistrants,
+   [Display(Name = "Facilities")]
+   Facility = Facilities,
+   [Display(Name = "Manual Entry")]
+   Manual = ManualEntry,
+   [Display(Name = "Secretaries")]
+   Secretary = Secretaries
 }

@@ -9,10 +9,10 @@ namespace Jaldezo.Shared.Constants.Enums;
 public static class EmailTargetTypes
 {
 	/// <summary>
-	/// Includes every enum value in declaration order, labelled with its Display attribute text.
+	/// Includes every enum value once (a second name is not a second choice), labelled with its Display attribute text.
 	/// </summary>
 	public static List<DropdownItem<EmailTargetType>> EmailTargetTypesList =>
-			Enum.GetValues(typeof(EmailTargetType)).Cast<EmailTargetType>().Select(m => new DropdownItem<EmailTargetType>
+			Enum.GetValues(typeof(EmailTargetType)).Cast<EmailTargetType>().Distinct().Select(m => new DropdownItem<EmailTargetType>
 			{
 				Name = m.GetDisplayAttribute(),
 				Value = m

@@ -4,5 +4,5 @@ public enum LocationType
 {
    Outdoors,
    Indoors,
-   Indoor,
+   Indoor = Indoors,
 }

@@ -1,3 +1,5 @@
+using Bunit;
+using Jaldezo.Client.Pages.Scoreboards;
 using Jaldezo.Client.Services.Api.Divisions;
 using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.SplashJumps;
@@ -33,6 +35,19 @@ public class ScoreboardTests(ServerFactory server) : IClassFixture<ServerFactory
 
         Assert.Equal(expected == null ? [] : [expected], grid.CurrentPageData.Select(e => e.Id));
         Assert.Equal(stringType == "1", type == EventType.Qualifier);
+    }
+
+    [Fact]
+    public void Choosing_another_type_in_the_menu_lists_that_types_events()
+    {
+        using var ctx = server.Pages(ServerFactory.Member);
+        ctx.AddAuthorization().SetAuthorized("Casey Brooks").SetPolicies("Member");
+        var page = ctx.Render<ScoreboardEvents>(p => p.Add(s => s.StringType, "1"));
+        page.WaitForAssertion(() => Assert.Contains("Summer Classic 2026", page.Markup), TimeSpan.FromSeconds(10));
+
+        page.Render(p => p.Add(s => s.StringType, "3"));
+
+        page.WaitForAssertion(() => Assert.Contains("Central Texas Regional 2026", page.Markup), TimeSpan.FromSeconds(10));
     }
 
     [Fact]

@@ -92,6 +92,8 @@ public class ScoreboardEvents : ComponentBase
     {
         // Parse the Type string into the enum 
         EventType = (EventType)int.Parse(StringType!);
+        // The menu's other types reuse this page, so their events are read again from page 1.
+        OnFilter();
     }
 
     private async Task ReadItems(GridReadEventArgs args)

@@ -1,6 +1,8 @@
 extern alias api;
 using System.Net;
 using System.Text.Json.Nodes;
+using Bunit;
+using Jaldezo.Client.Pages.Dogs;
 using Jaldezo.Client.Services.Api.ClassChanges;
 using Jaldezo.Client.Services.Api.DogHeights;
 using Jaldezo.Client.Services.Api.DogInvites;
@@ -145,6 +147,17 @@ public class AdminDogsTests(ServerFactory server) : IClassFixture<ServerFactory>
         Assert.Contains("Rocket", text);
         Assert.Contains("Dock Junior", text);
         Assert.Contains("2026-04-18", text);
+    }
+
+    [Fact]
+    public void The_jump_history_tab_shows_a_hydro_dash_time_as_a_time()
+    {
+        using var ctx = server.Pages(ServerFactory.Admin);
+        ctx.AddAuthorization().SetAuthorized("Morgan Reyes").SetPolicies("Tenant Admin");
+        var page = ctx.Render<DogDetail>(p => p.Add(d => d.Id, "dog-rocket"));
+        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Trim() == "Jump History").Click(), TimeSpan.FromSeconds(10));
+
+        page.WaitForAssertion(() => Assert.Contains("7.800", page.Markup), TimeSpan.FromSeconds(10));
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using Agilx.Extensions;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
+using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Extensions;
 using Jaldezo.Shared.Models.SplashJumps;
 
@@ -40,9 +41,11 @@ public partial class DogDetail
                         AddJumpColumn(columns, "Division", s => s.Division);
                         AddJumpColumn(columns, "Date", s => s.Date.ToString("M/dd/yyyy h:mm tt"));
                         AddJumpColumn(columns, "Splash", s => "Splash #" + s.Splash);
-                        AddJumpColumn(columns, "Jump 1", s => s.Splash1Score.ToFeetInches(false));
-                        AddJumpColumn(columns, "Jump 2", s => s.Splash2Score.ToFeetInches(false));
-                        AddJumpColumn(columns, "Best Score", s => Math.Max(s.Splash1Score ?? 0, s.Splash2Score ?? 0).ToFeetInches());
+                        AddJumpColumn(columns, "Jump 1", s => s.Splash1Score.DisplayWithSplashType(grouping.SplashType));
+                        AddJumpColumn(columns, "Jump 2", s => s.Splash2Score.DisplayWithSplashType(grouping.SplashType));
+                        // A Hydro Dash time is best when lowest (of the jumps recorded), as on the scoreboards.
+                        AddJumpColumn(columns, "Best Score", s => (grouping.SplashType == SplashType.HydroDash ? new[] { s.Splash1Score, s.Splash2Score }.Min()
+                            : new[] { s.Splash1Score, s.Splash2Score }.Max()).DisplayWithSplashType(grouping.SplashType));
                     }));
                     body.CloseComponent();
                 }));

@@ -23,6 +23,8 @@ public abstract class HxInputBase<TValue> : ComponentBase, IDisposable
 
     private EditContext _editContext;
     private FieldIdentifier? _field;
+    private ValidationMessageStore _parsingMessages;
+    private string _parsingError;
 
     protected string InputId { get; } = "hx" + Guid.NewGuid().ToString("N")[..8];
     protected bool IsEnabled => Enabled != false;
@@ -30,15 +32,33 @@ public abstract class HxInputBase<TValue> : ComponentBase, IDisposable
     /// <summary>The expression naming the bound field, for validation.</summary>
     protected virtual Expression<Func<TValue>> FieldExpression => ValueExpression;
 
-    /// <summary>A message of the input itself (e.g. text that is not a number), shown with the validation messages.</summary>
-    protected string ParsingError { get; set; }
+    /// <summary>A message of the input itself (e.g. text that is not a number), shown with the validation messages;
+    /// as in Blazor's inputs it is kept on the EditContext, so the form stays invalid until the text is corrected.</summary>
+    protected string ParsingError
+    {
+        get => _parsingError;
+        set
+        {
+            if (value != _parsingError && _field is { } id && _editContext != null)
+            {
+                _parsingMessages ??= new ValidationMessageStore(_editContext);
+                _parsingMessages.Clear(id);
+                if (value != null)
+                {
+                    _parsingMessages.Add(id, value);
+                }
+                _editContext.NotifyValidationStateChanged();
+            }
+            _parsingError = value;
+        }
+    }
 
     protected IEnumerable<string> Messages
     {
         get
         {
             var messages = _field is { } id && _editContext != null ? _editContext.GetValidationMessages(id) : Enumerable.Empty<string>();
-            return ParsingError == null ? messages : messages.Append(ParsingError);
+            return ParsingError == null || _parsingMessages != null ? messages : messages.Append(ParsingError);
         }
     }
 

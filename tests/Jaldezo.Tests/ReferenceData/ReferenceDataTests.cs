@@ -1,3 +1,5 @@
+using Bunit;
+using Jaldezo.Client.Pages.GlobalDefaults;
 using Jaldezo.Client.Services.Api.AccountTypes;
 using Jaldezo.Client.Services.Api.Breeds;
 using Jaldezo.Client.Services.Api.Divisions;
@@ -138,6 +140,22 @@ public class ReferenceDataTests(ServerFactory server) : IClassFixture<ServerFact
 
         var saved = await defaults.GetGlobalDefaultsAsync();
         Assert.Equal((31.5m, model.PreRegistrationUS), (saved.EventLateFee, saved.PreRegistrationUS));
+    }
+
+    [Fact]
+    public async Task An_emptied_fee_is_not_a_number_and_blocks_the_save()
+    {
+        await using var ctx = server.Pages(ServerFactory.Admin);
+        var cut = ctx.Render<GlobalDefaultsPage>();
+        AngleSharp.Dom.IElement Input(string label) => cut.Find("#" + cut.FindAll("label").Single(l => l.TextContent == label).GetAttribute("for"));
+        cut.WaitForAssertion(() => Assert.NotEmpty(Input("Dock Daily Fee").GetAttribute("value")));
+
+        Input("Jaldezo Daily Fee").Change("99");
+        Input("Dock Daily Fee").Change("");
+        await cut.Find("form").SubmitAsync();
+
+        Assert.Contains("Dock Daily Fee must be a number.", cut.Markup);
+        Assert.NotEqual(99m, (await Admin<GlobalDefaultsService>().GetGlobalDefaultsAsync()).JaldezoDailyFee);
     }
 
     [Fact]

@@ -10,11 +10,20 @@ public record StoredFile(string FileName, string OriginalFileName, string Conten
 /// <summary>
 /// The bytes of uploaded files by stored file name (e.g. "0b6c....png"). Nothing is written to disk;
 /// everything is gone when the server stops. The file records (UploadedFile fields) are in the
-/// DataStore's "UploadedFiles" collection.
+/// DataStore's "UploadedFiles" collection; a seeded record that carries its bytes (base64 "Bytes", and
+/// "IsPublic") is served like an uploaded file.
 /// </summary>
 public class FileStore
 {
     private readonly ConcurrentDictionary<string, StoredFile> _files = new(StringComparer.OrdinalIgnoreCase);
+
+    public FileStore(DataStore store)
+    {
+        foreach (var file in store.All<StoredFile>("UploadedFiles").Where(file => file.Bytes != null))
+        {
+            Save(file);
+        }
+    }
 
     public void Save(StoredFile file) => _files[file.FileName] = file;
 

@@ -29,8 +29,6 @@ public class CheckInTests(ServerFactory server) : IClassFixture<ServerFactory>
         var model = await events.GetByIdAsync(Spring);
         model.Id = null;
         model.Name = "Desk test " + Guid.NewGuid();
-        model.SplashFee ??= 3;
-        model.PublicAmount ??= 500;
         return (await events.AddAsync(model)).Data;
     }
 
@@ -51,6 +49,7 @@ public class CheckInTests(ServerFactory server) : IClassFixture<ServerFactory>
         Assert.Equal(("Nova", "Casey Brooks", true), (checkedIn.CallName, checkedIn.Owner, checkedIn.CheckedIn));
         Assert.True(noShow.NoShow);
         Assert.DoesNotContain(await Desk(), r => r.Id == "ereg-spring-pip");
+        Assert.Single(await Desk(), r => r.CallName == "Rocket");
     }
 
     [Fact]

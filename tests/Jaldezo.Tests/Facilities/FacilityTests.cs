@@ -124,6 +124,7 @@ public class FacilityTests(ServerFactory server) : IClassFixture<ServerFactory>
         var link = message["Body"]!.GetValue<string>().Split(' ').Last();
         using var zip = new ZipArchive(await server.SignedIn(null).GetStreamAsync(link.TrimStart('/')));
         Assert.Equal(["dock-map.png", "dock-waiver.png"], zip.Entries.Select(e => e.FullName).Order());
+        Assert.Equal("%PDF"u8.ToArray(), (await server.SignedIn(null).GetByteArrayAsync("api/download/DownloadPhoto?fileName=SplashPoint-Waiver.pdf"))[..4]);
     }
 
     /// <summary>An image posted as the pages' cropper does (UploadService).</summary>

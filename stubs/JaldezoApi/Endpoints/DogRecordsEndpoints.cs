@@ -49,7 +49,7 @@ public static class DogRecordsEndpoints
             },
             beforeSave: (store, row) => NameEventSeasonDivision(store, row));
 
-        // Invites: InviteId is the national event invited to; "send the invitation" records an e-mail.
+        // Invites: InviteId is the national event invited to; "send the invitation" records an e-mail (SendInvite is not stored).
         var inviteResource = Resource<DogInvitesGridModel, DogInviteEditModel>(api, "DogInvites", gridWhere: OfDog,
             beforeSave: (store, row) =>
             {
@@ -63,11 +63,12 @@ public static class DogRecordsEndpoints
                         RecordEmail(store, Text(owner["Email"]), $"National invitation: {Text(dog?["CallName"])} to {Text(row["EventName"])}");
                     }
                 }
+                row.Remove("SendInvite");
             });
         inviteResource.MapGet("GetInvitesDropdown", (DataStore store) =>
             ApiResults.Json(Dropdown(store.All("Events").Where(e => (e["Type"]?.GetValue<int>() ?? 0) is 3 or 4 or 5 or 6), "Name")));
 
-        // Owners: the user with that e-mail (if any) is linked; "Save & Send Invite" records an e-mail.
+        // Owners: the user with that e-mail (if any) is linked; "Save & Send Invite" records an e-mail (SendInvite is not stored).
         Resource<DogOwnerGridModel, DogOwnerEditModel>(api, "DogOwners", gridWhere: OfDog,
             beforeSave: (store, row) =>
             {
@@ -82,6 +83,7 @@ public static class DogRecordsEndpoints
                 {
                     RecordEmail(store, Text(row["Email"]), $"You have been added to {Text(store.Get("Dogs", Text(row["DogId"]))?["CallName"])}");
                 }
+                row.Remove("SendInvite");
                 foreach (var field in new[] { "FirstName", "LastName", "Email", "Name", "OwnerName", "UserId" })
                 {
                     if (row[field] == null)
@@ -139,7 +141,7 @@ public static class DogRecordsEndpoints
         return ApiResults.Json(new DropdownDataEnvelope<DropdownItem> { Data = data, Total = result.Total });
     }
 
-    /// <summary>Names and numbers the qualifier/invite grids show: event, season year, division and class.</summary>
+    /// <summary>Names and numbers the qualifier/invite grids show: event, season year, division (posted by its name) and class.</summary>
     private static void NameEventSeasonDivision(DataStore store, JsonObject row)
     {
         var ev = store.Get("Events", Text(row["EventId"]));
@@ -147,7 +149,7 @@ public static class DogRecordsEndpoints
         row["SeasonId"] ??= ev?["SeasonId"]?.DeepClone();
         var season = store.Get("Seasons", Text(row["SeasonId"]));
         row["Season"] = season?["SeasonYear"]?.DeepClone();
-        var division = store.Get("Divisions", Text(row["DivisionId"]));
+        var division = store.All("Divisions").FirstOrDefault(d => Text(d["Name"]) == Text(row["DivisionId"]));
         row["DivisionName"] = Text(division?["Name"]);
         row["Class"] = Text(division?["Class"]) ?? Text(store.Get("Dogs", Text(row["DogId"]))?["Class"]);
     }
@@ -159,7 +161,6 @@ public static class DogRecordsEndpoints
         {
             return error;
         }
-        row["IsActive"] = true;
         var id = add ? store.Add("DogRegistrations", row) : store.Update("DogRegistrations", row) ? DataStore.IdOf(row) : null;
         return id == null ? ApiResults.NotFound() : ApiResults.Json(new DogRegistrationResponseModel { Id = id, BreedHasChanged = false });
     }

@@ -97,19 +97,20 @@ public class AdminDogsTests(ServerFactory server) : IClassFixture<ServerFactory>
 
         Assert.False(added.Data.BreedHasChanged);
         Assert.Equal(added.Data.Id, grid.CurrentPageData.Single().Id);
+        Assert.False(grid.CurrentPageData.Single().IsActive);
     }
 
     [Fact]
     public async Task Qualifiers_and_invites_name_their_event_and_sending_an_invite_records_an_email()
     {
-        await Admin<QualifierService>().Add(new() { DogId = "dog-nova", SplashType = SplashType.AirRetrieve, EventId = "event-spring-2026", DivisionId = "division-novice", Reason = QualifierReason.Top3, DateEarned = new DateTime(2026, 4, 19) });
+        await Admin<QualifierService>().Add(new() { DogId = "dog-nova", SplashType = SplashType.AirRetrieve, EventId = "event-spring-2026", DivisionId = "Novice", Reason = QualifierReason.Top3, DateEarned = new DateTime(2026, 4, 19) });
         await Admin<DogInviteService>().Add(new DogInviteEditModel { DogId = "dog-nova", SplashType = SplashType.AirRetrieve, InviteId = "event-summer-2026", Reason = NationalInviteReason.OpenShow, SendInvite = true });
 
         var qualifiers = await Admin<QualifierService>().GetGrid(new() { DogId = "dog-nova", DataSourceRequest = Page });
         var invites = await Admin<DogInviteService>().GetGrid(new DogInvitesFilterModel { DogId = "dog-nova", DataSourceRequest = Page });
         var nova = (await Admin<DogService>().GetGrid(new DogGridFilterModel { SearchText = "1002", DataSourceRequest = Page })).CurrentPageData.Single();
 
-        Assert.Equal(("Spring Splash 2026", 2026), (qualifiers.CurrentPageData.Single().EventName, qualifiers.CurrentPageData.Single().Season));
+        Assert.Equal(("Spring Splash 2026", 2026, "Novice"), (qualifiers.CurrentPageData.Single().EventName, qualifiers.CurrentPageData.Single().Season, qualifiers.CurrentPageData.Single().DivisionName));
         Assert.Equal("Summer Classic 2026", invites.CurrentPageData.Single().EventName);
         Assert.True(nova.QualifiedAirRetrieve && nova.NationalsInviteAirRetrieve);
         Assert.Contains(Store.All("SendGridEvents"), e => e["Email"]?.ToString() == "member@mail.example" && e["Subject"].ToString().Contains("Nova"));
@@ -129,6 +130,7 @@ public class AdminDogsTests(ServerFactory server) : IClassFixture<ServerFactory>
         Assert.Contains(grid.CurrentPageData, o => o.Name == "Casey Brooks" && o.OwnerType == DogOwnerType.Handler);
         Assert.Contains(memberDogs, d => d.CallName == "Bolt");
         Assert.Contains(Store.All("SendGridEvents"), e => e["Subject"]?.ToString() == "You have been added to Bolt");
+        Assert.All(Store.All("DogOwners"), o => Assert.Null(o["SendInvite"]));
     }
 
     [Fact]

@@ -23,6 +23,14 @@ public static class SeasonsEndpoints
                 season.ChampionshipName = Text(store.Get("Events", Text(row["ChampionshipEventId"]))?["Name"]);
                 season.JrChampionshipEventName = Text(store.Get("Events", Text(row["JrChampionshipEventId"]))?["Name"]);
                 return season;
+            },
+            // A season saved as current is the only current one.
+            beforeSave: (store, row) =>
+            {
+                if (row["CurrentSeason"]?.GetValue<bool>() == true)
+                {
+                    MakeCurrent(store, DataStore.IdOf(row));
+                }
             });
 
         // The season marked CurrentSeason, or JSON null.
@@ -39,12 +47,18 @@ public static class SeasonsEndpoints
                 return ApiResults.NotFound("Season not found.");
             }
 
-            foreach (var season in store.All<SeasonEditModel>("Seasons"))
-            {
-                season.CurrentSeason = season.Id == seasonId;
-                store.Update("Seasons", season);
-            }
+            MakeCurrent(store, seasonId);
             return ApiResults.Json(store.Get<SeasonEditModel>("Seasons", seasonId));
         });
+    }
+
+    /// <summary>Marks that season current and every other not (for a season not yet added, every stored one not).</summary>
+    private static void MakeCurrent(DataStore store, string seasonId)
+    {
+        foreach (var season in store.All<SeasonEditModel>("Seasons"))
+        {
+            season.CurrentSeason = season.Id == seasonId;
+            store.Update("Seasons", season);
+        }
     }
 }

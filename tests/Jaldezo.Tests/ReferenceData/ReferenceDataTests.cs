@@ -114,7 +114,10 @@ public class ReferenceDataTests(ServerFactory server) : IClassFixture<ServerFact
         var current = (await seasons.GetGrid(new SeasonGridFilterModel { ShowInactive = true, DataSourceRequest = Page })).CurrentPageData.Where(s => s.CurrentSeason);
         Assert.Equal([id], current.Select(s => s.Id));
 
-        await seasons.SetNewCurrentSeason("season-2026");
+        var season = await seasons.GetById("season-2026");
+        season.CurrentSeason = true;
+        await seasons.Update(season);
+        Assert.Equal(["season-2026"], (await seasons.GetGrid(new SeasonGridFilterModel { ShowInactive = true, DataSourceRequest = Page })).CurrentPageData.Where(s => s.CurrentSeason).Select(s => s.Id));
     }
 
     [Fact]

@@ -128,8 +128,9 @@ public static class DogsEndpoints
                 .OrderBy(card => card.CallName).ToList());
         });
 
-        // Member registration: the signed-in user (or the user with OtherOwnerEmail) owns the new dog,
-        // which waits for its fee (PendingPayment) with its height (unverified) and kennel-club numbers.
+        // Member registration: the signed-in user (or the user with OtherOwnerEmail, the signed-in user then being
+        // its handler) owns the new dog, which waits for its fee (PendingPayment) with its height (unverified) and
+        // kennel-club numbers.
         dogs.MapPost("Register", async (HttpRequest request, HttpContext http, DataStore store) =>
         {
             var (model, error) = await ApiResults.ReadBody<DogRegistrationModel>(request);
@@ -160,12 +161,15 @@ public static class DogsEndpoints
             dog["JaldezoId"] = NextJaldezoNumber(store);
             dog["JaldezoNumber"] = dog["JaldezoId"].DeepClone();
             var dogId = store.Add("Dogs", Denormalize(store, dog));
-            store.Add("DogOwners", new JsonObject
+            foreach (var user in new[] { owner, store.CurrentUser(http.User) }.DistinctBy(DataStore.IdOf))
             {
-                ["DogId"] = dogId, ["UserId"] = DataStore.IdOf(owner), ["FirstName"] = Text(owner["FirstName"]),
-                ["LastName"] = Text(owner["LastName"]), ["Name"] = UserName(owner), ["OwnerName"] = UserName(owner),
-                ["Email"] = Text(owner["Email"]), ["OwnerType"] = (int)DogOwnerType.Owner,
-            });
+                store.Add("DogOwners", new JsonObject
+                {
+                    ["DogId"] = dogId, ["UserId"] = DataStore.IdOf(user), ["FirstName"] = Text(user["FirstName"]),
+                    ["LastName"] = Text(user["LastName"]), ["Name"] = UserName(user), ["OwnerName"] = UserName(user),
+                    ["Email"] = Text(user["Email"]), ["OwnerType"] = (int)(user == owner ? DogOwnerType.Owner : DogOwnerType.Handler),
+                });
+            }
             store.Add("DogHeights", new JsonObject
             {
                 ["DogId"] = dogId, ["IsActive"] = true, ["Height"] = model.Height, ["Verified"] = false,

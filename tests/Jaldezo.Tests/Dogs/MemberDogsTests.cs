@@ -34,14 +34,14 @@ public class MemberDogsTests(ServerFactory server) : IClassFixture<ServerFactory
     [Fact]
     public async Task Registering_a_dog_for_an_unknown_owner_answers_invalid_owner_and_a_known_one_waits_for_its_fee()
     {
-        var dogs = Member<DogService>();
+        var dogs = server.Service<DogService>(ServerFactory.Admin);
         var model = new DogRegistrationModel { CallName = "Ripple", Sex = "F", BreedId = "breed-whippet", Height = 14m, OwnerOfDog = false, OtherOwnerEmail = "nobody@mail.example", CkcRegistrationNumber = "CKC-1" };
 
         var unknown = await dogs.Register(model);
         model.OtherOwnerEmail = "secretary@mail.example";
         var registered = await dogs.Register(model);
-        var payment = await Member<PaymentService>().CreatePendingPayment(new CreatePendingPaymentModel { Amount = 35m, DogId = registered.Data, PaymentType = PaymentType.DogRegistration });
-        var pending = await Member<PaymentService>().GetDogRegistrationPendingPaymentId(registered.Data);
+        var payment = await server.Service<PaymentService>(ServerFactory.Admin).CreatePendingPayment(new CreatePendingPaymentModel { Amount = 35m, DogId = registered.Data, PaymentType = PaymentType.DogRegistration });
+        var pending = await server.Service<PaymentService>(ServerFactory.Admin).GetDogRegistrationPendingPaymentId(registered.Data);
         var dog = await dogs.GetById(registered.Data);
 
         Assert.Equal(HttpStatusCode.BadRequest, unknown.HttpResponseMessage.StatusCode);
@@ -49,6 +49,7 @@ public class MemberDogsTests(ServerFactory server) : IClassFixture<ServerFactory
         Assert.Equal((DogStatus.PendingPayment, "Lap"), (dog.DogStatus, dog.Class));
         Assert.Equal(payment.Data, pending.Data);
         Assert.Contains(await server.Service<DogService>(ServerFactory.Secretary).GetUserDogs(), d => d.Id == registered.Data);
+        Assert.Contains(await dogs.GetUserDogs(), d => d.Id == registered.Data);
     }
 
     [Fact]

@@ -54,6 +54,7 @@ public static class UserEndpoints
                 return error;
             }
             row["DateCreatedUtc"] = DateTime.UtcNow;
+            row["TenantId"] ??= request.HttpContext.User.FindFirst(ClaimType.TenantId)?.Value;
             return ApiResults.Id(store.Add("Users", row));
         }).RequireAuthorization(Policies.TenantAdmin);
 

@@ -19,7 +19,7 @@ public class UserAccountTests(ServerFactory server) : IClassFixture<ServerFactor
         new() { SearchText = search, AccountType = types, ShowInactive = inactive, DataSourceRequest = new DataSourceRequest { Page = 1, PageSize = 25 } };
 
     private static UserEditModel NewUser(string email) =>
-        new() { FirstName = "Riley", LastName = "Nguyen", Email = email, AccountType = "Secretary", TenantId = "tenant-jaldezo" };
+        new() { FirstName = "Riley", LastName = "Nguyen", Email = email, AccountType = "Secretary" };
 
     [Fact]
     public async Task An_admin_lists_searches_and_narrows_users_to_secretaries()
@@ -48,7 +48,7 @@ public class UserAccountTests(ServerFactory server) : IClassFixture<ServerFactor
         Assert.True((await users.Update(user)).HttpResponseMessage.IsSuccessStatusCode);
         await users.UpdateUserPermissions(["Permissions.Event.View"], id);
 
-        Assert.Equal("Round Rock", (await users.GetById(id)).City);
+        Assert.Equal(("Round Rock", "tenant-jaldezo"), ((await users.GetById(id)).City, (await users.GetById(id)).TenantId));
         Assert.Equal("Permissions.Event.View", Assert.Single(await users.GetUserPermissions(id)).ClaimValue);
         Assert.Empty((await users.GetGrid(Filter("riley"))).CurrentPageData);
         Assert.Single((await users.GetGrid(Filter("riley", inactive: true))).CurrentPageData);

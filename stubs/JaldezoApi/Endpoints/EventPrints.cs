@@ -154,7 +154,7 @@ public static class EventPrints
                 .Select(d => new JudgeSheetDivision
                 {
                     Name = Text(d["Name"]), Class = Text(d["Class"]),
-                    Start = d["Start"]?.GetValue<decimal>() * 12, End = d["End"]?.GetValue<decimal>() * 12,
+                    Start = d["Start"]?.GetValue<decimal>(), End = d["End"]?.GetValue<decimal>(),
                 })
                 .ToList(),
         };

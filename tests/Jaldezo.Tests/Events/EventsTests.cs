@@ -192,6 +192,7 @@ public class EventsTests(ServerFactory server) : IClassFixture<ServerFactory>
 
         Assert.Contains(sheet.CheckedIn, d => d.DogName == "Pip");
         Assert.Contains(sheet.NotCheckedIn, d => d.DogName == "Nova");
+        Assert.Contains(sheet.Divisions, d => (d.Name, d.Start, d.End) == ("Master", 240m, 275.88m));
         Assert.Contains(await server.Service<EventSplashService>(ServerFactory.Secretary).GetSplashesForEventAsync(Spring),
             s => s.Value == "splash-spring-2026-2");
     }

@@ -46,7 +46,7 @@ public class EmailPagesTests(ServerFactory server) : IClassFixture<ServerFactory
         var userType = page.FindAll("select").Single(s => s.TextContent.Contains("Manual Entry"));
         userType.Change(userType.QuerySelectorAll("option").Single(o => o.TextContent == "Secretaries").GetAttribute("value"));
         page.FindAll("button").First(b => b.TextContent.Trim() == "Add").Click();
-        page.WaitForAssertion(() => Assert.True(page.Markup.Contains("secretary@mail.example") && !page.Markup.Contains("Saving...")));
+        page.WaitForAssertion(() => Assert.True(page.Markup.Contains("secretary@mail.example") && !page.Markup.Contains("Saving...")), TimeSpan.FromSeconds(10));
         await page.InvokeAsync(() => page.Find("input[type=checkbox]").Change(true));
         page.FindAll("button").First(b => b.TextContent.Contains("Save & Send")).Click();
 

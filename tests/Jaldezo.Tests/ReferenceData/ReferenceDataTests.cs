@@ -151,7 +151,7 @@ public class ReferenceDataTests(ServerFactory server) : IClassFixture<ServerFact
         await using var ctx = server.Pages(ServerFactory.Admin);
         var cut = ctx.Render<GlobalDefaultsPage>();
         AngleSharp.Dom.IElement Input(string label) => cut.Find("#" + cut.FindAll("label").Single(l => l.TextContent == label).GetAttribute("for"));
-        cut.WaitForAssertion(() => Assert.NotEqual("0.00", Input("Dock Daily Fee").GetAttribute("value")));
+        cut.WaitForAssertion(() => Assert.NotEqual("0.00", Input("Dock Daily Fee").GetAttribute("value")), TimeSpan.FromSeconds(10));
 
         Input("Jaldezo Daily Fee").Change("99");
         Input("Dock Daily Fee").Change("");

@@ -57,8 +57,8 @@ public static class DecimalExtensions
         if (!value.HasValue)
             return "";
 
-        // The remainder keeps the fraction and "0" rounds it, so 71.6 gives 12 and shows as 5' 12.
-        return (value % foot)?.ToString("0");
+        // Casting to int drops the fraction as ToFeetOnly does, so 71.6 gives 11 and shows as 5' 11.
+        return ((int)value.Value % foot).ToString("0");
     }
 
     public static string ToFeetInches(this int? value)

@@ -151,7 +151,7 @@ public static class EventRegistrationEndpoints
     }
 
     /// <summary>
-    /// Stores the owner's choice of splashes per dog. 400 with a JSON string when the event is unknown or
+    /// Stores the owner's choice of splashes per dog as pre-reg entries. 400 with a JSON string when the event is unknown or
     /// the waiver is not signed (first registration only); 400 {SplashId: [message]} when a dog is chosen
     /// twice for a splash or a splash would hold more dogs than its capacity.
     /// </summary>
@@ -242,6 +242,7 @@ public static class EventRegistrationEndpoints
                 fields["HandlerId"] = userId;
                 fields["EventId"] = e.Id;
                 fields["DogId"] = dogId;
+                fields["EventRegType"] = (int)EventRegistrationType.PreReg;
                 fields["TotalPaid"] = 0m;
                 fields["CheckedIn"] = false;
                 fields["DateCreatedUtc"] = DateTime.UtcNow.ToString("O");
@@ -268,6 +269,7 @@ public static class EventRegistrationEndpoints
                     ["DogId"] = dogId,
                     ["EventRegistrationId"] = registrationId,
                     ["EventSplashId"] = splashId,
+                    ["RegType"] = (int)EventRegistrationType.PreReg,
                     ["DogSplashType"] = (int)splashes[splashId].SplashType,
                     ["DogSplashSeasonId"] = e.SeasonId,
                     ["DogSplashStatSeasonId"] = e.StatSeasonId,

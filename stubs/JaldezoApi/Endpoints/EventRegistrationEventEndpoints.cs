@@ -234,7 +234,8 @@ public static class EventRegistrationEventEndpoints
 
     /// <summary>
     /// Makes the owner's registrations match the selection: a dog's entries follow the splashes that list
-    /// it (entries added by the secretary are on-site ones), a dog left in no splash loses its registration;
+    /// it, as many of them pre-reg ones as the dog's posted PreRegSplashes (those already pre-reg first) and
+    /// the rest on-site, priced as the page prices them; a dog left in no splash loses its registration;
     /// IsCheckIn checks the dogs in. A splash over its capacity is a 400 keyed by its id.
     /// </summary>
     public static IResult Register(DataStore store, RegisterEventModel model)
@@ -265,6 +266,7 @@ public static class EventRegistrationEventEndpoints
         foreach (var dogId in ownerDogIds)
         {
             var wanted = model.Splashes.Where(s => s.SelectedDogIds.Contains(dogId)).Select(s => s.SplashId).ToHashSet();
+            var posted = model.Dogs.FirstOrDefault(d => d.Id == dogId);
             var registration = registrations.FirstOrDefault(r => Text(r["DogId"]) == dogId);
             if (wanted.Count == 0)
             {
@@ -280,7 +282,8 @@ public static class EventRegistrationEventEndpoints
             var registrationId = DataStore.IdOf(registration) ?? store.Add("EventRegistrations", new JsonObject
             {
                 ["IsActive"] = true, ["DateCreatedUtc"] = DateTime.UtcNow, ["UserId"] = model.OwnerId, ["HandlerId"] = model.OwnerId,
-                ["EventId"] = model.EventId, ["DogId"] = dogId, ["EventRegType"] = (int)EventRegistrationType.OnSite,
+                ["EventId"] = model.EventId, ["DogId"] = dogId,
+                ["EventRegType"] = (int)(posted?.PreRegSplashes > 0 ? EventRegistrationType.PreReg : EventRegistrationType.OnSite),
                 ["TotalPaid"] = 0m, ["PrePaid"] = false, ["CheckedIn"] = false, ["EventNoShow"] = false, ["DroppedSplashes"] = 0,
             });
             var mine = entries.Where(e => Text(e["EventRegistrationId"]) == registrationId).ToList();
@@ -298,7 +301,15 @@ public static class EventRegistrationEventEndpoints
             }
 
             var now = store.All("DogSplashes").Where(e => Text(e["EventRegistrationId"]) == registrationId).ToList();
-            var preReg = now.Count(e => e["RegType"]?.GetValue<int>() == (int)EventRegistrationType.PreReg);
+            var preReg = Math.Min(posted?.PreRegSplashes ?? now.Count(e => e["RegType"]?.GetValue<int>() == (int)EventRegistrationType.PreReg), now.Count);
+            foreach (var (entry, index) in now.OrderByDescending(e => e["RegType"]?.GetValue<int>() == (int)EventRegistrationType.PreReg).Select((e, i) => (e, i)))
+            {
+                store.Update("DogSplashes", new JsonObject
+                {
+                    ["Id"] = DataStore.IdOf(entry),
+                    ["RegType"] = (int)(index < preReg ? EventRegistrationType.PreReg : EventRegistrationType.OnSite),
+                });
+            }
             var changes = new JsonObject
             {
                 ["Id"] = registrationId, ["PreRegSplashes"] = preReg, ["OnSiteSplashes"] = now.Count - preReg,

@@ -40,7 +40,7 @@ public static class EventsReportEndpoints
     private static bool Matches(JsonObject body, JsonObject row, string filterField, string rowField) =>
         string.IsNullOrEmpty(Text(body[filterField])) || Text(body[filterField]) == Text(row[rowField]);
 
-    /// <summary>An event row as a report row: season year, facility and secretary names from the store.</summary>
+    /// <summary>An event row as a report row: season year, facility and secretary names and the splash count from the store.</summary>
     private static EventReportGridModel ReportModel(DataStore store, JsonObject row)
     {
         var report = DataStore.As<EventReportGridModel>(row);
@@ -49,6 +49,7 @@ public static class EventsReportEndpoints
         report.FacilityName = Text(store.Get("Facilities", report.FacilityId)?["Name"]) ?? report.FacilityName;
         report.SecretaryName = UserName(store.Get("Users", report.SecretaryId)) ?? report.SecretaryName;
         report.Location ??= "";
+        report.Splashes = store.All("EventSplashes").Count(s => Text(s["EventId"]) == report.Id);
         return report;
     }
 }

@@ -84,6 +84,12 @@ public class CheckInTests(ServerFactory server) : IClassFixture<ServerFactory>
         Assert.True(after.IsCheckedIn);
         Assert.Equal(1, after.Dogs.Single(d => d.Id == "dog-rocket").OnSiteSplashes);
         Assert.True((await Desk(eventId)).Single().CheckedIn);
+
+        var winter = (await Registrations.GetOwnerEventRegistrationInformationAsync(new EventRegOwnerRequestModel { EventId = "event-winter-2026", OwnerId = ServerFactory.Secretary })).Data;
+        winter.Splashes.ForEach(s => s.SelectedDogIds.Add("dog-pip"));
+        winter.Dogs.Single(d => d.Id == "dog-pip").PreRegSplashes = 2;
+        await Registrations.SecretaryEventRegistrationAsync(new RegisterEventModel { EventId = "event-winter-2026", OwnerId = ServerFactory.Secretary, Splashes = winter.Splashes, Dogs = winter.Dogs });
+        Assert.Contains(await Desk("event-winter-2026"), r => (r.CallName, r.PreRegSplashes, r.QuickRegSplashes, r.EntryFee) == ("Pip", 2, 0, 50m));
     }
 
     [Fact]

@@ -1,9 +1,13 @@
+using System.Security.Claims;
+using Bunit;
+using Jaldezo.Client.Pages.Events;
 using Jaldezo.Client.Services.Api.Address;
 using Jaldezo.Client.Services.Api.DogSplashes;
 using Jaldezo.Client.Services.Api.EventImages;
 using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.EventSplashes;
 using Jaldezo.Shared.Constants.Enums;
+using Jaldezo.Shared.Extensions;
 using Jaldezo.Shared.Models.EventImages;
 using Jaldezo.Shared.Models.EventRegistration;
 using Jaldezo.Shared.Models.Events;
@@ -193,8 +197,24 @@ public class EventsTests(ServerFactory server) : IClassFixture<ServerFactory>
         Assert.Contains(sheet.CheckedIn, d => d.DogName == "Pip");
         Assert.Contains(sheet.NotCheckedIn, d => d.DogName == "Nova");
         Assert.Contains(sheet.Divisions, d => (d.Name, d.Start, d.End) == ("Master", 240m, 275.88m));
+        Assert.Equal("22' 11", sheet.Divisions.Single(d => d.Name == "Master").End.ToFeetInches(false));
         Assert.Contains(await server.Service<EventSplashService>(ServerFactory.Secretary).GetSplashesForEventAsync(Spring),
             s => s.Value == "splash-spring-2026-2");
+    }
+
+    [Fact]
+    public void A_secretary_moving_from_their_own_event_to_anothers_sees_it_read_only()
+    {
+        using var ctx = server.Pages(ServerFactory.Secretary);
+        ctx.AddAuthorization().SetAuthorized("Sam Carter")
+            .SetClaims(new Claim(ClaimTypes.NameIdentifier, ServerFactory.Secretary), new Claim("AccountType", "Secretary"));
+        var page = ctx.Render<EventDetail>(p => p.Add(e => e.Id, "event-newyear-2027"));
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll("button"), b => b.TextContent.Trim() == "Delete"), TimeSpan.FromSeconds(10));
+
+        page.Render(p => p.Add(e => e.Id, "event-summer-2026"));
+
+        page.WaitForAssertion(() => Assert.Contains("Summer Classic 2026", page.Markup), TimeSpan.FromSeconds(10));
+        page.WaitForAssertion(() => Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Trim() == "Delete"), TimeSpan.FromSeconds(5));
     }
 
     [Fact]

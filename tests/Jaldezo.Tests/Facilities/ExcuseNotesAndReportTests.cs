@@ -74,5 +74,6 @@ public class ExcuseNotesAndReportTests(ServerFactory server) : IClassFixture<Ser
         Assert.All(report, e => Assert.True(e.FacilityName == "Lakeside Aquatic Center" && e.EndDate >= new DateOnly(2026, 7, 1)));
         Assert.True(everything.Count > report.Count);
         Assert.Contains(everything, e => e.SeasonYear == 2025 && e.SecretaryName == "Sam Carter");
+        Assert.Contains(everything, e => e.Name == "Summer Classic 2026" && e.Splashes == 4);
     }
 }

@@ -46,6 +46,8 @@ public class EventRegistrationTests(ServerFactory server) : IClassFixture<Server
         Assert.Equal([["dog-rocket"], ["dog-nova", "dog-rocket"]], reloaded.Splashes.OrderBy(s => s.Number).Select(s => s.SelectedDogIds.Order().ToArray()));
         Assert.Equal([1, 2], reloaded.Splashes.OrderBy(s => s.Number).Select(s => s.RegisteredCount));
         Assert.Equal("Casey Brooks", reloaded.ESigEditModel.Signature);
+        var desk = await server.Service<EventRegistrationService>(ServerFactory.Admin).GetEventRegistrationGridAsync(new EventRegFilterModel { EventId = "event-winter-2026", DataSourceRequest = new() { Page = 1, PageSize = 50 } });
+        Assert.Contains(desk.CurrentPageData, r => (r.CallName, r.PreRegSplashes, r.QuickRegSplashes) == ("Rocket", 2, 0));
 
         reloaded.Splashes.ForEach(s => s.SelectedDogIds.Remove("dog-nova"));
         await registrations.OwnerEventRegistrationAsync(new RegisterEventModel { EventId = "event-winter-2026", Splashes = reloaded.Splashes });

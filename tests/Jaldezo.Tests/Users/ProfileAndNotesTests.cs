@@ -1,3 +1,5 @@
+using Bunit;
+using Jaldezo.Client.Components.Users;
 using Jaldezo.Client.Services.Api.Dogs;
 using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.Users;
@@ -54,6 +56,17 @@ public class ProfileAndNotesTests(ServerFactory server) : IClassFixture<ServerFa
         Assert.DoesNotContain(await registrations.GetMemberRegistrationNoShows(ServerFactory.Member), r => r.EventRegistrationId == noShow.EventRegistrationId);
         var row = (await notes.GetGrid(new VetNoteGridFilterModel { UserId = ServerFactory.Member, DataSourceRequest = Page })).CurrentPageData.Single(n => n.Id == added.Data);
         Assert.Equal(("Nova", "Fall Splash 2025", "Dr. Kim"), (row.DogName, row.EventName, row.VetName));
+    }
+
+    [Fact]
+    public async Task Add_excuse_note_for_a_user_with_nothing_to_excuse_opens_the_empty_list()
+    {
+        using var ctx = server.Pages(ServerFactory.Admin);
+        var modal = ctx.Render<UploadExcuseNote>();
+
+        await modal.InvokeAsync(() => modal.Instance.OpenExcuseNoteModalAsync(ServerFactory.Guest));
+
+        modal.WaitForAssertion(() => Assert.Contains("No Shows for", modal.Markup), TimeSpan.FromSeconds(10));
     }
 
     [Fact]

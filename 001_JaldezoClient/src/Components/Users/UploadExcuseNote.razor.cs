@@ -336,9 +336,8 @@ namespace Jaldezo.Client.Components.Users
             }
             _additionalErrors.Clear();
             _selectedUserEventRegistrations = await EventRegistrationService.GetMemberRegistrationNoShows(userId);
-            // Assumes the service returns at least one entry. An empty list throws here, before
-            // the modal is shown.
-            title = "No Shows for " + _selectedUserEventRegistrations[0].UserName;
+            // An empty list leaves the name out, and the modal opens with its empty list.
+            title = "No Shows for " + _selectedUserEventRegistrations.FirstOrDefault()?.UserName;
             List<DropdownItem>? secretaryDropdown = await UserService.GetSecretariesDropdown();
             // A null dropdown falls back to an empty list, so the read-only Secretary select still
             // renders.

@@ -449,6 +449,8 @@ namespace Jaldezo.Client.Pages.Events
             // Both admin account types get full edit rights over every event.
             _isAdmin = user.Claims.HasClaimAnyValue("AccountType", ["Admin", "System Admin"]);
             _isPending = (EventEditModel.Status == EventStatus.Pending || EventEditModel.Status == EventStatus.PendingJudges);
+            // Each load decides edit rights afresh, so none carry over from the event loaded before.
+            _canEdit = false;
 
             if (!_isAdmin)
             {
@@ -467,8 +469,6 @@ namespace Jaldezo.Client.Pages.Events
             }
             else
             {
-                // _canEdit is only ever set to true here, never reset, so a value from an earlier
-                // load carries over.
                 _canEdit = true;
             }
 

@@ -151,9 +151,9 @@ public static class EventRegistrationEndpoints
     }
 
     /// <summary>
-    /// Stores the owner's choice of splashes per dog as pre-reg entries. 400 with a JSON string when the event is unknown or
-    /// the waiver is not signed (first registration only); 400 {SplashId: [message]} when a dog is chosen
-    /// twice for a splash or a splash would hold more dogs than its capacity.
+    /// Stores the owner's choice of splashes per dog as pre-reg entries. 400 with a JSON string when the event
+    /// is unknown or the waiver is not signed (first registration only); 400 {SplashId: [message]} when a dog
+    /// is chosen twice for a splash or a splash would hold more dogs than its capacity.
     /// </summary>
     public static IResult Register(DataStore store, string userId, RegisterEventModel model)
     {

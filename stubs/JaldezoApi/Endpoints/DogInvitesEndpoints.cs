@@ -67,7 +67,7 @@ public static class DogInvitesEndpoints
     /// <summary>The id of the current season's championship (Events/GetChampionshipForCurrentYear).</summary>
     private static string Championship(DataStore store) => EventsEndpoints.Championship(store)?.Id;
 
-    /// <summary>Stores an invite of the current season.</summary>
+    /// <summary>Stores an invite of the current season; DivisionId keeps the division's name, as the dog page's invite editor posts it.</summary>
     public static void Add(DataStore store, string dogId, NationalInviteReason reason, SplashType type, string divisionId, string dogClass, string eventId) =>
         store.Add("DogInvites", new JsonObject
         {
@@ -75,7 +75,7 @@ public static class DogInvitesEndpoints
             ["DogId"] = dogId,
             ["Reason"] = (int)reason,
             ["SplashType"] = (int)type,
-            ["DivisionId"] = divisionId,
+            ["DivisionId"] = Text(store.Get("Divisions", divisionId)?["Name"]),
             ["Class"] = dogClass,
             ["SeasonId"] = SplashJumpsEndpoints.CurrentSeason(store)?.Id,
             ["Season"] = SplashJumpsEndpoints.CurrentSeason(store)?.SeasonYear,

@@ -34,20 +34,22 @@ public class EventRegistrationTests(ServerFactory server) : IClassFixture<Server
     {
         var registrations = server.Service<EventRegistrationService>(ServerFactory.Member);
         var info = await registrations.GetUserEventRegistrationInformationAsync("event-winter-2026");
+        var seeded = info.Splashes.OrderBy(s => s.Number).Select(s => s.SelectedDogIds.ToArray()).ToList();
 
         var response = await registrations.OwnerEventRegistrationAsync(
-            Choose(info, "event-winter-2026", "Casey Brooks", (0, "dog-rocket"), (1, "dog-rocket"), (1, "dog-nova")));
+            Choose(info, "event-winter-2026", "Casey Brooks", (1, "dog-nova")));
         var reloaded = await registrations.GetUserEventRegistrationInformationAsync("event-winter-2026");
 
         Assert.Equal(["dog-nova", "dog-rocket"], info.Dogs.Select(d => d.Id));
         Assert.Equal((25m, false), (info.PreregistrationPrice, info.PrepaymentRequired));
+        Assert.Equal([["dog-rocket"], ["dog-rocket"]], seeded);
         Assert.Equal(2, response.Data.EventRegistrationIds.Count);
         Assert.True(await registrations.IsRegisteredForEventAsync("event-winter-2026"));
         Assert.Equal([["dog-rocket"], ["dog-nova", "dog-rocket"]], reloaded.Splashes.OrderBy(s => s.Number).Select(s => s.SelectedDogIds.Order().ToArray()));
         Assert.Equal([1, 2], reloaded.Splashes.OrderBy(s => s.Number).Select(s => s.RegisteredCount));
         Assert.Equal("Casey Brooks", reloaded.ESigEditModel.Signature);
         var desk = await server.Service<EventRegistrationService>(ServerFactory.Admin).GetEventRegistrationGridAsync(new EventRegFilterModel { EventId = "event-winter-2026", DataSourceRequest = new() { Page = 1, PageSize = 50 } });
-        Assert.Contains(desk.CurrentPageData, r => (r.CallName, r.PreRegSplashes, r.QuickRegSplashes) == ("Rocket", 2, 0));
+        Assert.Contains(desk.CurrentPageData, r => (r.CallName, r.PreRegSplashes, r.QuickRegSplashes) == ("Nova", 1, 0));
 
         reloaded.Splashes.ForEach(s => s.SelectedDogIds.Remove("dog-nova"));
         await registrations.OwnerEventRegistrationAsync(new RegisterEventModel { EventId = "event-winter-2026", Splashes = reloaded.Splashes });

@@ -27,12 +27,15 @@ public class NationalInviteTests(ServerFactory server) : IClassFixture<ServerFac
         var senior = Assert.Single(await Top10("division-senior"));
         var before = (await invites.HasExistingTop10InvitesAsync(filter)).Data;
         var saved = await invites.SaveTop10InvitesAsync(filter);
+        var boltInvites = await invites.GetGrid(new DogInvitesFilterModel { DogId = "dog-bolt", DataSourceRequest = new() { Page = 1, PageSize = 10 } });
+        var boltInvite = await invites.GetById(boltInvites.CurrentPageData.Single(i => i.Reason == NationalInviteReason.Top10).Id);
 
         Assert.Equal("event-nationals-2026", championship.Id); // the season's ChampionshipEventId
         Assert.Equal(("Bolt", 1, 6, 290.8m, true), (elite.CallName, elite.Rank, elite.Count, elite.HighScoreAverage, elite.WillGetNationalInvite));
         Assert.Equal(("Nova", 5, false), (senior.CallName, senior.Count, senior.WillGetNationalInvite));
         Assert.False(before);
         Assert.Equal("1", saved.Data); // Rocket (Master) was already invited this season
+        Assert.Equal("Elite", boltInvite.DivisionId); // by name, as the dog page's invite editor selects it
         Assert.True((await invites.HasExistingTop10InvitesAsync(filter)).Data);
         Assert.True(Assert.Single(await Top10("division-master")).HasNationalInvite);
         Assert.False(Assert.Single(await Top10("division-elite")).WillGetNationalInvite);

@@ -242,15 +242,14 @@ public class EventSplashManualGridComponent : ComponentBase
         }
         else
         {
-            // This overwrites the multiplied times from above with the raw parsed text. Unreadable
-            // or empty text becomes 0, not null.
+            // The parsed times keep the multiplier from above, and empty text stays null.
             decimal.TryParse(model.Time1String, out var time1);
-            model.Time1 = time1;
+            model.Time1 = string.IsNullOrEmpty(model.Time1String) ? null : bools * time1;
             decimal.TryParse(model.Time2String, out var time2);
-            model.Time2 = time2;
+            model.Time2 = string.IsNullOrEmpty(model.Time2String) ? null : bools * time2;
             var scores = new List<decimal?> { model.Time1, model.Time2 };
-            // Min over nullable decimals ignores nulls, so the faster time is the score. Because
-            // TryParse always yields a value, Time1 and Time2 are never null at this point.
+            // Min over nullable decimals ignores nulls, so the faster time is the score. It is
+            // null only when neither time has a value.
             model.Score = scores.Min() == null ? null : scores.Min().ToString();
             finalScore = scores.Min();
         }

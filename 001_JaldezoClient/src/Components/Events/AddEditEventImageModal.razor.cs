@@ -263,6 +263,18 @@ public partial class AddEditEventImageModal : ComponentBase
 
         var croppedResponse = await UploadService.UploadPublicFileAsync(parsedUrl);
 
+        if (croppedResponse?.Data == null || croppedResponse.HttpResponseMessage?.IsSuccessStatusCode != true)
+        {
+            _additionalErrors = new List<string>(croppedResponse?.AdditionalErrors ?? new List<string>());
+            if (_additionalErrors.Count == 0)
+            {
+                _additionalErrors.Add("The cropped image could not be uploaded.");
+            }
+            _croppingImage = false;
+            StateHasChanged(); // Update UI
+            return;
+        }
+
         // The cropped copy replaces the uploaded original as the image that gets saved. Url and
         // ImageId now point to the new upload.
         EventImageEditModel.Url = croppedResponse.Data.Url;

@@ -250,9 +250,9 @@ public partial class DuplicateEventModal : ComponentBase
 
             // Only the whole days of the difference are kept, so each start time moves by full
             // days and keeps its time of day.
-            var dateTimeChanges = date.Value.ToDateTime(startTime).Subtract(NewEventModel.DistanceJumpStartTime!.Value).Days;
-            var airRetrieveOffset = date.Value.ToDateTime(startTime).Subtract(NewEventModel.AirRetrieveStartTime!.Value).Days;
-            var hydroDashOffset = date.Value.ToDateTime(startTime).Subtract(NewEventModel.HydroDashStartTime!.Value).Days;
+            var dateTimeChanges = (NewEventModel.StartDate ?? date.Value).ToDateTime(startTime).Subtract(NewEventModel.DistanceJumpStartTime!.Value.Date).Days;
+            var airRetrieveOffset = (NewEventModel.StartDate ?? date.Value).ToDateTime(startTime).Subtract(NewEventModel.AirRetrieveStartTime!.Value.Date).Days;
+            var hydroDashOffset = (NewEventModel.StartDate ?? date.Value).ToDateTime(startTime).Subtract(NewEventModel.HydroDashStartTime!.Value.Date).Days;
 
             NewEventModel.DistanceJumpStartTime = NewEventModel.DistanceJumpStartTime.Value.AddDays(dateTimeChanges);
             NewEventModel.AirRetrieveStartTime = NewEventModel.AirRetrieveStartTime.Value.AddDays(airRetrieveOffset);
@@ -427,11 +427,11 @@ public partial class DuplicateEventModal : ComponentBase
 
         var start = startTime.HasValue ? startTime.Value.ToString() : "";
 
-        // startTime must have a value here. Only the message text above falls back to an empty
-        // string.
+        // Without a start time, the message text above and the listed times fall back to empty
+        // strings.
         var startTimes = new List<string>
         {
-            startTime.Value.ToShortTimeString()
+            startTime?.ToShortTimeString() ?? ""
         };
 
         // Builds one time per splash in a day, spaced by interval hours from the start. For 9:00,
@@ -439,7 +439,7 @@ public partial class DuplicateEventModal : ComponentBase
         // the joined list reads cleanly.
         for (int i = 1; i < jumpsPerDay; i++)
         {
-            startTimes.Add(", " + startTime.Value.AddHours(i * (double)interval).ToShortTimeString());
+            startTimes.Add(", " + startTime?.AddHours(i * (double)interval).ToShortTimeString());
         }
 
         _helpText = $"There will be {jumpCount} {splashType} splashes created for this event, each one with a capacity of {jumpCapacity}. " +

@@ -331,7 +331,13 @@ public partial class NoShowsModal : ComponentBase
         dataUrlHelper.Parse(base64);
         
         var uploadApiResponse = await UploadService!.UploadPublicFileAsync(dataUrlHelper);
-        _selectedEventRegistrationVetNoteEditModel.ImageUrl = uploadApiResponse.Data!.Url;
+        if (uploadApiResponse?.Data is null)
+        {
+            _additionalErrors.Add("The cropped image could not be uploaded.");
+            StateHasChanged();
+            return;
+        }
+        _selectedEventRegistrationVetNoteEditModel.ImageUrl = uploadApiResponse.Data.Url;
         _selectedEventRegistrationVetNoteEditModel.ImageId = uploadApiResponse.Data.Id;
         _cropperVisible = false;
         StateHasChanged();

@@ -228,6 +228,12 @@ public class AddEditFacilityImageModal : ComponentBase
         dataUrl.Parse(minDataUrl);
 
         var fileResponse = await UploadService.UploadPublicFileAsync(dataUrl);
+        if (fileResponse?.Data == null)
+        {
+            _croppingImage = false;
+            StateHasChanged();
+            return;
+        }
         // The model now points at the cropped upload instead of the raw one.
         FacilityImageEditModel.Url = fileResponse.Data!.Url;
         FacilityImageEditModel.ImageId = fileResponse.Data!.Id;

@@ -129,8 +129,8 @@ public partial class FacilityFileAddEditOffCanvas : ComponentBase
             shouldsubmit = true;
             await OnValidSubmit();
             // Close only when the save produced no leftover errors. Field-level server errors
-            // placed on EditContext do not block closing here.
-            if (_additionalErrors is null || _additionalErrors.Count == 0)
+            // placed on EditContext also keep the panel open.
+            if ((_additionalErrors is null || _additionalErrors.Count == 0) && !EditContext.GetValidationMessages().Any())
             {
                 await HandleCloseClick();
             }

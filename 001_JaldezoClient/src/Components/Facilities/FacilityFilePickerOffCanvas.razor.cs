@@ -44,6 +44,7 @@ namespace Jaldezo.Client.Components.Facilities
 
         private IEnumerable<FacilityFileGridModel> _selectedFiles { get; set; } = Enumerable.Empty<FacilityFileGridModel>();
         private bool _initialLoad = true;
+        private bool _loadSavedSelection = true;
         private int CurrentFilesPage { get; set; } = 1;
         #endregion Properties
 
@@ -81,10 +82,20 @@ namespace Jaldezo.Client.Components.Facilities
 
             var data = await FacilityFilesService.GetGrid(filter);
 
-            // Ticks are computed per page, from this call's rows only. A linked file on a page
-            // that was never read stays unticked, and _selectedFiles is replaced with that partial
-            // set.
-            await SelectCurrentItems(data.CurrentPageData);
+            // Ticks are computed per page, from this call's rows only: the first read after
+            // opening takes the event's linked files, later reads keep the user's ticks. A ticked
+            // file on a page that was never read stays unticked, and _selectedFiles is replaced
+            // with that partial set.
+            if (_loadSavedSelection)
+            {
+                await SelectCurrentItems(data.CurrentPageData);
+                _loadSavedSelection = false;
+            }
+            else
+            {
+                var selectedIds = _selectedFiles.Select(m => m.Id).ToList();
+                _selectedFiles = data.CurrentPageData.Where(m => selectedIds.Contains(m.Id)).ToList();
+            }
 
             data.ToTelerikDataClientResult(args);
 
@@ -105,6 +116,7 @@ namespace Jaldezo.Client.Components.Facilities
             // The id must be set before ShowAsync, because the grid's read looks up the event's
             // linked files by _eventId.
             _eventId = eventId;
+            _loadSavedSelection = true;
 
             // The reference exists only after the first render. A call before then stores the id
             // but shows nothing.

@@ -203,9 +203,9 @@ namespace Jaldezo.Client.Components.Judges
         // Clear Filters
         public void ClearFilter()
         {
-            // The whole filter object is replaced, so search text, both checkboxes and FacilityId
-            // all fall back to the model's defaults in one rebind.
-            Filter = new JudgeGridFilterModel();
+            // The whole filter object is replaced, so search text and both checkboxes fall back
+            // to the model's defaults in one rebind, while FacilityId keeps the given venue.
+            Filter = new JudgeGridFilterModel { FacilityId = FacilityIdParam };
             OnFilter();
         }
 

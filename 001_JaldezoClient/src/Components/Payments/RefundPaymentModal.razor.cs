@@ -66,10 +66,12 @@ namespace Jaldezo.Client.Components.Payments
         decimal _partialRefundAmount = 0;
         private async Task FullRefundClicked()
         {
-            // Returning to a full refund leaves _partialRefundAmount, _partialRefundError and
-            // _refundButtonEnabled as the partial input left them. _partialRefund = false is what
-            // tells the server to ignore PartialAmount.
+            // Returning to a full refund leaves _partialRefundAmount as the partial input left it,
+            // but clears _partialRefundError and re-enables the Refund button. _partialRefund = false
+            // is what tells the server to ignore PartialAmount.
             _partialRefund = false;
+            _partialRefundError = null;
+            _refundButtonEnabled = true;
             _fullRefundButtonColor = ThemeColor.Primary;
             _partialRefundButtonColor = ThemeColor.Secondary;
         }
@@ -344,8 +346,8 @@ namespace Jaldezo.Client.Components.Payments
             builder.AddMarkupContent(27, "<div class=\"col-4\"></div>");
             builder.CloseElement();
 
-            // The partial error text also appears in full mode if it was set before switching
-            // back. Show resets it to null when the modal opens.
+            // Switching back to full mode resets the partial error text to null. Show also resets
+            // it to null when the modal opens.
             if (_partialRefundError != null)
             {
                 builder.OpenElement(28, "div");

@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 
+using Jaldezo.Client.Services.Api;
 using Jaldezo.Client.Services.Api.Users;
 using Jaldezo.Client.Services.Api.Watchlists;
 using Jaldezo.Shared.Helpers;
@@ -76,14 +77,25 @@ public class WatchlistOptionsConfirmModal(
     private async Task OnValidSubmit(EditContext editContext)
     {
         _saving = true;
+        _additionalErrors.Clear();
+        ApiResponse<bool> response;
         // Any type other than Facility goes through WatchEvent, including a null type.
         if (_type == WatchlistOptionsConfirmModalType.Facility)
         {
-            await WatchlistService.WatchFacility(_model);
+            response = await WatchlistService.WatchFacility(_model);
         }
         else
         {
-            await WatchlistService.WatchEvent(_model);
+            response = await WatchlistService.WatchEvent(_model);
+        }
+
+        // A refused save keeps the dialog open with the server's messages. The form has no field
+        // for the watched item, so field messages are listed with the others.
+        if (!response.HttpResponseMessage.IsSuccessStatusCode)
+        {
+            _additionalErrors = response.AdditionalErrors.Concat(response.ModelStateErrors.SelectMany(e => e.Value)).ToList();
+            _saving = false;
+            return;
         }
 
         await _watchlistOptionsModal.HideAsync();

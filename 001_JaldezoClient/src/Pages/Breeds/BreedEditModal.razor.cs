@@ -18,6 +18,7 @@ namespace Jaldezo.Client.Pages.Breeds
     public class BreedEditModal : ComponentBase
     {
         private bool _saving = false;
+        private bool _saveSucceeded = false;
 
         [Inject] private NavigationManager NavigationManager { get; set; }
         [Inject] private BreedService BreedService { get; set; }
@@ -55,6 +56,7 @@ namespace Jaldezo.Client.Pages.Breeds
             // Disables both save buttons for the duration of the request, so a second click cannot
             // send a duplicate add or update while the first is pending.
             _saving = true;
+            _saveSucceeded = false;
             _additionalErrors.Clear();
 
             var apiResponse = IsNew
@@ -66,6 +68,7 @@ namespace Jaldezo.Client.Pages.Breeds
                 // After a successful add or update the model is reloaded from the id the API
                 // returned, so a newly added breed switches to edit mode (Id set, Delete shown,
                 // title "Edit Breed") and the panel stays open.
+                _saveSucceeded = true;
                 await LoadData(apiResponse.Data);
             }
             else
@@ -93,9 +96,9 @@ namespace Jaldezo.Client.Pages.Breeds
                 // Validation succeeded
                 shouldsubmit = true;
                 await OnValidSubmit();
-                // Closes only when the save produced no extra errors; a failed save leaves the
-                // panel open with the messages visible. A null list is treated as no errors.
-                if (_additionalErrors == null || _additionalErrors.Count == 0)
+                // Closes only when the save succeeded; a failed save leaves the panel open with
+                // the messages visible.
+                if (_saveSucceeded)
                 {
                     await HandleCloseClick();
                 }

@@ -27,6 +27,7 @@ public partial class ClassChangesPage
     private ClassChangeEditModal ClassChangeEditModal { get; set; }
     private ClassChangeGridFilterModel Filter { get; set; } = new ClassChangeGridFilterModel();
     private DebounceHelper DebounceHelper { get; set; } = new DebounceHelper();
+    private DebounceHelper PendingDebounceHelper { get; set; } = new DebounceHelper();
 
     private string _persistentTabId { get; set; } = "pending";
     /// <summary>
@@ -58,7 +59,7 @@ public partial class ClassChangesPage
     private TelerikGrid<ClassChangeGridModel> _grid;
     private async Task ReadItems(GridReadEventArgs args)
     {
-        // Both grids share one DebounceHelper keyed on SearchText, so a search change coalesces
+        // Each grid has its own DebounceHelper keyed on SearchText, so a search change coalesces
         // reads for up to 300 ms; a superseded call returns without filling args and leaves that
         // grid unchanged.
         if (await DebounceHelper.DebounceAsync(SearchText, 0, 300)) return;
@@ -78,7 +79,7 @@ public partial class ClassChangesPage
     private TelerikGrid<PendingClassChangeGridModel> _pendingGrid;
     private async Task PendingReadItems(GridReadEventArgs args)
     {
-        if (await DebounceHelper.DebounceAsync(SearchText, 0, 300)) return;
+        if (await PendingDebounceHelper.DebounceAsync(SearchText, 0, 300)) return;
         var request = new ClassChangeGridFilterModel
         {
             SearchText = this.SearchText,

@@ -541,12 +541,11 @@ namespace Jaldezo.Client.Pages.Demo
                     ));
                     __builder3.CloseComponent();
                     __builder3.AddMarkupContent(272, "\r\n        ");
-                    // EditForm takes the query string itself as its Model. The form therefore has
-                    // a non-null model only because query starts as string.Empty. If the field
-                    // were null, EditForm would throw when it renders, since it requires Model or
-                    // EditContext.
+                    // EditForm takes the page itself as its Model. The model therefore stays the
+                    // same object while query changes, so the form keeps one EditContext. EditForm
+                    // requires Model or EditContext.
                     __builder3.OpenComponent<global::Microsoft.AspNetCore.Components.Forms.EditForm>(273);
-                    __builder3.AddComponentParameter(274, "Model", query);
+                    __builder3.AddComponentParameter(274, "Model", this);
                     // ChildContent here is a RenderFragment over EditContext. The context
                     // parameter is received but not used inside the fragment.
                     __builder3.AddAttribute(275, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment<Microsoft.AspNetCore.Components.Forms.EditContext>)((context) => (__builder4) => {
@@ -596,8 +595,7 @@ namespace Jaldezo.Client.Pages.Demo
         #pragma warning restore 1998
 
         /// <summary>
-        /// query starts empty rather than null. Both the EditForm model and the bound input read
-        /// this field, so it must stay non-null for the form to render. The input writes back
+        /// query starts empty rather than null. The bound input reads this field. The input writes back
         /// through the ValueChanged callback above.
         /// </summary>
         private string query = string.Empty;

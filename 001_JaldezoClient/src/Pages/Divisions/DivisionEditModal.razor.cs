@@ -32,6 +32,7 @@ public partial class DivisionEditModal : ComponentBase
     private List<string> _additionalErrors = [];
     private string _persistentTabId = "details";
     private bool _saving;
+    private bool _lastSaveSucceeded;
 
     private string Title
     {
@@ -75,6 +76,7 @@ public partial class DivisionEditModal : ComponentBase
         _additionalErrors.Clear();
 
         var response = IsNew ? await DivisionService.Add(DivisionEditModel) : await DivisionService.Update(DivisionEditModel);
+        _lastSaveSucceeded = response.HttpResponseMessage.IsSuccessStatusCode;
 
         if (response.HttpResponseMessage.IsSuccessStatusCode)
         {
@@ -102,7 +104,7 @@ public partial class DivisionEditModal : ComponentBase
             await OnValidSubmit();
             // The form closes only if the save produced no errors; a failed save keeps it open
             // with the messages.
-            if (_additionalErrors == null || _additionalErrors.Count == 0)
+            if (_lastSaveSucceeded && (_additionalErrors == null || _additionalErrors.Count == 0))
             {
                 await HandleCloseClick();
             }

@@ -1066,8 +1066,8 @@ public partial class DogDetail : ComponentBase
     }
 
     /// <summary>
-    /// Navigation to the list happens after the upsert call finishes, whatever result the service
-    /// returns.
+    /// Navigation to the list happens only after the upsert call finishes and the service reports
+    /// success.
     /// </summary>
     private async Task OnValidSubmit()
     {
@@ -1078,7 +1078,12 @@ public partial class DogDetail : ComponentBase
         // submit reaches this point.
         DogEditModel.FullName = DogEditModel.FullName.Trim();
         DogEditModel.CallName = DogEditModel.CallName.Trim();
-        await DogService.UpsertDogAsync(DogEditModel.ToUpsertModel());
+        if (!await DogService.UpsertDogAsync(DogEditModel.ToUpsertModel()))
+        {
+            _saving = false;
+            UiMessageService.AddError("Save failed");
+            return;
+        }
         NavigationManager.NavigateTo("/dogs");
     }
 

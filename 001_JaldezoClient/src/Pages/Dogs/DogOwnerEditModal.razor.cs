@@ -92,7 +92,7 @@ public partial class DogOwnerEditModal : ComponentBase
             await OnValidSubmit();
             // Closes only when the server reported no errors; otherwise the panel stays open to
             // show them.
-            if (_additionalErrors == null || _additionalErrors.Count == 0)
+            if ((_additionalErrors == null || _additionalErrors.Count == 0) && !EditContext.GetValidationMessages().Any())
             {
                 await HandleCloseClick();
             }

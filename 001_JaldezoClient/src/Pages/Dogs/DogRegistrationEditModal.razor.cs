@@ -38,6 +38,7 @@ public class DogRegistrationEditModal : ComponentBase
     /// </summary>
     bool IsNew => DogRegistrationEditModel?.Id == null;
     private bool _saving;
+    private bool _closeAfterSave;
     public bool shouldsubmit { get; set; }
     public bool entersubmit { get; set; }
     private EditContext? EditContext { get; set; }
@@ -51,6 +52,8 @@ public class DogRegistrationEditModal : ComponentBase
 
     private async Task OnValidSubmit()
     {
+        bool closeAfterSave = _closeAfterSave;
+        _closeAfterSave = false;
         _saving = true;
         _additionalErrors.Clear();
         ApiResponse<DogRegistrationResponseModel> response;
@@ -73,9 +76,9 @@ public class DogRegistrationEditModal : ComponentBase
 
         _saving = false;
         
-        // The panel closes only when no errors were collected. The breed flag from the response
+        // After Save, the panel closes only when no errors were collected. The breed flag from the response
         // tells the caller whether the dog itself has to be reloaded.
-        if (_additionalErrors == null || _additionalErrors.Count == 0) {
+        if (closeAfterSave && (_additionalErrors == null || _additionalErrors.Count == 0)) {
             await HandleCloseClick(response.Data.BreedHasChanged);
         }
     }
@@ -89,6 +92,7 @@ public class DogRegistrationEditModal : ComponentBase
         // goes ahead only for a valid model.
         if (EditContext.Validate()) {
             shouldsubmit = true;
+            _closeAfterSave = true;
             await OnValidSubmit();
         }
     }

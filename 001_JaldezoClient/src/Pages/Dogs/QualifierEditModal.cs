@@ -32,6 +32,7 @@ namespace Jaldezo.Client.Pages.Dogs
     public class QualifierEditModal : ComponentBase
     {
         private bool _saving;
+        private bool _closeAfterSave;
 
         public bool shouldsubmit { get; set; }
         public bool entersubmit { get; set; }
@@ -91,10 +92,10 @@ namespace Jaldezo.Client.Pages.Dogs
             var dropdownItems = await SeasonService.GetDropdownAsync();
             Seasons = dropdownItems;
             // The season is matched by its Name equal to the local year string, so if no season
-            // carries that name, currentYear is null and the Value access on the next line throws.
+            // carries that name, currentYear is null and the Value access below throws.
             var currentYear = Seasons.FirstOrDefault(m => m.Name == DateTime.Now.Year.ToString());
-            // The first event list is always loaded for the current-year season, whichever season
-            // the model later holds.
+            // The first event list is loaded for the current-year season; LoadData then loads the
+            // list for the season the model holds.
             dropdownItems = await EventService.GetEventsForQualifiersAsync(currentYear.Value);
             Events = dropdownItems;
         }
@@ -131,8 +132,9 @@ namespace Jaldezo.Client.Pages.Dogs
             // on errors.
             _saving = false;
 
-            // The panel closes only when the save left no errors; a null list counts as no errors.
-            if (_additionalErrors == null || _additionalErrors.Count == 0)
+            // The panel closes only for the Save button and only when the save left no errors; a
+            // null list counts as no errors.
+            if (_closeAfterSave && (_additionalErrors == null || _additionalErrors.Count == 0))
             {
                 await HandleCloseClick(false);
             }
@@ -148,7 +150,15 @@ namespace Jaldezo.Client.Pages.Dogs
             if (EditContext.Validate())
             {
                 shouldsubmit = true;
-                await OnValidSubmit();
+                _closeAfterSave = true;
+                try
+                {
+                    await OnValidSubmit();
+                }
+                finally
+                {
+                    _closeAfterSave = false;
+                }
             }
         }
 
@@ -169,6 +179,11 @@ namespace Jaldezo.Client.Pages.Dogs
                     Reason = QualifierReason.Total,
                     SeasonId = Seasons.FirstOrDefault(m => m.Name == DateTime.Now.Year.ToString()).Value
                 };
+
+            if (QualifierEditModel.SeasonId != null)
+            {
+                Events = await EventService.GetEventsForQualifiersAsync(QualifierEditModel.SeasonId);
+            }
 
             // A new EditContext is needed because the model instance was replaced; the old context
             // would keep validating the previous object and its field states.

@@ -177,8 +177,8 @@ public class EmailTemplateEditOffcanvas : ComponentBase
 
     private void BuildBody(RenderTreeBuilder body)
     {
-        // Guards against rendering the form before a model exists; the footer does not have this
-        // guard.
+        // Guards against rendering the form before a model exists; the footer still renders
+        // without a model.
         if (_editModel == null)
             return;
 
@@ -344,7 +344,7 @@ public class EmailTemplateEditOffcanvas : ComponentBase
 
         // Delete is offered only for templates that already have a non-blank Id, since there is
         // nothing stored to remove for a new one.
-        if (!string.IsNullOrWhiteSpace(_editModel.Id))
+        if (!string.IsNullOrWhiteSpace(_editModel?.Id))
         {
             footer.OpenElement(110, "div");
             footer.AddAttribute(111, "style", "float: left;");

@@ -52,9 +52,8 @@ public partial class EventDetail : ComponentBase
         builder.AddContent(15, "Scores Entered: ");
         builder.OpenElement(16, "span");
         builder.AddAttribute(17, "class", "fw-bold");
-        // Unlike the Registered total, this dereferences DogSplashes directly, so every splash
-        // must have a non-null DogSplashes here.
-        builder.AddContent(18, EventSplashes.Sum(m => m.DogSplashes.Count(j => !string.IsNullOrEmpty(j.Score))));
+        // Like the Registered total, splashes whose DogSplashes is null add nothing here.
+        builder.AddContent(18, EventSplashes.Sum(m => m.DogSplashes?.Count(j => !string.IsNullOrEmpty(j.Score))));
         builder.CloseElement();
         builder.CloseElement();
 

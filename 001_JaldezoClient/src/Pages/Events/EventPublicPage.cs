@@ -110,6 +110,11 @@ namespace Jaldezo.Client.Pages.Events
         private async Task AfterMapRender()
         {
             _bounds = await LatLngBounds.CreateAsync(_map1.JsRuntime);
+
+            if (EventEditModel != null)
+            {
+                await LoadMapMarker();
+            }
         }
 
         protected override async Task OnParametersSetAsync()
@@ -358,7 +363,7 @@ namespace Jaldezo.Client.Pages.Events
             builder.AddAttribute(34, "class", "fw-bold");
             builder.AddContent(35, EventEditModel.Name);
             builder.CloseElement();
-            builder.AddContent(37, EventEditModel.StartDate.Value.ToLongDateString() + " - " + EventEditModel.EndDate.Value.ToLongDateString());
+            builder.AddContent(37, EventEditModel.StartDate?.ToLongDateString() + " - " + EventEditModel.EndDate?.ToLongDateString());
             builder.CloseElement();
 
             builder.OpenElement(39, "div");
@@ -984,7 +989,7 @@ namespace Jaldezo.Client.Pages.Events
                 }));
                 builder.CloseComponent();
             }
-            else
+            else if (EventEditModel.RegistrationOpenDate.HasValue)
             {
                 builder.OpenElement(319, "div");
                 builder.AddAttribute(320, "class", "row");

@@ -134,6 +134,8 @@ public class EventsMapOffCanvas : ComponentBase, IAsyncDisposable
         
         await LoadMapMarkers();
         
+        await AddDirections();
+
         // Clearing this hides the grid's "Please wait..." loader on the next render.
         _initialLoad = false;
 

@@ -283,8 +283,8 @@ public partial class EventsPublicPage : IAsyncDisposable
         if (_isGridReady && _isMapReady)
         {
             // Both the grid read and map init call this method; the flag keeps a second call from
-            // rebuilding markers while one is already running. OnFilter resets it so the next read
-            // can redraw.
+            // rebuilding markers while one is already running. It is cleared when drawing finishes
+            // so the next read can redraw.
             if (_isMarkersLoading)
                 return;
 
@@ -414,6 +414,8 @@ public partial class EventsPublicPage : IAsyncDisposable
                 await _map1.InteropObject.SetZoom(mapOptions.Zoom.Value);
 
             }
+
+            _isMarkersLoading = false;
         }
     }
 

@@ -247,11 +247,15 @@ namespace Jaldezo.Client.Pages.Events
                 ShowUpdateText = updatedData.Splashes.SelectMany(m => m.SelectedDogIds).Any();
             }
 
-            // Copies only RegisteredCount back from the refreshed data; this lookup expects every
-            // local splash to exist in the refreshed data by SplashId.
+            // Copies only RegisteredCount back from the refreshed data; a local splash missing
+            // from the refreshed data by SplashId keeps its current count.
             EventRegistrationInformationModel.Splashes.ForEach(m =>
             {
-               m.RegisteredCount = updatedData.Splashes.FirstOrDefault(j => j.SplashId == m.SplashId).RegisteredCount;
+               var refreshed = updatedData?.Splashes.FirstOrDefault(j => j.SplashId == m.SplashId);
+               if (refreshed != null)
+               {
+                   m.RegisteredCount = refreshed.RegisteredCount;
+               }
             });
 
             // The modal is hidden before any result dialog is shown, so field errors appear in the
@@ -369,11 +373,11 @@ namespace Jaldezo.Client.Pages.Events
                     // Increment the appropriate splash count based on the registration type.
                     if (IsOnSiteRegistration && TotalPreRegSplashes >= _initialPreRegSplashes)
                     {
-                        dog.OnSiteSplashes = dog.OnSiteSplashes + 1;
+                        dog.OnSiteSplashes = (dog.OnSiteSplashes ?? 0) + 1;
                     }
                     else
                     {
-                        dog.PreRegSplashes = dog.PreRegSplashes + 1;
+                        dog.PreRegSplashes = (dog.PreRegSplashes ?? 0) + 1;
                     }
                 }
             }

@@ -122,6 +122,7 @@ public class FacilityDetail : ComponentBase
         _isAdmin = user.Claims.HasClaimAnyValue("AccountType", "Admin", "System Admin");
         if (!_isAdmin)
         {
+            _canEdit = false;
             var userId = user.GetId();
 
             // A non-admin may edit only when their user id equals the facility's SecretaryId. For
@@ -466,6 +467,12 @@ public class FacilityDetail : ComponentBase
         // Send to api
         var uploadResponse = await UploadService.UploadPublicFileAsync(dataUrlHelper);
 
+        if (uploadResponse?.Data == null)
+        {
+            MessengerService.AddError("Logo upload failed");
+            return;
+        }
+
         FacilityEditModel.LogoUrl = uploadResponse.Data.Url;
         FacilityEditModel.LogoId = uploadResponse.Data.Id;
 
@@ -473,7 +480,9 @@ public class FacilityDetail : ComponentBase
         // model until the form is first saved.
         if (FacilityEditModel.Id != null)
         {
-            await FacilityService.Update(FacilityEditModel);
+            var updateResponse = await FacilityService.Update(FacilityEditModel);
+            if (!updateResponse.HttpResponseMessage.IsSuccessStatusCode)
+                MessengerService.AddError("Facility update failed");
         }
 
         _cropperVisible = false;
@@ -1278,9 +1287,9 @@ public class FacilityDetail : ComponentBase
         builder.AddAttribute(528, "BodyTemplate", (RenderFragment)(bodyBuilder =>
         {
             bodyBuilder.OpenComponent<FacilityFilesGrid>(529);
-            // The grid is keyed by the route Id, not the model Id. After creating a new facility
-            // without navigating, this stays as it was in the route.
-            bodyBuilder.AddComponentParameter(530, "FacilityId", Id);
+            // The grid is keyed by the model Id, so a facility created without navigating is used
+            // as soon as it has been saved.
+            bodyBuilder.AddComponentParameter(530, "FacilityId", FacilityEditModel.Id);
             bodyBuilder.AddComponentReferenceCapture(531, component => _facilityFilesGrid = (FacilityFilesGrid)component);
             bodyBuilder.CloseComponent();
         }));

@@ -71,9 +71,9 @@ public partial class DogDetails
             case SplashType.AirTime:
                 AddGridColumn(builder, 668, "fw-bold text-muted jump-score-col", "jump-score-col", "Jump 1", s => s.Splash1Score?.ToString("N3"));
                 AddGridColumn(builder, 674, "fw-bold text-muted jump-score-col", "jump-score-col", "Jump 2", s => s.Splash2Score?.ToString("N3"));
-                // AirTime uses the minimum, and a missing jump counts as 0. With jumps of 1.234
-                // and none, this shows 0.000 rather than 1.234.
-                AddGridColumn(builder, 680, "fw-bold text-muted jump-score-col", "jump-score-col", "Best Score", s => Math.Min(s.Splash1Score ?? 0, s.Splash2Score ?? 0).ToString("N3"));
+                // AirTime uses the minimum of the recorded jumps, and a missing jump is skipped. With
+                // jumps of 1.234 and none, this shows 1.234.
+                AddGridColumn(builder, 680, "fw-bold text-muted jump-score-col", "jump-score-col", "Best Score", s => Math.Min(s.Splash1Score ?? s.Splash2Score ?? 0, s.Splash2Score ?? s.Splash1Score ?? 0).ToString("N3"));
                 break;
         }
     }

@@ -300,7 +300,7 @@ public partial class Checkout
         //send token response to server
         var result = await PaymentService.CompletePendingPayment(tokenModel);
         var paymentResponse = result.Data;
-        if (result.HttpResponseMessage.IsSuccessStatusCode && paymentResponse.IsSuccess)
+        if (result.HttpResponseMessage.IsSuccessStatusCode && paymentResponse != null && paymentResponse.IsSuccess)
         {
             // show success modal
             _paymentSuccessMessage = "Your ACH payment was successfully submitted. Please allow 3-5 business days for processing. Please click the button below to continue.";
@@ -309,7 +309,7 @@ public partial class Checkout
         }
         else
         {
-            _paymentErrorMessage = System.Net.WebUtility.HtmlEncode(paymentResponse.Message);
+            _paymentErrorMessage = System.Net.WebUtility.HtmlEncode(paymentResponse?.Message ?? "There was an error processing your payment. Please try again or contact us for assistance.");
             await _errorModal.ShowAsync();
         }
     }
@@ -375,7 +375,7 @@ public partial class Checkout
         //send token response to server
         var result = await PaymentService.CompletePendingPayment(tokenModel);
         var paymentResponse = result.Data;
-        if (result.HttpResponseMessage.IsSuccessStatusCode && paymentResponse.IsSuccess)
+        if (result.HttpResponseMessage.IsSuccessStatusCode && paymentResponse != null && paymentResponse.IsSuccess)
         {
             _mainLoaderVisible = false;
             // show success modal
@@ -386,10 +386,13 @@ public partial class Checkout
         else
         {
             _paymentErrorMessage = "<p class='text-danger fw-bold'>Payment Error:</p>";
-            Console.WriteLine(paymentResponse.Message);
-            foreach (var paymentError in paymentResponse.Errors)
+            Console.WriteLine(paymentResponse?.Message);
+            if (paymentResponse?.Errors != null)
             {
-                _paymentErrorMessage += $"<p class='text-danger'>{System.Net.WebUtility.HtmlEncode(paymentError.Message)}</p>";
+                foreach (var paymentError in paymentResponse.Errors)
+                {
+                    _paymentErrorMessage += $"<p class='text-danger'>{System.Net.WebUtility.HtmlEncode(paymentError.Message)}</p>";
+                }
             }
             _mainLoaderVisible = false;
             await _errorModal.ShowAsync();
@@ -398,7 +401,7 @@ public partial class Checkout
 
     private async Task ReturnToPreviousPage()
     {
-        if (CallbackUrl != null)
+        if (CallbackUrl != null && NavigationManager.ToAbsoluteUri(CallbackUrl).ToString().StartsWith(NavigationManager.BaseUri, StringComparison.OrdinalIgnoreCase))
         {
             // if callback url contains event, then close the event before redirecting back
             if (CallbackUrl.Contains("event"))

@@ -37,6 +37,7 @@ public partial class SeasonEditModal
 
     private SeasonEditModel SeasonEditModel { get; set; } = new SeasonEditModel();
     private bool _saving;
+    private bool _saveSucceeded;
     private HxOffcanvas _addEditSeasonModal = default!;
     private string Title => IsNew ? "Add Season" : "Edit Season";
     private bool IsNew => SeasonEditModel?.Id == null;
@@ -71,6 +72,7 @@ private async Task OnValidSubmit()
     var results = IsNew
         ? await SeasonService.Add(SeasonEditModel)
         : await SeasonService.Update(SeasonEditModel);
+    _saveSucceeded = results.HttpResponseMessage.IsSuccessStatusCode;
 
     if (results.HttpResponseMessage.IsSuccessStatusCode)
     {
@@ -95,9 +97,9 @@ private async Task OnValidSubmit()
         {
             shouldsubmit = true;
             await OnValidSubmit();
-            // Closes only when the save left no additional errors; a failed save keeps the panel
+            // Closes only when the save succeeded; a failed save keeps the panel
             // open with the messages shown.
-            if (_additionalErrors == null || _additionalErrors.Count == 0)
+            if (_saveSucceeded)
             {
                 await HandleCloseClick();
             }

@@ -70,6 +70,8 @@ public class TitleEditModal : ComponentBase
     }
     
     private bool _saving = false;
+
+    private bool _saveSucceeded = false;
     
     private HxOffcanvas? _addEditTitleModal;
 
@@ -89,6 +91,7 @@ public class TitleEditModal : ComponentBase
     private async Task OnValidSubmit()
     {
         _saving = true;
+        _saveSucceeded = false;
         
         _additionalErrors.Clear();
         
@@ -102,6 +105,7 @@ public class TitleEditModal : ComponentBase
             // After a successful add, response.Data is loaded as the id, so the panel switches
             // from "Add Title" to "Edit Title" for the saved record and a second save becomes an
             // update, not a duplicate add.
+            _saveSucceeded = true;
             await LoadData(response.Data);
         }
         else
@@ -124,9 +128,9 @@ public class TitleEditModal : ComponentBase
         {
             shouldsubmit = true;
             await OnValidSubmit();
-            // The panel closes only when the save produced no additional errors; a failed save
+            // The panel closes only when the save succeeded; a failed save
             // leaves it open with the messages visible.
-            if (_additionalErrors == null || _additionalErrors.Count == 0)
+            if (_saveSucceeded)
             {
                 await HandleCloseClick();
             }

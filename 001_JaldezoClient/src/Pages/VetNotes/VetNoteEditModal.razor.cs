@@ -130,10 +130,10 @@ public partial class VetNoteEditModal
         EditContext = new EditContext(VetNoteEditModel);
         var authState = await GetAuthenticationStateAsync.GetAuthenticationStateAsync();
         string curUser = authState.User.GetId();
-        // The assigned secretary gets the same editing rights as an admin. The flag is only ever
-        // raised here and is not reset when another note is loaded into this component.
-        if (curUser == VetNoteEditModel.SecretaryId)
-            _isAdmin = true;
+        // The assigned secretary gets the same editing rights as an admin. The flag is
+        // recomputed here each time a note is loaded into this component.
+        _isAdmin = authState.User.Claims.HasClaimAnyValue("AccountType", "Admin", "System Admin")
+            || curUser == VetNoteEditModel.SecretaryId;
         StateHasChanged();
     }
 

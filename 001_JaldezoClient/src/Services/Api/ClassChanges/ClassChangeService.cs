@@ -64,17 +64,27 @@ namespace Jaldezo.Client.Services.Api.ClassChanges
         }
 
         /// <summary>
-        /// The response is neither read nor checked, so the caller gets no signal about whether the
+        /// The response body is not read; a non-success status throws, so the caller learns whether the
         /// request took effect.
         /// </summary>
         public async Task ApproveAsync(string id)
         {
-            await _client.GetAsync("api/ClassChanges/Approve?id=" + id);
+            var response = await _client.GetAsync("api/ClassChanges/Approve?id=" + id);
+
+            if (!response.IsSuccessStatusCode)
+            {
+                throw new Exception($"The service returned with status {response.StatusCode}");
+            }
         }
 
         public async Task DenyAsync(string id)
         {
-            await _client.GetAsync("api/ClassChanges/Deny?id=" + id);
+            var response = await _client.GetAsync("api/ClassChanges/Deny?id=" + id);
+
+            if (!response.IsSuccessStatusCode)
+            {
+                throw new Exception($"The service returned with status {response.StatusCode}");
+            }
         }
     }
 }

@@ -95,12 +95,17 @@ namespace Jaldezo.Client.Services.Api.Dogs
         }
 
         /// <summary>
-        /// The response is neither checked nor returned, so a failed merge is indistinguishable
-        /// from success to the caller.
+        /// The response is not returned; any non-success status throws with the status in the
+        /// message.
         /// </summary>
         public async Task MergeDogsAsync(MergeDogsModel model)
         {
-            await _http.PostAsJsonAsync("api/Dogs/MergeDogs", model);
+            var res = await _http.PostAsJsonAsync("api/Dogs/MergeDogs", model);
+
+            if (!res.IsSuccessStatusCode)
+            {
+                throw new Exception($"The service returned with status {res.StatusCode}");
+            }
         }
     }
 }

@@ -11,7 +11,7 @@ public static class EmailFormatHelper
             new MailAddress(emailAddress);
             return true;
         }
-        catch (FormatException f)
+        catch (Exception f) when (f is FormatException or ArgumentException)
         {
             return false;
         }

@@ -148,8 +148,8 @@ public class UserEditModel
             ProfilePictureId = ProfilePictureId,
 
             Name = fullName,
-            UserName = Email ?? PhoneNumber,
-            NormalizedUserName = Email?.ToUpper() ?? PhoneNumber,
+            UserName = string.IsNullOrEmpty(Email) ? PhoneNumber : Email,
+            NormalizedUserName = string.IsNullOrEmpty(Email) ? PhoneNumber : Email.ToUpper(),
             NormalizedEmail = Email?.ToUpper(),
             
             Banned = Banned,

@@ -186,9 +186,14 @@ namespace Jaldezo.Client.Components.Users
             dataUrlHelper.Parse(data);
 
             var uploadResult = await UploadService.UploadPublicFileAsync(dataUrlHelper);
+            if (uploadResult.Data == null)
+            {
+                _additionalErrors.Add("The cropped image could not be uploaded.");
+                this.StateHasChanged();
+                return;
+            }
 
-            // This overwrites the values set in UploadOnSuccess. If uploadResult.Data is null,
-            // this line throws before the cropper is hidden.
+            // This overwrites the values set in UploadOnSuccess.
             _selectedEventRegistrationVetNoteEditModel.ImageUrl = uploadResult.Data.Url;
             _selectedEventRegistrationVetNoteEditModel.ImageId = uploadResult.Data.Id;
 

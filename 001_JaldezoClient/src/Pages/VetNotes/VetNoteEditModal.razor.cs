@@ -278,6 +278,12 @@ public partial class VetNoteEditModal
         // The cropped image is uploaded as a new file. The model then points to the new file's id
         // and URL in place of the uncropped upload.
         var response = await UploadService.UploadPublicFileAsync(dataUrlHelper);
+        if (response.Data == null)
+        {
+            _additionalErrors.Add("The cropped image could not be uploaded.");
+            StateHasChanged();
+            return;
+        }
         VetNoteEditModel.ImageUrl = response.Data.Url;
         VetNoteEditModel.ImageId = response.Data.Id;
         _cropperVisible = false;

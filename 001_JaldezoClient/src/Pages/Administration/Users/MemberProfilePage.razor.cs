@@ -639,13 +639,20 @@ public class MemberProfilePage : ComponentBase
         dataUrlHelper.Parse(image);
         
         var uploadResponse = await UploadService.UploadPublicFileAsync(dataUrlHelper);
+        if (uploadResponse.Data == null)
+        {
+            MessengerService.AddError("Profile picture upload failed");
+            return;
+        }
 
         UserEditModel.ProfilePictureUrl = uploadResponse.Data.Url;
         UserEditModel.ProfilePictureId = uploadResponse.Data.Id;
         
         // The picture is saved straight through UserService.Update, separately from the form's
         // Save button. Other unsaved form edits are sent along with it.
-        await UserService.Update(UserEditModel);
+        var updateResponse = await UserService.Update(UserEditModel);
+        if (!updateResponse.HttpResponseMessage.IsSuccessStatusCode)
+            MessengerService.AddError("Profile update failed");
         
         _cropperVisible = false;
         StateHasChanged();

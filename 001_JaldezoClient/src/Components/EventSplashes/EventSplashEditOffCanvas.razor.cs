@@ -143,7 +143,7 @@ namespace Jaldezo.Client.Components.EventSplashes
 
                 // The panel closes only when the save raised no server errors; otherwise it stays
                 // open to show them.
-                if (_additionalErrors is null || (_additionalErrors?.Count ?? 0) == 0)
+                if ((_additionalErrors is null || (_additionalErrors?.Count ?? 0) == 0) && !EditContext.GetValidationMessages().Any())
                 {
                     await HandleCloseClick();
                 }

@@ -120,7 +120,7 @@ public partial class JudgeEditOffCanvasComponent
             await OnValidSubmit();
             // The form closes only when the save produced no errors. Otherwise it stays open so
             // they can be read.
-            if (_additionalErrors == null || _additionalErrors.Count == 0)
+            if ((_additionalErrors == null || _additionalErrors.Count == 0) && !EditContext.GetValidationMessages().Any())
             {
                 await HandleCloseClick();
             }

@@ -135,7 +135,7 @@ public partial class DogDetail
 
             // The page closes only when the save returned no extra errors; after a failed save the
             // user stays on the form with the errors shown.
-            if (_additionalErrors == null || _additionalErrors.Count == 0)
+            if ((_additionalErrors == null || _additionalErrors.Count == 0) && !EditContext.GetValidationMessages().Any())
             {
                 await HandleCloseClick();
             }

@@ -129,7 +129,7 @@ public partial class DogHeightEditModal
             await OnValidSubmit();
             // Closing only happens when the server reported no errors; a failed save keeps the
             // panel open with the messages shown.
-            if (_additionalErrors == null || _additionalErrors.Count == 0)
+            if ((_additionalErrors == null || _additionalErrors.Count == 0) && !EditContext.GetValidationMessages().Any())
             {
                 await HandleCloseClick();
             }

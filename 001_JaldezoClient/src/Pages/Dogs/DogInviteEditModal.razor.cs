@@ -142,7 +142,7 @@ public class DogInviteEditModal : Microsoft.AspNetCore.Components.ComponentBase
 
         // The panel closes only when no errors remain, so a failed save keeps the panel open with
         // its messages; a successful save reloads the model and then closes.
-        if (_additionalErrors == null || _additionalErrors.Count == 0)
+        if ((_additionalErrors == null || _additionalErrors.Count == 0) && !EditContext.GetValidationMessages().Any())
         {
             // false is passed even after a successful save, so the parent is told not to reload
             // the dog.

@@ -113,7 +113,7 @@ public partial class DogOwnerEditModal : ComponentBase
             DogOwnerEditModel.SendInvite = true;
             shouldsubmit = true;
             await OnValidSubmit();
-            if (_additionalErrors == null || _additionalErrors.Count == 0)
+            if ((_additionalErrors == null || _additionalErrors.Count == 0) && !EditContext.GetValidationMessages().Any())
             {
                 await HandleCloseClick();
             }

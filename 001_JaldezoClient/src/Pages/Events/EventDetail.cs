@@ -307,7 +307,7 @@ namespace Jaldezo.Client.Pages.Events
 
                     // The page is left only when the save produced no errors. Otherwise the user
                     // stays to see them.
-                    if (_additionalErrors == null || _additionalErrors.Count == 0)
+                    if ((_additionalErrors == null || _additionalErrors.Count == 0) && !EditContext.GetValidationMessages().Any())
                     {
                         await HandleCloseClick();
                     }
@@ -385,7 +385,7 @@ namespace Jaldezo.Client.Pages.Events
                 shouldsubmit = true;
                 await OnValidSubmit();
 
-                if (_additionalErrors == null || _additionalErrors.Count == 0)
+                if ((_additionalErrors == null || _additionalErrors.Count == 0) && !EditContext.GetValidationMessages().Any())
                 {
                     await HandleCloseClick();
                 }

@@ -188,7 +188,7 @@ public class FacilityDetail : ComponentBase
             shouldsubmit = true;
             await OnValidSubmit();
 
-            if (_additionalErrors == null || _additionalErrors.Count == 0)
+            if ((_additionalErrors == null || _additionalErrors.Count == 0) && !EditContext.GetValidationMessages().Any())
             {
                 await HandleCloseClick();
             }

@@ -107,9 +107,9 @@ public partial class VetNoteEditModal
         {
             shouldsubmit = true;
             await OnValidSubmit();
-            // OnValidSubmit reports failure only through _additionalErrors, so an empty list here
-            // is what counts as a successful save.
-            if (_additionalErrors == null || _additionalErrors.Count == 0)
+            // OnValidSubmit reports failure through _additionalErrors and through field messages
+            // on the EditContext, so a save counts as successful only when both are empty.
+            if ((_additionalErrors == null || _additionalErrors.Count == 0) && !EditContext.GetValidationMessages().Any())
             {
                 await HandleCloseClick();
             }

@@ -160,9 +160,9 @@ public partial class EventsGridComponent : ComponentBase
     }
     public void ClearFilter()
     {
-        // Resetting Filter also resets SearchText, EventStatus, FacilityId and all of the checkbox
-        // flags at once.
-        Filter = new();
+        // Resetting Filter also resets SearchText, EventStatus and all of the checkbox flags at
+        // once, while FacilityId keeps the given venue.
+        Filter = new() { FacilityId = FacilityIdParam };
         OnFilter();
     }
 

@@ -1,5 +1,6 @@
 using System.Security.Claims;
 using Bunit;
+using Jaldezo.Client.Components.EventSplashes;
 using Jaldezo.Client.Pages.Events;
 using Jaldezo.Client.Services.Api.Address;
 using Jaldezo.Client.Services.Api.DogSplashes;
@@ -156,6 +157,21 @@ public class EventsTests(ServerFactory server) : IClassFixture<ServerFactory>
         var stored = (await splashes.GetGrid(new EventSplashGridFilterModel { EventId = Spring, ShowNotCheckedIn = true }))
             .Single(s => s.Id == "splash-spring-2026-1").DogSplashes.Single(d => d.Id == row.Id);
         Assert.Equal(("12' 3", "Junior", 12), (stored.Score, stored.Division, stored.Jump1Ft));
+    }
+
+    [Fact]
+    public async Task A_hydro_dash_time_entered_in_the_score_grid_is_the_score_while_the_other_time_is_empty()
+    {
+        using var ctx = server.Pages(ServerFactory.Admin);
+        var filter = new EventSplashGridFilterModel { EventId = "event-regional-2026", ShowNotCheckedIn = true };
+        var splash = (await server.Service<EventSplashService>(ServerFactory.Admin).GetGrid(filter)).Single(s => s.Id == "splash-regional-2026-4");
+        var grid = ctx.Render<EventSplashManualGridComponent>(p => p.Add(g => g.EventSplashModel, splash)
+            .Add(g => g.EventSplashGridFilter, filter).Add(g => g.EventEditModel, new EventEditModel()));
+        var bolt = splash.DogSplashes.Single(d => d.CallName == "Bolt");
+
+        await grid.InvokeAsync(() => grid.Instance.Time1Changed("12.345", bolt));
+
+        Assert.Equal(("12.345", 12.345m, null), (bolt.Score, bolt.Time1, bolt.Time2));
     }
 
     [Fact]

@@ -1,4 +1,6 @@
+using Bunit;
 using GoogleMapsComponents.Maps;
+using Jaldezo.Client.Pages.Events;
 using Jaldezo.Client.Services.Api.Address;
 using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.EventSplashes;
@@ -72,6 +74,17 @@ public class PublicPagesTests(ServerFactory server) : IClassFixture<ServerFactor
         Assert.False(await client.GetRequiredService<EventRegistrationService>().IsRegisteredForEventAsync(e.Id));
         Assert.False(await client.GetRequiredService<WatchlistService>().IsEventWatched(e.Id));
         Assert.Null(await client.GetRequiredService<EventService>().GetByIdAsync("no-such-event"));
+    }
+
+    [Fact]
+    public void An_unknown_event_shows_an_empty_event_page()
+    {
+        using var ctx = server.Pages(null);
+        ctx.AddAuthorization();
+
+        var page = ctx.Render<EventPublicPage>(p => p.Add(e => e.EventId, "event-none"));
+
+        page.WaitForAssertion(() => Assert.Contains("Price per splash for this event", page.Markup), TimeSpan.FromSeconds(10));
     }
 
     [Fact]

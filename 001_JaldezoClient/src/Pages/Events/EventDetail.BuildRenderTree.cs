@@ -80,7 +80,7 @@ public partial class EventDetail
             tabs.AddAttribute(35, "Content", (RenderFragment)(content =>
             {
                 BuildSummaryAndModals(content);
-                clx(content);
+                RenderRegistrationCard(content);
             }));
             tabs.CloseComponent();
         }));

@@ -27,7 +27,7 @@ public partial class EventDetail
     /// renders through the builder passed in, so it must be called from inside an open render tree
     /// at the point where the card belongs.
     /// </summary>
-    private void clx(RenderTreeBuilder __builder4)
+    private void RenderRegistrationCard(RenderTreeBuilder __builder4)
     {
         // Both fee column titles are built once per render from the edit model. For example, a
         // PreRegPrice of 15 gives the title "Pre (15)", so the headers follow price changes only

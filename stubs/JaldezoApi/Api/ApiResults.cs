@@ -5,7 +5,7 @@ using System.Text.Json;
 namespace JaldezoApi.Api;
 
 /// <summary>
-/// The few kinds of answer the client's services read (see gaps/api-endpoints.md §1.2, §1.3):
+/// The few kinds of answer the client's services read:
 /// JSON with web defaults (camelCase out, case-insensitive in, enums as integers), an id as text/plain,
 /// and 400 with field errors <c>{"Field":["message"]}</c> or a JSON string.
 /// </summary>

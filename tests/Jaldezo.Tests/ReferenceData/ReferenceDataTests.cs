@@ -29,7 +29,7 @@ using Xunit;
 
 namespace Jaldezo.Tests.ReferenceData;
 
-/// <summary>The administration jobs of issue 4, through the client's own services against the stand-in server.</summary>
+/// <summary>The administration jobs, through the client's own services against the stand-in server.</summary>
 public class ReferenceDataTests(ServerFactory server) : IClassFixture<ServerFactory>
 {
     private static DataSourceRequest Page => new() { Page = 1, PageSize = 25 };

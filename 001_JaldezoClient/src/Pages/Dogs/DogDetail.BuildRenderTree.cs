@@ -29,7 +29,7 @@ using Microsoft.AspNetCore.Components.Web;
 
 namespace Jaldezo.Client.Pages.Dogs;
 
-#if REPEATS_DOGDETAIL // repeats DogDetail.razor.cs / DogDetail.3.razor.cs against another API (api-endpoints.md §1.9 #1): not built
+#if REPEATS_DOGDETAIL // repeats DogDetail.razor.cs / DogDetail.State.cs against service methods that do not exist: not built
 [Authorize]
 [Layout(typeof(MainLayout))]
 [Route("/dog/edit/{Id}")]
@@ -37,7 +37,7 @@ namespace Jaldezo.Client.Pages.Dogs;
 #endif
 public partial class DogDetail : ComponentBase
 {
-#if REPEATS_DOGDETAIL // repeats DogDetail.razor.cs / DogDetail.3.razor.cs against another API (api-endpoints.md §1.9 #1): not built
+#if REPEATS_DOGDETAIL // repeats DogDetail.razor.cs / DogDetail.State.cs against service methods that do not exist: not built
     private EditContext EditContext { get; set; }
     private DogEditModel DogEditModel { get; set; } = new();
     private IEnumerable<DropdownItem> Breeds { get; set; } = new List<DropdownItem>();
@@ -123,7 +123,7 @@ public partial class DogDetail : ComponentBase
     }
 </style>";
 
-#if REPEATS_DOGDETAIL // repeats DogDetail.razor.cs / DogDetail.3.razor.cs against another API (api-endpoints.md §1.9 #1): not built
+#if REPEATS_DOGDETAIL // repeats DogDetail.razor.cs / DogDetail.State.cs against service methods that do not exist: not built
     /// <summary>
     /// A null Id means the new-dog route. Otherwise the dog is loaded, and a missing dog sends the
     /// user back to the list before anything else loads.
@@ -1016,7 +1016,7 @@ public partial class DogDetail : ComponentBase
         builder.CloseComponent();
     }
 
-#if REPEATS_DOGDETAIL // repeats DogDetail.razor.cs / DogDetail.3.razor.cs against another API (api-endpoints.md §1.9 #1): not built
+#if REPEATS_DOGDETAIL // repeats DogDetail.razor.cs / DogDetail.State.cs against service methods that do not exist: not built
     /// <summary>
     /// Any field edit in the Details form marks the dog as changed. This only happens for contexts
     /// that had this handler attached.

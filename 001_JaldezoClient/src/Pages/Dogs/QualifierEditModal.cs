@@ -89,15 +89,13 @@ namespace Jaldezo.Client.Pages.Dogs
             // shows text rather than the id. If no breed matches, FirstOrDefault leaves it null.
             Dog.BreedId = breeds.Where(m => m.Value == Dog.BreedId).Select(m => m.Name).FirstOrDefault();
 
-            var dropdownItems = await SeasonService.GetDropdownAsync();
-            Seasons = dropdownItems;
+            Seasons = await SeasonService.GetDropdownAsync();
             // The season is matched by its Name equal to the local year string, so if no season
             // carries that name, currentYear is null and the Value access below throws.
             var currentYear = Seasons.FirstOrDefault(m => m.Name == DateTime.Now.Year.ToString());
             // The first event list is loaded for the current-year season; LoadData then loads the
             // list for the season the model holds.
-            dropdownItems = await EventService.GetEventsForQualifiersAsync(currentYear.Value);
-            Events = dropdownItems;
+            Events = await EventService.GetEventsForQualifiersAsync(currentYear.Value);
         }
 
         private async Task OnValidSubmit()

@@ -226,11 +226,9 @@ namespace Jaldezo.Client.Pages.Events
             var facility = await FacilityService.GetById(EventEditModel.FacilityId);
             FacilityEditModel = facility ?? new FacilityEditModel();
 
-            var isRegisteredForEvent = await EventRegistrationService.IsRegisteredForEventAsync(eventId);
-            IsRegisteredForEvent = isRegisteredForEvent;
+            IsRegisteredForEvent = await EventRegistrationService.IsRegisteredForEventAsync(eventId);
 
-            var isWatched = await WatchlistService.IsEventWatched(EventEditModel.Id);
-            _IsWatched = isWatched;
+            _IsWatched = await WatchlistService.IsEventWatched(EventEditModel.Id);
 
             StateHasChanged();
         }

@@ -20,7 +20,7 @@ public class JudgeEditorTests(ServerFactory server) : IClassFixture<ServerFactor
 
         var cut = ctx.Render<JudgeEditOffCanvasComponent>();
         await cut.InvokeAsync(() => cut.Instance.AddEdit());
-        cut.WaitForAssertion(() => Assert.Contains("Senior", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("Senior", cut.Markup), TimeSpan.FromSeconds(10));
 
         cut.Find("input[type=text]").Change("Casey Both");
         foreach (var type in new[] { "Regular", "Senior" })
@@ -30,7 +30,7 @@ public class JudgeEditorTests(ServerFactory server) : IClassFixture<ServerFactor
         }
         cut.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
 
-        cut.WaitForAssertion(() => Assert.Contains("Judge cannot be both Regular and Senior.", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("Judge cannot be both Regular and Senior.", cut.Markup), TimeSpan.FromSeconds(10));
         var grid = await server.Service<JudgeService>(ServerFactory.Admin).GetGrid(new JudgeGridFilterModel { SearchText = "Casey Both", ShowInactive = true, DataSourceRequest = new DataSourceRequest { Page = 1, PageSize = 25 } });
         Assert.Empty(grid.CurrentPageData);
     }

@@ -100,6 +100,8 @@ namespace Jaldezo.Client.Pages.Dogs
 
         private async Task OnValidSubmit()
         {
+            bool closeAfterSave = _closeAfterSave;
+            _closeAfterSave = false;
             _saving = true;
             _additionalErrors.Clear();
 
@@ -132,7 +134,7 @@ namespace Jaldezo.Client.Pages.Dogs
 
             // The panel closes only for the Save button and only when the save left no errors; a
             // null list counts as no errors.
-            if (_closeAfterSave && (_additionalErrors == null || _additionalErrors.Count == 0))
+            if (closeAfterSave && (_additionalErrors == null || _additionalErrors.Count == 0))
             {
                 await HandleCloseClick(false);
             }
@@ -149,14 +151,7 @@ namespace Jaldezo.Client.Pages.Dogs
             {
                 shouldsubmit = true;
                 _closeAfterSave = true;
-                try
-                {
-                    await OnValidSubmit();
-                }
-                finally
-                {
-                    _closeAfterSave = false;
-                }
+                await OnValidSubmit();
             }
         }
 

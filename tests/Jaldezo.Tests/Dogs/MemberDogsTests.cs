@@ -1,6 +1,7 @@
 using System.Net;
 using System.Security.Claims;
 using Bunit;
+using Jaldezo.Client.Services.Api.DogHeights;
 using Jaldezo.Client.Services.Api.DogImages;
 using Jaldezo.Client.Services.Api.Dogs;
 using Jaldezo.Client.Services.Api.Events;
@@ -56,6 +57,20 @@ public class MemberDogsTests(ServerFactory server) : IClassFixture<ServerFactory
         Assert.Contains(await server.Service<DogService>(ServerFactory.Secretary).GetUserDogs(), d => d.Id == registered.Data);
         profile.WaitForAssertion(() => Assert.Contains("Ripple", profile.Markup), TimeSpan.FromSeconds(10));
         Assert.Contains(await dogs.GetUserDogs(), d => d.Id == registered.Data);
+    }
+
+    [Fact]
+    public async Task A_dog_whose_height_was_removed_still_opens_its_page()
+    {
+        var registered = await server.Service<DogService>(ServerFactory.Admin).Register(new DogRegistrationModel { CallName = "Skipper", Sex = "M", BreedId = "breed-whippet", Height = 17m, OwnerOfDog = true });
+        var heights = server.Service<DogHeightService>(ServerFactory.Admin);
+        await heights.Delete((await heights.GetDogHeights(registered.Data)).Single().Id);
+        using var ctx = server.Pages(ServerFactory.Admin);
+        ctx.AddAuthorization().SetAuthorized("Morgan Reyes").SetClaims(new Claim(ClaimTypes.NameIdentifier, ServerFactory.Admin)).SetPolicies("Member");
+
+        var page = ctx.Render<Jaldezo.Client.Pages.Member.Dogs.DogDetails>(p => p.Add(x => x.DogId, registered.Data));
+
+        page.WaitForAssertion(() => Assert.Contains("About Skipper", page.Markup), TimeSpan.FromSeconds(10));
     }
 
     [Fact]

@@ -121,9 +121,8 @@ namespace Jaldezo.Client.Pages.Member.Dogs
             if (heights is null) return;
             bool anyVerified = heights.Any(x => x.Verified);
             // The newest verified height wins over any newer unverified one. Only when nothing is
-            // verified is the newest entry of any kind used. First() throws if the list is empty,
-            // so an empty, non-null height list stops the load here.
-            _dogHeight = anyVerified ? heights.OrderByDescending(x => x.DateCreatedUtc).First(x => x.Verified).Height : heights.OrderByDescending(x => x.DateCreatedUtc).First().Height;
+            // verified is the newest entry of any kind used; a dog with no height yet shows 0.
+            _dogHeight = anyVerified ? heights.OrderByDescending(x => x.DateCreatedUtc).First(x => x.Verified).Height : heights.OrderByDescending(x => x.DateCreatedUtc).FirstOrDefault()?.Height ?? 0;
 
             if (_dogEditModel.BreedId != null)
             {

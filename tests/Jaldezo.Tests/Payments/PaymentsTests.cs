@@ -74,6 +74,21 @@ public class PaymentsTests(ServerFactory server) : IClassFixture<ServerFactory>
     }
 
     [Fact]
+    public async Task PayPal_charges_the_amount_and_its_fee_once_also_after_ACH_was_opened()
+    {
+        var closeout = await server.Service<PaymentService>(ServerFactory.Secretary).CreatePendingPayment(new CreatePendingPaymentModel { Amount = 150m, EventId = "event-fall-2025", PaymentType = PaymentType.EventCloseout });
+        using var ctx = Page(ServerFactory.Secretary, "Secretary");
+        var paypal = ctx.JSInterop.SetupModule("/js/simple-paypal.js");
+        var cut = ctx.Render<Checkout>(p => p.Add(c => c.PaymentId, closeout.Data));
+        cut.WaitForAssertion(() => Assert.Contains("Fall Splash 2025", cut.Markup), TimeSpan.FromSeconds(10));
+
+        cut.FindAll(".accordion-button")[2].Click();   // ACH
+        cut.FindAll(".accordion-button")[1].Click();   // PayPal
+
+        cut.WaitForAssertion(() => Assert.Equal(155.25m, paypal.VerifyInvoke("addPaypalPayment").Arguments[0]));
+    }
+
+    [Fact]
     public async Task Card_bank_and_paypal_payments_are_declined_and_stay_unpaid()
     {
         var payments = server.Service<PaymentService>(ServerFactory.Member);

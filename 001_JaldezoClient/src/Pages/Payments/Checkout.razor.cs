@@ -155,7 +155,7 @@ public partial class Checkout
                 break;
         }
         // initialize paypal payment
-        await _paypalJs.InvokeVoidAsync("addPaypalPayment", ((decimal?)AmountInCents / 100) + _paymentModel.PaymentFee, description, _paymentModel.Id, DotNetObjectReference.Create(this), nameof(PaypalPaymentCompleted), nameof(HandlePaypalError));
+        await _paypalJs.InvokeVoidAsync("addPaypalPayment", _paymentModel.Amount + _paymentModel.PaymentFee, description, _paymentModel.Id, DotNetObjectReference.Create(this), nameof(PaypalPaymentCompleted), nameof(HandlePaypalError));
     }
 
     private async Task SetPaymentCredentials()

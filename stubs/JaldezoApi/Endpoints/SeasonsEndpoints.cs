@@ -7,9 +7,9 @@ using static JaldezoApi.Api.Resources;
 namespace JaldezoApi.Endpoints;
 
 /// <summary>
-/// api/Seasons: GetGrid, GetById, Add, Update, Delete, GetDropdown (Name = the season year, which the
-/// client parses as a number; Value = id), GetCurrentSeason (anonymous: the sidebar asks on every page),
-/// SetNewCurrentSeason.
+/// api/Seasons: GetGrid, GetById (anonymous: the public event page reads it), Add, Update, Delete, GetDropdown
+/// (Name = the season year, which the client parses as a number; Value = id), GetCurrentSeason (anonymous: the
+/// sidebar asks on every page), SetNewCurrentSeason.
 /// </summary>
 public static class SeasonsEndpoints
 {
@@ -32,6 +32,15 @@ public static class SeasonsEndpoints
                     MakeCurrent(store, DataStore.IdOf(row));
                 }
             });
+
+        // GetById is anonymous too: the public event page reads the event's season for its qualifier minimums.
+        ((IEndpointConventionBuilder)seasons).Add(endpoint =>
+        {
+            if (endpoint is RouteEndpointBuilder { RoutePattern.RawText: var path } && path.EndsWith("/GetById"))
+            {
+                endpoint.Metadata.Add(new Microsoft.AspNetCore.Authorization.AllowAnonymousAttribute());
+            }
+        });
 
         // The season marked CurrentSeason, or JSON null.
         seasons.MapGet("GetCurrentSeason", (DataStore store) =>

@@ -88,6 +88,19 @@ public class PublicPagesTests(ServerFactory server) : IClassFixture<ServerFactor
     }
 
     [Fact]
+    public void An_events_page_gives_its_day_of_show_splash_limit_and_a_championship_its_qualifying_jump_counts()
+    {
+        using var ctx = server.Pages(null);
+        ctx.AddAuthorization();
+
+        var regular = ctx.Render<EventPublicPage>(p => p.Add(e => e.EventId, "event-spring-2026"));
+        var nationals = ctx.Render<EventPublicPage>(p => p.Add(e => e.EventId, "event-nationals-2026"));
+
+        regular.WaitForAssertion(() => Assert.Contains("40 dogs per Splash (Distance Jump)", regular.Markup), TimeSpan.FromSeconds(10));
+        nationals.WaitForAssertion(() => Assert.Contains("(6 for Distance Jump or 4 for Air Retrieve)", nationals.Markup), TimeSpan.FromSeconds(10));
+    }
+
+    [Fact]
     public async Task A_visitor_finds_facilities_by_distance_and_sees_a_facilitys_events()
     {
         var client = server.Client(null);

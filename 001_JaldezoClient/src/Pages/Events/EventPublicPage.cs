@@ -20,6 +20,7 @@ using Jaldezo.Client.Layouts;
 using Jaldezo.Client.Services.Api.Events;
 using Jaldezo.Client.Services.Api.EventSplashes;
 using Jaldezo.Client.Services.Api.Facilities;
+using Jaldezo.Client.Services.Api.Seasons;
 using Jaldezo.Client.Services.Api.Watchlists;
 using Jaldezo.Shared.Constants.Enums;
 using Jaldezo.Shared.Models.EventImages;
@@ -50,6 +51,9 @@ namespace Jaldezo.Client.Pages.Events
 
         [Inject]
         private FacilityService FacilityService { get; set; }
+
+        [Inject]
+        private SeasonService SeasonService { get; set; }
 
         [Inject]
         private EventRegistrationService EventRegistrationService { get; set; }
@@ -222,6 +226,13 @@ namespace Jaldezo.Client.Pages.Events
             var item = await EventService.GetByIdAsync(eventId);
             EventEditModel = item ?? new EventEditModel();
             EventSplashes = await EventSplashService.GetByEventId(EventEditModel.Id);
+            _djJumpCapacity = EventSplashes?.Where(m => m.SplashType == SplashType.DistanceJump).Max(m => m.Capacity) ?? 0;
+            _arJumpCapacity = EventSplashes?.Where(m => m.SplashType == SplashType.AirRetrieve).Max(m => m.Capacity) ?? 0;
+
+            // The qualifier minimums are the event season's jump counts for a nationals invite.
+            var season = RequiresQualifier ? await SeasonService.GetById(EventEditModel.SeasonId) : null;
+            _djQMin = season?.DistanceJumpMinimumJumpCountForNationalsInvite ?? 0;
+            _arQMin = season?.AirRetrieveMinimumJumpCountForNationalsInvite ?? 0;
 
             var facility = await FacilityService.GetById(EventEditModel.FacilityId);
             FacilityEditModel = facility ?? new FacilityEditModel();

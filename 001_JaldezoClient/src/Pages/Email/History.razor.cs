@@ -64,8 +64,8 @@ public partial class History : ComponentBase
 
     private void OnFilter()
     {
-        _grid.Rebind();
         _grid.CurrentPage = 1;
+        _grid.Rebind();
     }
 
     public void ClearFilter()

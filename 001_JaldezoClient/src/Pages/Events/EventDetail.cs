@@ -322,7 +322,7 @@ namespace Jaldezo.Client.Pages.Events
 
             // Client validation can fail here, for example when the Enter key path submits, so the
             // server is not called.
-            if (!EditContext.Validate()) return;
+            if (!EditContext.Validate()) { _saving = false; return; }
 
             ApiResponse<string> response;
 

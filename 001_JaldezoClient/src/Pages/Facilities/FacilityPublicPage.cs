@@ -72,16 +72,25 @@ public class FacilityPublicPage : ComponentBase, IAsyncDisposable
 	private async Task AfterMapRender()
 	{
 		_bounds = await LatLngBounds.CreateAsync(_map1!.JsRuntime);
+
+		if (FacilityEditModel != null)
+		{
+			await LoadMapMarker();
+		}
 	}
 	
 	/// <summary>
 	/// Data is loaded before the marker, because LoadMapMarker reads FacilityEditModel and would
-	/// fail if it were still null.
+	/// fail if it were still null. The marker waits for the map's JavaScript side (_bounds is set
+	/// once it is ready); when the data comes first, AfterMapRender places it.
 	/// </summary>
 	protected override async Task OnParametersSetAsync()
 	{
 		await LoadData(FacilityId);
-		await LoadMapMarker();
+		if (_bounds != null)
+		{
+			await LoadMapMarker();
+		}
 	}
 
 	async Task LoadMapMarker()

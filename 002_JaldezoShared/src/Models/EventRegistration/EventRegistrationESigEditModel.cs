@@ -13,13 +13,13 @@ public class EventRegistrationESigEditModel
     public DateTime? SignatureDateUtc { get; set; }
     public bool AgreeToESign { get; set; }
     public bool AcknowledgeWaiver { get; set; }
-    [Required(ErrorMessage = "Please provide your full name.")]
     private string? _signature;
 
     /// <summary>
     /// Any assignment, including null or an unchanged value, clears SignatureErrors, so errors
     /// found earlier disappear as soon as the user edits.
     /// </summary>
+    [Required(ErrorMessage = "Please provide your full name.")]
     public string? Signature
     {
         get

@@ -42,6 +42,7 @@ public static class Resources
     /// <param name="gridWhere">extra grid filter: (raw request body, store row) → keep the row?</param>
     /// <param name="beforeSave">adjusts the row built from a posted model before Add/Update stores it
     /// (e.g. copies an edit-model field to the grid-model field of another name).</param>
+    /// <param name="anonymousGetById">GetById answers guests too.</param>
     /// <returns>the api/{resource} group, to map the resource's own endpoints on.</returns>
     public static RouteGroupBuilder Resource<TGrid, TEdit>(
         IEndpointRouteBuilder api,
@@ -50,7 +51,8 @@ public static class Resources
         string nameField = "Name",
         Func<DataStore, JsonObject, TGrid> toGrid = null,
         Func<JsonObject, JsonObject, bool> gridWhere = null,
-        Action<DataStore, JsonObject> beforeSave = null)
+        Action<DataStore, JsonObject> beforeSave = null,
+        bool anonymousGetById = false)
     {
         collection ??= resource;
         toGrid ??= (_, row) => DataStore.As<TGrid>(row);
@@ -68,8 +70,12 @@ public static class Resources
             return Grid(rows.Select(row => toGrid(store, row)), filter);
         });
 
-        group.MapGet("GetById", (DataStore store, string id = null) =>
+        var getById = group.MapGet("GetById", (DataStore store, string id = null) =>
             ApiResults.Json(DataStore.As<TEdit>(store.Get(collection, id))));
+        if (anonymousGetById)
+        {
+            getById.AllowAnonymous();
+        }
 
         group.MapPost("Add", async (HttpRequest request, DataStore store) =>
         {

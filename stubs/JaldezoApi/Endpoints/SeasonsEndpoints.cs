@@ -31,16 +31,9 @@ public static class SeasonsEndpoints
                 {
                     MakeCurrent(store, DataStore.IdOf(row));
                 }
-            });
-
-        // GetById is anonymous too: the public event page reads the event's season for its qualifier minimums.
-        ((IEndpointConventionBuilder)seasons).Add(endpoint =>
-        {
-            if (endpoint is RouteEndpointBuilder { RoutePattern.RawText: var path } && path.EndsWith("/GetById"))
-            {
-                endpoint.Metadata.Add(new Microsoft.AspNetCore.Authorization.AllowAnonymousAttribute());
-            }
-        });
+            },
+            // The public event page reads the event's season for its qualifier minimums.
+            anonymousGetById: true);
 
         // The season marked CurrentSeason, or JSON null.
         seasons.MapGet("GetCurrentSeason", (DataStore store) =>
